@@ -1,0 +1,13 @@
+namespace Bleed_II
+{
+    /// <summary>
+    /// Values are explicit so they stay put if names are reordered.
+    /// </summary>
+    public enum DifficultyLevel
+    {
+        Easy = 0,
+        Normal = 1,
+        Hard = 2,
+        VeryHard = 3
+    }
+}
