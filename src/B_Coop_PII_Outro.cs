@@ -1,6 +1,3 @@
-using MIRIZOAudioEngine;
-using MIRIZOFrameworkEngine;
-using MIRIZOStyleEngine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Bleed_II;
@@ -18,8 +15,8 @@ namespace Bleed_II
         Texture2D semiCore_SpriteSheet;
 
         //audio
-        LoopingCue loopingCue_engine;
-        LoopingCue loopingCue_wheels;
+        MIRIZOAudioEngine.LoopingCue loopingCue_engine;
+        MIRIZOAudioEngine.LoopingCue loopingCue_wheels;
 
         //Intro values
         Vector2 targetCenter = Vector2.Zero;

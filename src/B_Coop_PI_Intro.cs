@@ -2,19 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
-using MIRIZOAudioEngine;
-using MIRIZOCollisionEngine;
-using MIRIZOTimeEngine;
-using IJCETMenuEngine;
-using MIRIZOEntityEngine;
-using MIRIZOBossEngine;
-using MIRIZOCleanupEngine;
-using MIRIZOParallaxEngine;
-using MIRIZOParticleEngine;
-using MIRIZOVisualEffectsEngine;
-using MIRIZOProjectileEngine;
-using MIRIZOControllerEngine;
-using MIRIZOUtility;
 
 namespace Bleed_II
 {
@@ -33,7 +20,7 @@ namespace Bleed_II
         WE_Coop_VehiclePlatform vehicleBack;
 
         //Sfx
-        LoopingCue loopingCue_shield;
+        MIRIZOAudioEngine.LoopingCue loopingCue_shield;
 
         //Valentine states
         bool shieldUp;

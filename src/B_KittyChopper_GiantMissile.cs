@@ -1,5 +1,4 @@
 using Bleed_II;
-using Bleed_MIRIZO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

@@ -5,14 +5,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using MIRIZOGame;
-using MIRIZOUtility;
-using MIRIZOData;
-using MIRIZOEngine;
-using MIRIZOAudioEngine;
-using MIRIZOEntityEngine;
-using MIRIZOBossEngine;
-using MIRIZOTimeEngine;
 
 namespace Bleed_II
 {

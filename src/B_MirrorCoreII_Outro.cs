@@ -1,7 +1,3 @@
-using Bleed_II.Util;
-using Bleed_II.Particles;
-using Bleed_II.Entity_Engine;
-using Bleed_II.RandomSystem;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

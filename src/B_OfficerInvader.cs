@@ -118,9 +118,9 @@ namespace Bleed_II
             base.maxHealth = (int)(MIRIZODifficultyEngine.GetValue(this._health) * MIRIZODifficultyEngine.BossHealthModifier);
             base.damage = MIRIZODifficultyEngine.GetValue(this._damage);
 
-            this.HeadType = E_Invader.InvaderHeadType.Beret;
-            this.backpackType = E_Invader.InvaderBackpackType.None;
-            this.WeaponType = E_Invader.InvaderWeaponType.Rifle;
+            this.HeadType = InvaderHeadType.Beret;
+            this.backpackType = InvaderBackpackType.None;
+            this.WeaponType = InvaderWeaponType.Rifle;
 
             hurtbox = MIRIZOEntityEngine.MakeGenericEntity<WE_OfficerInvader_Hurtbox>(this.Center, Vector2.Zero);
             hurtbox.Width = 112;
@@ -278,8 +278,8 @@ namespace Bleed_II
         float dodgeCooldownTimer;
         public override void Update(float elapsedTimeMilliseconds)
         {
-            this.headType = E_Invader.InvaderHeadType.Beret;
-            this.backpackType = E_Invader.InvaderBackpackType.None;
+            this.headType = InvaderHeadType.Beret;
+            this.backpackType = InvaderBackpackType.None;
             this.weight = 3f;
 
             switch (EnemyState)

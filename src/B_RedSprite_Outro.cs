@@ -2,8 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Bleed_II.Content.Classes.MIRIZO_Framework;
-using Bleed_II.Shared;
 
 namespace Bleed_II
 {

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Steamworks;
-using MIRIZOEngine;
 using System.Xml.Serialization;
 
 namespace Bleed_II

@@ -1,5 +1,3 @@
-using MIRIZOAudioEngine;
-using MIRIZOParticleEngine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.Collections.Generic;
@@ -38,7 +36,7 @@ namespace Bleed_II
         private Texture2D spriteSheet;
         private float hitboxRotationRad;
 
-        private LoopingCue loopingCue_deathSound;
+        private MIRIZOAudioEngine.LoopingCue loopingCue_deathSound;
 
 
 

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Bleed_II.Particles;
 
 namespace Bleed_II
 {

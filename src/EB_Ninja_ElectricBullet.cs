@@ -1,4 +1,3 @@
-using MIRIZOEngine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -1,12 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using MIRIZOCollisionEngine;
-using MIRIZOParticleEngine;
-using MIRIZOTimeEngine;
-using MIRIZOUtility;
-using MIRIZOEntityEngine;
-using MIRIZOAudioEngine;
 
 namespace Bleed_II
 {

@@ -7,8 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using MIRIZOXnaExtensions;
-using MIRIZOXnaLibrary;
 
 namespace Bleed_II
 {

@@ -9,6 +9,7 @@ namespace Bleed_II
         ArcadeNewGame,//start a new arcade game
         ArcadeFreeStyle,
         Challenge,//boss rush
-        Endless
+        Endless,
+        ArcadeNewGame_Purist
     }
 }

@@ -5,7 +5,6 @@ using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -57,8 +56,8 @@ namespace Bleed_II
             for (int x = 0; x < 24; x++)
             {
                 confettiList.Add(new MiniGameState_LevelClear.CineConfetti(
-                    startPos + (Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(MathHelper.ToRadians(GalnoDex_Engine.MIRIZOGameStateEngine.MenuRandom.Next(0, 360)))) * GalnoDex_Engine.MIRIZOGameStateEngine.MenuRandom.Next((int)(CONFETTI_START_RADIUS * 0.1f), CONFETTI_START_RADIUS)),
-                    endPos + (Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(MathHelper.ToRadians(GalnoDex_Engine.MIRIZOGameStateEngine.MenuRandom.Next(0, 360)))) * GalnoDex_Engine.MIRIZOGameStateEngine.MenuRandom.Next((int)(CONFETTI_END_RADIUS * 0.1f), CONFETTI_END_RADIUS))
+                    startPos + (Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(MathHelper.ToRadians(MIRIZOGameStateEngine.MenuRandom.Next(0, 360)))) * MIRIZOGameStateEngine.MenuRandom.Next((int)(CONFETTI_START_RADIUS * 0.1f), CONFETTI_START_RADIUS)),
+                    endPos + (Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(MathHelper.ToRadians(MIRIZOGameStateEngine.MenuRandom.Next(0, 360)))) * MIRIZOGameStateEngine.MenuRandom.Next((int)(CONFETTI_END_RADIUS * 0.1f), CONFETTI_END_RADIUS))
                     ));
             }
         }
@@ -326,7 +325,7 @@ namespace Bleed_II
                         // Dead confetti are relaunched from a random point above the screen,
                         // across a band three screens wide, so confetti keeps falling for as long
                         // as the screen is open.
-                        Vector2 newStartPos = new Vector2(GalnoDex_Engine.MIRIZOGameStateEngine.MenuRandom.Next(640 * -1, 640 * 3), -GalnoDex_Engine.MIRIZOGameStateEngine.MenuRandom.Next(128, 512));
+                        Vector2 newStartPos = new Vector2(MIRIZOGameStateEngine.MenuRandom.Next(640 * -1, 640 * 3), -MIRIZOGameStateEngine.MenuRandom.Next(128, 512));
                         c.Launch(newStartPos, newStartPos);
                     }
                 }
@@ -439,19 +438,19 @@ namespace Bleed_II
         /// Any upload state other than Done counts as uploading, which includes the state before
         /// the first upload has started.
         /// </summary>
-        bool isUploading { get { return GalnoDex_Engine.MIRIZOSteamHelper.CurrentUploadState != GalnoDex_Engine.MIRIZOSteamHelper.UploadState.Done; } }
+        bool isUploading { get { return MIRIZOSteamHelper.CurrentUploadState != MIRIZOSteamHelper.UploadState.Done; } }
         string uploadMessage
         {
             get
             {
-                switch(GalnoDex_Engine.MIRIZOSteamHelper.CurrentUploadState)
+                switch(MIRIZOSteamHelper.CurrentUploadState)
                 {
-                    case GalnoDex_Engine.MIRIZOSteamHelper.UploadState.Score:
-                        return GalnoDex_Engine.MIRIZOResource.GetString("Upload_Score_Label") + uploadDotsString;
-                    case GalnoDex_Engine.MIRIZOSteamHelper.UploadState.Time:
-                        return GalnoDex_Engine.MIRIZOResource.GetString("Upload_Time_Label") + uploadDotsString;
-                    case GalnoDex_Engine.MIRIZOSteamHelper.UploadState.Replay:
-                        return GalnoDex_Engine.MIRIZOResource.GetString("Upload_Replay_Label") + uploadDotsString;
+                    case MIRIZOSteamHelper.UploadState.Score:
+                        return MIRIZOResource.GetString("Upload_Score_Label") + uploadDotsString;
+                    case MIRIZOSteamHelper.UploadState.Time:
+                        return MIRIZOResource.GetString("Upload_Time_Label") + uploadDotsString;
+                    case MIRIZOSteamHelper.UploadState.Replay:
+                        return MIRIZOResource.GetString("Upload_Replay_Label") + uploadDotsString;
                     default:
                         return string.Empty;
                 }
@@ -505,11 +504,11 @@ namespace Bleed_II
                 if (c.Alive) c.Draw(spriteBatch);
             
             // Draw upload panel and text
-            spriteBatch.Draw(GalnoDex_Engine.MIRIZOGameStateEngine.MenuItemsTexture, new Vector2(160, uploadPanelY) * 4f, new Microsoft.Xna.Framework.Rectangle(432, 476, 1, 36), Color.White,
+            spriteBatch.Draw(MIRIZOGameStateEngine.MenuItemsTexture, new Vector2(160, uploadPanelY) * 4f, new Microsoft.Xna.Framework.Rectangle(432, 476, 1, 36), Color.White,
                     0, new Vector2(0, 18), new Vector2(160, 1) * 4f, SpriteEffects.None, 0);
-            spriteBatch.Draw(GalnoDex_Engine.MIRIZOGameStateEngine.MenuItemsTexture, new Vector2(140, uploadPanelY) * 4f, new Microsoft.Xna.Framework.Rectangle(378, 476, 58, 36), Color.White,
+            spriteBatch.Draw(MIRIZOGameStateEngine.MenuItemsTexture, new Vector2(140, uploadPanelY) * 4f, new Microsoft.Xna.Framework.Rectangle(378, 476, 58, 36), Color.White,
                     0, new Vector2(29, 18), new Vector2(4), SpriteEffects.None, 0);
-            GalnoDex_Engine.MIRIZOMenuItem.DrawTextWithBorder(spriteBatch, new Vector2(165, uploadPanelY - 14) * 4f,
+            MIRIZOMenuItem.DrawTextWithBorder(spriteBatch, new Vector2(165, uploadPanelY - 14) * 4f,
                 uploadMessage,
                 new Color(100, 0, 102), new Color(254, 160, 255));
 
@@ -519,7 +518,7 @@ namespace Bleed_II
             // Arcade_FinalRank is at least 1.
             if (MIRIZOStatsEngine.Arcade_FinalRank >= 6)
                 yOffset += 6;
-            spriteBatch.Draw(GalnoDex_Engine.MIRIZOGameStateEngine.MenuItemsTexture, new Vector2(65, yOffset) * 4f, new Microsoft.Xna.Framework.Rectangle(344, (MIRIZOStatsEngine.Arcade_FinalRank - 1) * 50, 48, 50), Color.White,
+            spriteBatch.Draw(MIRIZOGameStateEngine.MenuItemsTexture, new Vector2(65, yOffset) * 4f, new Microsoft.Xna.Framework.Rectangle(344, (MIRIZOStatsEngine.Arcade_FinalRank - 1) * 50, 48, 50), Color.White,
                     0, new Vector2(27, 33), 4, SpriteEffects.None, 0);
             // String and Score
             Color textBGColor = MiniGameState_LevelClear.TextColourBG;
@@ -552,18 +551,18 @@ namespace Bleed_II
 
 
             // Slamming control
-            spriteBatch.Draw(GalnoDex_Engine.MIRIZOGameStateEngine.MenuTitlesTexture, introGamePosition, new Microsoft.Xna.Framework.Rectangle(0, 474, 136, 32), Color.White,
+            spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, introGamePosition, new Microsoft.Xna.Framework.Rectangle(0, 474, 136, 32), Color.White,
                     0, new Vector2(68, 16), new Vector2(4), SpriteEffects.None, 0);
-            spriteBatch.Draw(GalnoDex_Engine.MIRIZOGameStateEngine.MenuTitlesTexture, introClearPosition, new Microsoft.Xna.Framework.Rectangle(356, 80, 150, 34), Color.White,
+            spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, introClearPosition, new Microsoft.Xna.Framework.Rectangle(356, 80, 150, 34), Color.White,
                     0, new Vector2(75, 17), new Vector2(4), SpriteEffects.None, 0);
 
             // GAME_CLEAR! in a superior font
-            spriteBatch.Draw(GalnoDex_Engine.MIRIZOGameStateEngine.MenuTitlesTexture, gameClearPosition, new Microsoft.Xna.Framework.Rectangle(0, 410, 162, 64), Color.White,
+            spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, gameClearPosition, new Microsoft.Xna.Framework.Rectangle(0, 410, 162, 64), Color.White,
                     0, new Vector2(81, 32), gameClearScale, SpriteEffects.None, 0);
             // The shine layer is drawn only when screen flashing is enabled in the save data.
             // Without it the title just scales down.
             if (MIRIZOSaveGameEngine.CurrentData.ScreenFlashingEnabled)
-                spriteBatch.Draw(GalnoDex_Engine.MIRIZOGameStateEngine.MenuTitlesTexture, gameClearPosition, new Microsoft.Xna.Framework.Rectangle(162, 410, 162, 64), new Color(255, 255, 255, (byte)MathHelper.Clamp(255 * gameClearShineAlpha, 0, 255)),
+                spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, gameClearPosition, new Microsoft.Xna.Framework.Rectangle(162, 410, 162, 64), new Color(255, 255, 255, (byte)MathHelper.Clamp(255 * gameClearShineAlpha, 0, 255)),
                         0, new Vector2(81, 32), gameClearScale, SpriteEffects.None, 0);
 
             spriteBatch.End();
@@ -576,12 +575,12 @@ namespace Bleed_II
             rank = (int)MathHelper.Clamp(rank, 1, 6);
             if (rank >= 6)
             {
-                spriteBatch.Draw(GalnoDex_Engine.MIRIZOGameStateEngine.MenuItemsTexture, position, new Microsoft.Xna.Framework.Rectangle(324, 250, RANK_INITIAL_SCALE, 18), new Color(255, 255, 255, (int)alpha),
+                spriteBatch.Draw(MIRIZOGameStateEngine.MenuItemsTexture, position, new Microsoft.Xna.Framework.Rectangle(324, 250, RANK_INITIAL_SCALE, 18), new Color(255, 255, 255, (int)alpha),
                         0, new Vector2(10, 11), scale, SpriteEffects.None, 0);
             }
             else
             {
-                spriteBatch.Draw(GalnoDex_Engine.MIRIZOGameStateEngine.MenuItemsTexture, position, new Microsoft.Xna.Framework.Rectangle(326, (rank - 1) * 14, 18, 14), new Color(255, 255, 255, (int)alpha),
+                spriteBatch.Draw(MIRIZOGameStateEngine.MenuItemsTexture, position, new Microsoft.Xna.Framework.Rectangle(326, (rank - 1) * 14, 18, 14), new Color(255, 255, 255, (int)alpha),
                         0, new Vector2(9, 7), scale, SpriteEffects.None, 0);
             }
         }

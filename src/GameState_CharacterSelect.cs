@@ -1,7 +1,5 @@
 namespace Bleed_II
 {
-    using MIRIZOConnectEngine;
-    using MIRIZOLibrary;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Input;

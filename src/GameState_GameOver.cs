@@ -9,7 +9,7 @@ namespace Bleed_II
 {
     //this state displays the Game Over Screen, which is an effect emulating a dying TV screen.
     //it plays several sound effects on its own, and moves between different stages with timers
-    public class GameState_GameOver : IJCGameState
+    public class GameState_GameOver : MIRIZOGameState
     {
         //make this class a singleton for global access
         private static GameState_GameOver instance;
@@ -110,7 +110,7 @@ namespace Bleed_II
         //only set up the music track here
         private GameState_GameOver()
         {
-            musicTrack = IJCAudioEngine.NULL_MUSIC_CUE;
+            musicTrack = MIRIZOAudioEngine.NULL_MUSIC_CUE;
         }
         
         //get the static instance of this class, or create it if it doesn't exist yet
@@ -151,34 +151,34 @@ namespace Bleed_II
             scanLineAlpha = 0;
             // The setters are used instead of the fields so the random starts pass through the
             // same wrap rule as the scrolling.
-            ScanLineA = IJCGameStateEngine.MenuRandom.Next(0, 150);
-            ScanLineB = IJCGameStateEngine.MenuRandom.Next(400, 600);
-            ScanLineC = IJCGameStateEngine.MenuRandom.Next(200, 400);
-            ScanLineD = IJCGameStateEngine.MenuRandom.Next(500, 700);
+            ScanLineA = MIRIZOGameStateEngine.MenuRandom.Next(0, 150);
+            ScanLineB = MIRIZOGameStateEngine.MenuRandom.Next(400, 600);
+            ScanLineC = MIRIZOGameStateEngine.MenuRandom.Next(200, 400);
+            ScanLineD = MIRIZOGameStateEngine.MenuRandom.Next(500, 700);
 
             // The fast cheat skips the flash, chime and static fade, starting directly at the
             // collapse with the white box fully opaque.
-            if (IJCCheatEngine.FastGameOver)
+            if (MIRIZOCheatEngine.FastGameOver)
             {
                 gameOverPhase = 4;
                 whiteAlpha = 255;
             }
 
-            IJCDialogueEngine.GetInstance().Reset();
+            MIRIZODialogueEngine.GetInstance().Reset();
             // This clears any mini state left from an earlier game over, since the singleton is
             // reused across deaths.
             SetMiniState(null);
-            IJCAudioEngine.PauseMusic();
+            MIRIZOAudioEngine.PauseMusic();
         }
 
         //the main update method for this state
         protected override void mainUpdate(GameTime gameTime)
         {
             //randomize the source rectangle of the static texture
-            staticTextureBounds.X = IJCGameStateEngine.MenuRandom.Next(0, 320);
-            staticTextureBounds.Y = IJCGameStateEngine.MenuRandom.Next(0, 180);
+            staticTextureBounds.X = MIRIZOGameStateEngine.MenuRandom.Next(0, 320);
+            staticTextureBounds.Y = MIRIZOGameStateEngine.MenuRandom.Next(0, 180);
 
-            IJCDialogueEngine.GetInstance().Update(gameTime);
+            MIRIZODialogueEngine.GetInstance().Update(gameTime);
 
             //drift all scan lines up and down
             ScanLineA += 1;
@@ -200,8 +200,8 @@ namespace Bleed_II
                 //play the sound effects only once
                 if (gameOverTimer <= 0)
                 {
-                    IJCAudioEngine.PlaySoundWithoutEffects("Game Over TV Static Short");
-                    IJCAudioEngine.StopLoopingCues();
+                    MIRIZOAudioEngine.PlaySoundWithoutEffects("Game Over TV Static Short");
+                    MIRIZOAudioEngine.StopLoopingCues();
                     gameOverTimer = 1;
                 }
 
@@ -251,10 +251,10 @@ namespace Bleed_II
                 if (gameOverTimer >= 250)
                 {
                     //only show the death message if not watching a recorded player
-                    if (!IJCReplayEngine.IsWatchingReplay)
-                        IJCDialogueEngine.GetInstance().SelectDeathMessage();
+                    if (!MIRIZOReplayEngine.IsWatchingReplay)
+                        MIRIZODialogueEngine.GetInstance().SelectDeathMessage();
 
-                    IJCAudioEngine.PlaySoundWithoutEffects("Game Over TV Switch Off");
+                    MIRIZOAudioEngine.PlaySoundWithoutEffects("Game Over TV Switch Off");
                     gameOverPhase++;
                     gameOverTimer = 0;
                 }
@@ -339,7 +339,7 @@ namespace Bleed_II
                 gameOverTimer += gameTime.ElapsedGameTime.Milliseconds;
 
                 //wait for any dialogue to be finished before leaving this state
-                if (gameOverTimer >= 300 && !IJCDialogueEngine.GetInstance().IsActive)
+                if (gameOverTimer >= 300 && !MIRIZODialogueEngine.GetInstance().IsActive)
                 {
                     gameOverPhase++;
                     gameOverTimer = 0;
@@ -351,9 +351,9 @@ namespace Bleed_II
                 // Arcade and endless modes go to their own results screens. Every other mode
                 // restarts the current level straight from here.
                 if (GameState_Playing.IsArcadeMode)
-                    IJCGameStateEngine.ChangeGameState(GameState_ArcadeGameOver.GetInstance());
+                    MIRIZOGameStateEngine.ChangeGameState(GameState_ArcadeGameOver.GetInstance());
                 else if (GameState_Playing.IsEndlessMode)
-                    IJCGameStateEngine.ChangeGameState(GameState_EndlessGameOver.GetInstance());
+                    MIRIZOGameStateEngine.ChangeGameState(GameState_EndlessGameOver.GetInstance());
                 else
                     GameState_Playing.GetInstance().RestartCurrentLevel(null);
                 // Tile coordinates come from dividing the player's centre by the tile size and
@@ -365,7 +365,7 @@ namespace Bleed_II
             //check for mouse input to advance dialogue
             if (Game1.MouseState.LeftButton == ButtonState.Pressed &&
                 Game1.PreviousMouseState.LeftButton != ButtonState.Pressed &&
-                !IJCGameStateEngine.InTransition)
+                !MIRIZOGameStateEngine.InTransition)
             {
                 skipDialogue();
             }
@@ -378,8 +378,8 @@ namespace Bleed_II
         {
             // A click or button press with no active dialogue does nothing, so input cannot end
             // the screen early.
-            if (IJCDialogueEngine.GetInstance().IsActive)
-                IJCDialogueEngine.GetInstance().CompleteLine();
+            if (MIRIZODialogueEngine.GetInstance().IsActive)
+                MIRIZODialogueEngine.GetInstance().CompleteLine();
         }
 
         //skip dialogue with cancel button too
@@ -408,7 +408,7 @@ namespace Bleed_II
                                 Color.White);
 
                 //draw the flash effect
-                if (IJCSaveGameEngine.CurrentData.ScreenFlashingEnabled)
+                if (MIRIZOSaveGameEngine.CurrentData.ScreenFlashingEnabled)
                     spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720),
                                      new Color(192, 192, 192, flashAlpha));
 
@@ -423,10 +423,10 @@ namespace Bleed_II
                                  ResolutionHelper.getTransformationMatrix());
 
                 //draw entities
-                IJCEntityEngine.Draw(spriteBatch);
+                MIRIZOEntityEngine.Draw(spriteBatch);
 
                 //draw particles
-                IJCParticleEngine.DrawFG(spriteBatch);
+                MIRIZOParticleEngine.DrawFG(spriteBatch);
 
                 //draw the player
                 Game1.Player.Draw(spriteBatch);
@@ -480,7 +480,7 @@ namespace Bleed_II
                              0, Vector2.One, new Vector2(640, 32), SpriteEffects.None, 0.0f);
 
             //draw the current dialogue, use this for the death one liners
-            IJCDialogueEngine.GetInstance().Draw(spriteBatch);
+            MIRIZODialogueEngine.GetInstance().Draw(spriteBatch);
 
             spriteBatch.End();
         }

@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace Bleed_II
 {
-    public class GameState_Intermission : IJCGameState
+    public class GameState_Intermission : MIRIZOGameState
     {
         #region Statics
         private static GameState_Intermission instance;
@@ -149,37 +149,37 @@ namespace Bleed_II
                 while (newsHistoryList.Contains(newsIndex) && attemptsLeft > 0)
                 {
                     attemptsLeft--;
-                    newsIndex = IJCGameStateEngine.MenuRandom.Next(0, 13);
+                    newsIndex = MIRIZOGameStateEngine.MenuRandom.Next(0, 13);
                 }
 
                 switch (newsIndex)
                 {
                     case 0:
-                        return IJCResource.GetString("News_Message00");
+                        return MIRIZOResource.GetString("News_Message00");
                     case 1:
-                        return IJCResource.GetString("News_Message01");
+                        return MIRIZOResource.GetString("News_Message01");
                     case 2:
-                        return IJCResource.GetString("News_Message02");
+                        return MIRIZOResource.GetString("News_Message02");
                     case 3:
-                        return IJCResource.GetString("News_Message03");
+                        return MIRIZOResource.GetString("News_Message03");
                     case 4:
-                        return IJCResource.GetString("News_Message04");
+                        return MIRIZOResource.GetString("News_Message04");
                     case 5:
-                        return IJCResource.GetString("News_Message05");
+                        return MIRIZOResource.GetString("News_Message05");
                     case 6:
-                        return IJCResource.GetString("News_Message06");
+                        return MIRIZOResource.GetString("News_Message06");
                     case 7:
-                        return IJCResource.GetString("News_Message07");
+                        return MIRIZOResource.GetString("News_Message07");
                     case 8:
-                        return IJCResource.GetString("News_Message08");
+                        return MIRIZOResource.GetString("News_Message08");
                     case 9:
-                        return IJCResource.GetString("News_Message09");
+                        return MIRIZOResource.GetString("News_Message09");
                     case 10:
-                        return IJCResource.GetString("News_Message10");
+                        return MIRIZOResource.GetString("News_Message10");
                     case 11:
-                        return IJCResource.GetString("News_Message11");
+                        return MIRIZOResource.GetString("News_Message11");
                     case 12:
-                        return IJCResource.GetString("News_Message12");
+                        return MIRIZOResource.GetString("News_Message12");
                     default:
                         return "IF YOU'RE READING THIS I MADE A MISTAKE";
                 }
@@ -242,18 +242,18 @@ namespace Bleed_II
 
         private int staticY;
 
-        private IJCScreenshotEngine.Screenshot ActiveScreenshot
+        private MIRIZOScreenshotEngine.Screenshot ActiveScreenshot
         {
             get
             {
                 switch (displayScreenshot)
                 {
                     case ScreenshotIndex.One:
-                        return IJCScreenshotEngine.Screenshot1;
+                        return MIRIZOScreenshotEngine.Screenshot1;
                     case ScreenshotIndex.Two:
-                        return IJCScreenshotEngine.Screenshot2;
+                        return MIRIZOScreenshotEngine.Screenshot2;
                     case ScreenshotIndex.Three:
-                        return IJCScreenshotEngine.Screenshot3;
+                        return MIRIZOScreenshotEngine.Screenshot3;
                     default:
                         return null;
                 }
@@ -475,66 +475,66 @@ namespace Bleed_II
                 case 0:
                     if (newsCasterIsPlucky)
                     {
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Standard1"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Standard2"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Standard3"), PluckyState.Happy, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Standard4"), PluckyState.Intense, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Standard5"), PluckyState.Idle, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Standard6"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Standard1"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Standard2"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Standard3"), PluckyState.Happy, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Standard4"), PluckyState.Intense, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Standard5"), PluckyState.Idle, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Standard6"), PluckyState.Intense, ScreenshotIndex.Three));
 
                     }
                     else
                     {
 
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Plucky1"), PluckyState.Happy, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Plucky2"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Plucky3"), PluckyState.Idle, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Plucky4"), PluckyState.Intense, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Plucky5"), PluckyState.Idle, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level1_Plucky6"), PluckyState.Happy, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Plucky1"), PluckyState.Happy, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Plucky2"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Plucky3"), PluckyState.Idle, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Plucky4"), PluckyState.Intense, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Plucky5"), PluckyState.Idle, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level1_Plucky6"), PluckyState.Happy, ScreenshotIndex.Three));
                     }
 
                     break;
                 case 1:
                     if (newsCasterIsPlucky)
                     {
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Standard1"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Standard2"), PluckyState.Intense, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Standard3"), PluckyState.Idle, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Standard4"), PluckyState.Intense, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Standard5"), PluckyState.Idle, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Standard6"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Standard1"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Standard2"), PluckyState.Intense, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Standard3"), PluckyState.Idle, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Standard4"), PluckyState.Intense, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Standard5"), PluckyState.Idle, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Standard6"), PluckyState.Intense, ScreenshotIndex.Three));
                     }
                     else
                     {
 
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Plucky1"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Plucky2"), PluckyState.Happy, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Plucky3"), PluckyState.Idle, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Plucky4"), PluckyState.Happy, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Plucky5"), PluckyState.Intense, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level2_Plucky6"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Plucky1"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Plucky2"), PluckyState.Happy, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Plucky3"), PluckyState.Idle, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Plucky4"), PluckyState.Happy, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Plucky5"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level2_Plucky6"), PluckyState.Intense, ScreenshotIndex.Three));
                     }
 
                     break;
                 case 2:
                     if (newsCasterIsPlucky)
                     {
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Standard1"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Standard2"), PluckyState.Happy, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Standard3"), PluckyState.Idle, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Standard4"), PluckyState.Intense, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Standard5"), PluckyState.Idle, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Standard6"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Standard1"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Standard2"), PluckyState.Happy, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Standard3"), PluckyState.Idle, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Standard4"), PluckyState.Intense, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Standard5"), PluckyState.Idle, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Standard6"), PluckyState.Intense, ScreenshotIndex.Three));
                     }
                     else
                     {
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Plucky1"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Plucky2"), PluckyState.Happy, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Plucky3"), PluckyState.Idle, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Plucky4"), PluckyState.Idle, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Plucky5"), PluckyState.Intense, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level3_Plucky6"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Plucky1"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Plucky2"), PluckyState.Happy, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Plucky3"), PluckyState.Idle, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Plucky4"), PluckyState.Idle, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Plucky5"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level3_Plucky6"), PluckyState.Intense, ScreenshotIndex.Three));
                     }
 
 
@@ -542,64 +542,64 @@ namespace Bleed_II
                 case 3:
                     if (newsCasterIsPlucky)
                     {
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Standard1"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Standard2"), PluckyState.Intense, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Standard3"), PluckyState.Happy, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Standard4"), PluckyState.Happy, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Standard5"), PluckyState.Idle, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Standard6"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Standard1"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Standard2"), PluckyState.Intense, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Standard3"), PluckyState.Happy, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Standard4"), PluckyState.Happy, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Standard5"), PluckyState.Idle, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Standard6"), PluckyState.Intense, ScreenshotIndex.Three));
                     }
                     else
                     {
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Plucky1"), PluckyState.Happy, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Plucky2"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Plucky3"), PluckyState.Idle, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Plucky4"), PluckyState.Happy, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Plucky5"), PluckyState.Idle, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level4_Plucky6"), PluckyState.Happy, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Plucky1"), PluckyState.Happy, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Plucky2"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Plucky3"), PluckyState.Idle, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Plucky4"), PluckyState.Happy, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Plucky5"), PluckyState.Idle, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level4_Plucky6"), PluckyState.Happy, ScreenshotIndex.Three));
                     }
 
                     break;
                 case 4:
                     if (newsCasterIsPlucky)
                     {
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Standard1"), PluckyState.Happy, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Standard2"), PluckyState.Intense, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Standard3"), PluckyState.Idle, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Standard4"), PluckyState.Intense, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Standard5"), PluckyState.Idle, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Standard6"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Standard1"), PluckyState.Happy, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Standard2"), PluckyState.Intense, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Standard3"), PluckyState.Idle, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Standard4"), PluckyState.Intense, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Standard5"), PluckyState.Idle, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Standard6"), PluckyState.Intense, ScreenshotIndex.Three));
                     }
                     else
                     {
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Plucky1"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Plucky2"), PluckyState.Happy, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Plucky3"), PluckyState.Intense, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Plucky4"), PluckyState.Happy, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Plucky5"), PluckyState.Idle, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level5_Plucky6"), PluckyState.Happy, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Plucky1"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Plucky2"), PluckyState.Happy, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Plucky3"), PluckyState.Intense, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Plucky4"), PluckyState.Happy, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Plucky5"), PluckyState.Idle, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level5_Plucky6"), PluckyState.Happy, ScreenshotIndex.Three));
                     }
 
                     break;
                 case 5:
                     if (newsCasterIsPlucky)
                     {
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Standard1"), PluckyState.Ecstatic, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Standard2"), PluckyState.Happy, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Standard3"), PluckyState.Ecstatic, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Standard4"), PluckyState.Happy, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Standard5"), PluckyState.Ecstatic, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Standard6"), PluckyState.Idle, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Standard7"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Standard1"), PluckyState.Ecstatic, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Standard2"), PluckyState.Happy, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Standard3"), PluckyState.Ecstatic, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Standard4"), PluckyState.Happy, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Standard5"), PluckyState.Ecstatic, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Standard6"), PluckyState.Idle, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Standard7"), PluckyState.Intense, ScreenshotIndex.Three));
                     }
                     else
                     {
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Plucky1"), PluckyState.Ecstatic, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Plucky2"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Plucky3"), PluckyState.Happy, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Plucky4"), PluckyState.Idle, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Plucky5"), PluckyState.Intense, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level6_Plucky6"), PluckyState.Ecstatic, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Plucky1"), PluckyState.Ecstatic, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Plucky2"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Plucky3"), PluckyState.Happy, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Plucky4"), PluckyState.Idle, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Plucky5"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level6_Plucky6"), PluckyState.Ecstatic, ScreenshotIndex.Three));
                     }
 
 
@@ -608,24 +608,24 @@ namespace Bleed_II
                     //UNLOCKABLE
                     if (newsCasterIsPlucky)
                     {
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Unlockable1"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Unlockable2"), PluckyState.Idle, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Unlockable3_Part1") + Game1.Player.FriendlyName + IJCResource.GetString("Intermission_Level7_Unlockable3_Part2"), PluckyState.Intense, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Unlockable4_Part1") + Game1.Player.FriendlyName + IJCResource.GetString("Intermission_Level7_Unlockable4_Part2"), PluckyState.Happy, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Unlockable5_Part1") + Game1.Player.FriendlyName + IJCResource.GetString("Intermission_Level7_Unlockable5_Part2"), PluckyState.Intense, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Unlockable6"), PluckyState.Intense, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Unlockable7"), PluckyState.Idle, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Unlockable8"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Unlockable1"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Unlockable2"), PluckyState.Idle, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Unlockable3_Part1") + Game1.Player.FriendlyName + MIRIZOResource.GetString("Intermission_Level7_Unlockable3_Part2"), PluckyState.Intense, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Unlockable4_Part1") + Game1.Player.FriendlyName + MIRIZOResource.GetString("Intermission_Level7_Unlockable4_Part2"), PluckyState.Happy, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Unlockable5_Part1") + Game1.Player.FriendlyName + MIRIZOResource.GetString("Intermission_Level7_Unlockable5_Part2"), PluckyState.Intense, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Unlockable6"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Unlockable7"), PluckyState.Idle, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Unlockable8"), PluckyState.Intense, ScreenshotIndex.Three));
                     }
                     else
                     {
 
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Plucky1"), PluckyState.Ecstatic, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Plucky2"), PluckyState.Happy, ScreenshotIndex.One));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Plucky3"), PluckyState.Happy, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Plucky4"), PluckyState.Idle, ScreenshotIndex.Two));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Plucky5"), PluckyState.Intense, ScreenshotIndex.Three));
-                        intermissionDialogueList.Add(new IntermissionDialogue(IJCResource.GetString("Intermission_Level7_Plucky6"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Plucky1"), PluckyState.Ecstatic, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Plucky2"), PluckyState.Happy, ScreenshotIndex.One));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Plucky3"), PluckyState.Happy, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Plucky4"), PluckyState.Idle, ScreenshotIndex.Two));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Plucky5"), PluckyState.Intense, ScreenshotIndex.Three));
+                        intermissionDialogueList.Add(new IntermissionDialogue(MIRIZOResource.GetString("Intermission_Level7_Plucky6"), PluckyState.Intense, ScreenshotIndex.Three));
                     }
 
 
@@ -645,7 +645,7 @@ namespace Bleed_II
                 return;
             }
 
-            IJCDialogueEngine.GetInstance().CompleteLine();
+            MIRIZODialogueEngine.GetInstance().CompleteLine();
         }
 
         /// <summary>
@@ -658,12 +658,12 @@ namespace Bleed_II
                 return;
             }
 
-            if (intermissionDialogueList.Count <= 0 && !IJCDialogueEngine.GetInstance().IsActive && !IntroPlaying && intermissionOutroTimer <= 50f)
+            if (intermissionDialogueList.Count <= 0 && !MIRIZODialogueEngine.GetInstance().IsActive && !IntroPlaying && intermissionOutroTimer <= 50f)
             {
                 return;
             }
 
-            IJCDialogueEngine.GetInstance().Reset();
+            MIRIZODialogueEngine.GetInstance().Reset();
             intermissionDialogueList.Clear();
             playNextDialogueLine();
             intermissionOutroTimer = 1f;
@@ -687,12 +687,12 @@ namespace Bleed_II
                 newTalkingFace = DialogueFaceType.NoFaceWryn;
             }
 
-            IJCDialogueEngine.GetInstance().AddLine(intermissionDialogueList[0].DialogueLine, newTalkingFace);
+            MIRIZODialogueEngine.GetInstance().AddLine(intermissionDialogueList[0].DialogueLine, newTalkingFace);
 
             pluckyState = intermissionDialogueList[0].NewPluckyState;
             if (displayScreenshot != intermissionDialogueList[0].NewsScreenshot)
             {
-                IJCAudioEngine.PlaySoundWithoutEffects("News report change channel");
+                MIRIZOAudioEngine.PlaySoundWithoutEffects("News report change channel");
             }
 
             displayScreenshot = intermissionDialogueList[0].NewsScreenshot;
@@ -727,8 +727,8 @@ namespace Bleed_II
         /// <param name="gameTime">gametime elapse time</param>
         protected override void backgroundUpdate(GameTime gameTime)
         {
-            staticX = IJCGameStateEngine.MenuRandom.Next(0, 320);
-            staticY = IJCGameStateEngine.MenuRandom.Next(0, 180);
+            staticX = MIRIZOGameStateEngine.MenuRandom.Next(0, 320);
+            staticY = MIRIZOGameStateEngine.MenuRandom.Next(0, 180);
 
             base.backgroundUpdate(gameTime);
         }
@@ -773,8 +773,8 @@ namespace Bleed_II
                     IntroPercent += 0.02f;
                     if (IntroPercent >= 1f)
                     {
-                        IJCAudioEngine.PlaySoundWithoutEffects("News report Start");
-                        IJCAudioEngine.StopLoopingCues();
+                        MIRIZOAudioEngine.PlaySoundWithoutEffects("News report Start");
+                        MIRIZOAudioEngine.StopLoopingCues();
                         introPhase++;
                         introTimer = 0f;
                     }
@@ -784,7 +784,7 @@ namespace Bleed_II
                     introTimer += gameTime.ElapsedGameTime.Milliseconds;
                     if (introTimer >= 600f)
                     {
-                        IJCAudioEngine.PlaySoundWithoutEffects("News report change channel");
+                        MIRIZOAudioEngine.PlaySoundWithoutEffects("News report change channel");
                         introPhase = 99;
                         introTimer = 0f;
                     }
@@ -794,10 +794,10 @@ namespace Bleed_II
             }
             else
             {
-                IJCDialogueEngine.GetInstance().Update(gameTime);
+                MIRIZODialogueEngine.GetInstance().Update(gameTime);
 
                 // if dialogue is over
-                if (!IJCDialogueEngine.GetInstance().IsActive)
+                if (!MIRIZODialogueEngine.GetInstance().IsActive)
                 {
                     // try to play the next dialogue line
                     // if it returns true, all dialogue lines are finished
@@ -814,7 +814,7 @@ namespace Bleed_II
                         intermissionOutroTimer -= gameTime.ElapsedGameTime.Milliseconds;
                         if (intermissionOutroTimer <= 0f)
                         {
-                            IJCTransition levelIntroTransition = Transition_LevelIntro.GetInstance(LEVEL_JUST_CLEARED + 1);
+                            MIRIZOTransition levelIntroTransition = Transition_LevelIntro.GetInstance(LEVEL_JUST_CLEARED + 1);
                             switch (LEVEL_JUST_CLEARED)
                             {
                                 case 0:
@@ -836,7 +836,7 @@ namespace Bleed_II
                                     GameState_Playing.GetInstance().BeginMission<Level_7_final_1>(levelIntroTransition);
                                     break;
                                 default:
-                                    IJCGameStateEngine.ChangeGameState(GameState_Credits.GetInstance(), Transition_Fade.GetInstance(null, 8));
+                                    MIRIZOGameStateEngine.ChangeGameState(GameState_Credits.GetInstance(), Transition_Fade.GetInstance(null, 8));
                                     break;
                             }
 
@@ -854,17 +854,17 @@ namespace Bleed_II
                     pluckyBlinkTimer += gameTime.ElapsedGameTime.Milliseconds;
                     if (pluckyBlinkTimer >= 80f)
                     {
-                        pluckyBlinkTimer = -IJCGameStateEngine.MenuRandom.Next(400, 1600);
+                        pluckyBlinkTimer = -MIRIZOGameStateEngine.MenuRandom.Next(400, 1600);
                     }
 
                     pluckyMouthTimer -= gameTime.ElapsedGameTime.Milliseconds;
                     if (pluckyMouthTimer <= 0f)
                     {
                         isPluckysMouthOpen = !isPluckysMouthOpen;
-                        pluckyMouthTimer = IJCGameStateEngine.MenuRandom.Next(100, 400);
+                        pluckyMouthTimer = MIRIZOGameStateEngine.MenuRandom.Next(100, 400);
                         if (!isPluckysMouthOpen)
                         {
-                            pluckyMouthTimer = IJCGameStateEngine.MenuRandom.Next(80, 150);
+                            pluckyMouthTimer = MIRIZOGameStateEngine.MenuRandom.Next(80, 150);
                         }
                     }
 
@@ -874,7 +874,7 @@ namespace Bleed_II
                             pluckyAnimTimer -= gameTime.ElapsedGameTime.Milliseconds;
                             if (pluckyAnimTimer <= 0f)
                             {
-                                pluckyAnimTimer = IJCGameStateEngine.MenuRandom.Next(800, 2400);
+                                pluckyAnimTimer = MIRIZOGameStateEngine.MenuRandom.Next(800, 2400);
                                 if (pluckyFrameX == 6)
                                 {
                                     pluckyFrameX = 7;
@@ -913,7 +913,7 @@ namespace Bleed_II
                                     pluckyFrameX = 8;
                                 }
 
-                                pluckyAnimTimer = IJCGameStateEngine.MenuRandom.Next(150, 500);
+                                pluckyAnimTimer = MIRIZOGameStateEngine.MenuRandom.Next(150, 500);
                             }
 
                             pluckyFrameX = (int)MathHelper.Clamp(pluckyFrameX, 8f, 9f);
@@ -931,13 +931,13 @@ namespace Bleed_II
                                     pluckyFrameX = 1;
                                 }
 
-                                pluckyAnimTimer = IJCGameStateEngine.MenuRandom.Next(250, 600);
-                                if (IJCGameStateEngine.MenuRandom.Next(0, 10) < 2)
+                                pluckyAnimTimer = MIRIZOGameStateEngine.MenuRandom.Next(250, 600);
+                                if (MIRIZOGameStateEngine.MenuRandom.Next(0, 10) < 2)
                                 {
                                     pluckyFrameX = 0;
                                     pluckyAnimTimer += 400f;
                                 }
-                                else if (IJCGameStateEngine.MenuRandom.Next(0, 10) < 1)
+                                else if (MIRIZOGameStateEngine.MenuRandom.Next(0, 10) < 1)
                                 {
                                     pluckyFrameX = 3;
                                     pluckyAnimTimer += 400f;
@@ -953,17 +953,17 @@ namespace Bleed_II
                     pluckyBlinkTimer += gameTime.ElapsedGameTime.Milliseconds;
                     if (pluckyBlinkTimer >= 64f)
                     {
-                        pluckyBlinkTimer = -IJCGameStateEngine.MenuRandom.Next(750, 2000);
+                        pluckyBlinkTimer = -MIRIZOGameStateEngine.MenuRandom.Next(750, 2000);
                     }
 
                     pluckyMouthTimer -= gameTime.ElapsedGameTime.Milliseconds;
                     if (pluckyMouthTimer <= 0f)
                     {
                         isPluckysMouthOpen = !isPluckysMouthOpen;
-                        pluckyMouthTimer = IJCGameStateEngine.MenuRandom.Next(80, 400);
+                        pluckyMouthTimer = MIRIZOGameStateEngine.MenuRandom.Next(80, 400);
                         if (!isPluckysMouthOpen)
                         {
-                            pluckyMouthTimer = IJCGameStateEngine.MenuRandom.Next(64, 125);
+                            pluckyMouthTimer = MIRIZOGameStateEngine.MenuRandom.Next(64, 125);
                         }
                     }
                     switch (pluckyState)
@@ -972,7 +972,7 @@ namespace Bleed_II
                             pluckyAnimTimer -= gameTime.ElapsedGameTime.Milliseconds;
                             if (pluckyAnimTimer <= 0f)
                             {
-                                pluckyAnimTimer = IJCGameStateEngine.MenuRandom.Next(250, 1000);
+                                pluckyAnimTimer = MIRIZOGameStateEngine.MenuRandom.Next(250, 1000);
                                 if (pluckyFrameX == 2)
                                 {
                                     pluckyFrameX = 3;
@@ -1032,9 +1032,9 @@ namespace Bleed_II
                             pluckyAnimTimer -= gameTime.ElapsedGameTime.Milliseconds;
                             if (pluckyAnimTimer <= 0f)
                             {
-                                pluckyAnimTimer = IJCGameStateEngine.MenuRandom.Next(300, 750);
+                                pluckyAnimTimer = MIRIZOGameStateEngine.MenuRandom.Next(300, 750);
                                 pluckyFrameX = 0;
-                                if (IJCGameStateEngine.MenuRandom.Next(0, 100) < 15)
+                                if (MIRIZOGameStateEngine.MenuRandom.Next(0, 100) < 15)
                                 {
                                     pluckyFrameX = 1;
                                     pluckyAnimTimer += 500f;
@@ -1084,48 +1084,48 @@ namespace Bleed_II
         protected override void mainDraw(SpriteBatch spriteBatch)
         {
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.PointClamp, DepthStencilState.None, RasterizerState.CullNone, null, ResolutionHelper.getTransformationMatrix());
-            spriteBatch.Draw(IJCResource.TextureMenuAnimations, new Rectangle(0, 0, 1280, 720), new Rectangle(0, 790, 322, 182), Color.White);
-            spriteBatch.Draw(IJCResource.TextureMenuAnimations, new Vector2(-800f + bgNewsOffsetX, 256f), new Rectangle(322, 790, 180, 68), new Color(255, 255, 255, 80), 0f, new Vector2(90f, 34f), 4, SpriteEffects.None, 0f);
-            spriteBatch.Draw(IJCResource.TextureMenuAnimations, new Vector2(bgNewsOffsetX, 256f), new Rectangle(322, 790, 180, 68), new Color(255, 255, 255, 80), 0f, new Vector2(90f, 34f), 4, SpriteEffects.None, 0f);
-            spriteBatch.Draw(IJCResource.TextureMenuAnimations, new Vector2(800f + bgNewsOffsetX, 256f), new Rectangle(322, 790, 180, 68), new Color(255, 255, 255, 80), 0f, new Vector2(90f, 34f), 4, SpriteEffects.None, 0f);
-            spriteBatch.Draw(IJCResource.TextureMenuAnimations, footagePosition, new Rectangle(664, 304, 152, 90), Color.White, 0f, new Vector2(76f, 45f), 4, SpriteEffects.None, 0f);
+            spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Rectangle(0, 0, 1280, 720), new Rectangle(0, 790, 322, 182), Color.White);
+            spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Vector2(-800f + bgNewsOffsetX, 256f), new Rectangle(322, 790, 180, 68), new Color(255, 255, 255, 80), 0f, new Vector2(90f, 34f), 4, SpriteEffects.None, 0f);
+            spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Vector2(bgNewsOffsetX, 256f), new Rectangle(322, 790, 180, 68), new Color(255, 255, 255, 80), 0f, new Vector2(90f, 34f), 4, SpriteEffects.None, 0f);
+            spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Vector2(800f + bgNewsOffsetX, 256f), new Rectangle(322, 790, 180, 68), new Color(255, 255, 255, 80), 0f, new Vector2(90f, 34f), 4, SpriteEffects.None, 0f);
+            spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, footagePosition, new Rectangle(664, 304, 152, 90), Color.White, 0f, new Vector2(76f, 45f), 4, SpriteEffects.None, 0f);
             if (ActiveScreenshot != null)
             {
                 ActiveScreenshot.DrawScreenshot(spriteBatch, footageRectange, new Color(255, 255, 255, 192));
             }
             else
             {
-                spriteBatch.Draw(IJCResource.TextureMenuAnimations, footagePosition, new Rectangle(322, 858, 152, 90), Color.White, 0f, new Vector2(76f, 45f), 4, SpriteEffects.None, 0f);
+                spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, footagePosition, new Rectangle(322, 858, 152, 90), Color.White, 0f, new Vector2(76f, 45f), 4, SpriteEffects.None, 0f);
             }
             spriteBatch.Draw(staticTexture, footageRectange, new Rectangle(staticX, staticY, footageRectange.Width / 4, footageRectange.Height / 4), new Color(255, 255, 255, 32));
             if (newsCasterIsPlucky)
             {
-                spriteBatch.Draw(IJCResource.TextureMenuAnimations, pluckyPosition, new Rectangle(pluckyFrameX * 100, 400, 100, 112), Color.White, 0f, new Vector2(50f, 56f), 4, SpriteEffects.None, 0f);
+                spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, pluckyPosition, new Rectangle(pluckyFrameX * 100, 400, 100, 112), Color.White, 0f, new Vector2(50f, 56f), 4, SpriteEffects.None, 0f);
                 if (isPluckyBlinking)
                 {
-                    spriteBatch.Draw(IJCResource.TextureMenuAnimations, pluckyBlinkPosition, new Rectangle(pluckyFrameX * 100, 512, 100, 40), Color.White, 0f, new Vector2(50f, 20f), 4, SpriteEffects.None, 0f);
+                    spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, pluckyBlinkPosition, new Rectangle(pluckyFrameX * 100, 512, 100, 40), Color.White, 0f, new Vector2(50f, 20f), 4, SpriteEffects.None, 0f);
                 }
                 if (isPluckysMouthOpen)
                 {
-                    spriteBatch.Draw(IJCResource.TextureMenuAnimations, pluckyMouthPosition, new Rectangle(pluckyFrameX * 100, 552, 100, 36), Color.White, 0f, new Vector2(50f, 18f), 4, SpriteEffects.None, 0f);
+                    spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, pluckyMouthPosition, new Rectangle(pluckyFrameX * 100, 552, 100, 36), Color.White, 0f, new Vector2(50f, 18f), 4, SpriteEffects.None, 0f);
                 }
             }
             else
             {
-                spriteBatch.Draw(IJCResource.TextureMenuAnimations, wrynPosition, new Rectangle(pluckyFrameX * 114, 588, 114, 150), Color.White, 0f, new Vector2(57f, 75f), 4, SpriteEffects.None, 0f);
+                spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, wrynPosition, new Rectangle(pluckyFrameX * 114, 588, 114, 150), Color.White, 0f, new Vector2(57f, 75f), 4, SpriteEffects.None, 0f);
                 if (isPluckyBlinking)
                 {
-                    spriteBatch.Draw(IJCResource.TextureMenuAnimations, wrynBlinkPosition, new Rectangle(pluckyFrameX * 114, 768, 114, 22), Color.White, 0f, new Vector2(57f, 11f), 4, SpriteEffects.None, 0f);
+                    spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, wrynBlinkPosition, new Rectangle(pluckyFrameX * 114, 768, 114, 22), Color.White, 0f, new Vector2(57f, 11f), 4, SpriteEffects.None, 0f);
                 }
                 if (isPluckysMouthOpen)
                 {
-                    spriteBatch.Draw(IJCResource.TextureMenuAnimations, wrynMouthPosition, new Rectangle(pluckyFrameX * 114, 738, 114, 30), Color.White, 0f, new Vector2(57f, 15f), 4, SpriteEffects.None, 0f);
+                    spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, wrynMouthPosition, new Rectangle(pluckyFrameX * 114, 738, 114, 30), Color.White, 0f, new Vector2(57f, 15f), 4, SpriteEffects.None, 0f);
                 }
             }
-            spriteBatch.Draw(IJCResource.TextureMenuAnimations, new Vector2(160f, 153f) * 4f, new Rectangle(960, 304, 4, 56), Color.White, 0f, new Vector2(2f, 28f), new Vector2(320f, 4f), SpriteEffects.None, 0f);
-            spriteBatch.Draw(IJCResource.TextureMenuAnimations, new Vector2(74f, 153f) * 4f, new Rectangle(816, 304, 150, 56), Color.White, 0f, new Vector2(75f, 28f), 4, SpriteEffects.None, 0f);
+            spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Vector2(160f, 153f) * 4f, new Rectangle(960, 304, 4, 56), Color.White, 0f, new Vector2(2f, 28f), new Vector2(320f, 4f), SpriteEffects.None, 0f);
+            spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Vector2(74f, 153f) * 4f, new Rectangle(816, 304, 150, 56), Color.White, 0f, new Vector2(75f, 28f), 4, SpriteEffects.None, 0f);
             newsTicker.Draw(spriteBatch);
-            IJCDialogueEngine.GetInstance().Draw(spriteBatch);
+            MIRIZODialogueEngine.GetInstance().Draw(spriteBatch);
             if (IntroPlaying)
             {
                 spriteBatch.Draw(GameState_Playing.GetInstance().RenderTarget_Gameplay, IntroFootageRectange, null, Color.White);

@@ -98,13 +98,13 @@ namespace Bleed_II
                 switch (lbSearchStyle)
                 {
                     case LBSearchStyle.Mine:
-                        return ELeaderboardDataRequest.GlobalAroundUser;
+                        return ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser;
 
                     case LBSearchStyle.Friends:
-                        return ELeaderboardDataRequest.Friends;
+                        return ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends;
                 }
 
-                return ELeaderboardDataRequest.Global;
+                return ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal;
             }
         }
 
@@ -1666,180 +1666,180 @@ namespace Bleed_II
             string toReturn = MIRIZOResource.GetString("Location_Unknown");
             switch (levelInfo)
             {
-                case MIRIZOGameState.LevelIdentifier.GameClear:
+                case LevelIdentifier.GameClear:
                     toReturn = MIRIZOResource.GetString("Location_GameClear");
                     break;
 
-                case MIRIZOGameState.LevelIdentifier.L11:
+                case LevelIdentifier.L11:
                     toReturn = MIRIZOResource.GetString("Location_11");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L12:
+                case LevelIdentifier.L12:
                     toReturn = MIRIZOResource.GetString("Location_12");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L13:
+                case LevelIdentifier.L13:
                     toReturn = MIRIZOResource.GetString("Location_13");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L14:
+                case LevelIdentifier.L14:
                     toReturn = MIRIZOResource.GetString("Location_14");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L15:
+                case LevelIdentifier.L15:
                     toReturn = MIRIZOResource.GetString("Location_15");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L16:
+                case LevelIdentifier.L16:
                     toReturn = MIRIZOResource.GetString("Location_16");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L17:
+                case LevelIdentifier.L17:
                     toReturn = MIRIZOResource.GetString("Location_17");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L18:
+                case LevelIdentifier.L18:
                     toReturn = MIRIZOResource.GetString("Location_18");
                     break;
 
-                case MIRIZOGameState.LevelIdentifier.L21:
+                case LevelIdentifier.L21:
                     toReturn = MIRIZOResource.GetString("Location_21");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L22:
+                case LevelIdentifier.L22:
                     toReturn = MIRIZOResource.GetString("Location_22");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L23:
+                case LevelIdentifier.L23:
                     toReturn = MIRIZOResource.GetString("Location_23");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L24:
+                case LevelIdentifier.L24:
                     toReturn = MIRIZOResource.GetString("Location_24");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L25:
+                case LevelIdentifier.L25:
                     toReturn = MIRIZOResource.GetString("Location_25");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L26:
+                case LevelIdentifier.L26:
                     toReturn = MIRIZOResource.GetString("Location_26");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L27:
+                case LevelIdentifier.L27:
                     toReturn = MIRIZOResource.GetString("Location_26");
                     break;
 
-                case MIRIZOGameState.LevelIdentifier.L31:
+                case LevelIdentifier.L31:
                     toReturn = MIRIZOResource.GetString("Location_31");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L32:
+                case LevelIdentifier.L32:
                     toReturn = MIRIZOResource.GetString("Location_32");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L33:
+                case LevelIdentifier.L33:
                     toReturn = MIRIZOResource.GetString("Location_33");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L34:
+                case LevelIdentifier.L34:
                     toReturn = MIRIZOResource.GetString("Location_34");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L35:
+                case LevelIdentifier.L35:
                     toReturn = MIRIZOResource.GetString("Location_35");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L36:
+                case LevelIdentifier.L36:
                     toReturn = MIRIZOResource.GetString("Location_36");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L37:
+                case LevelIdentifier.L37:
                     toReturn = MIRIZOResource.GetString("Location_37");
                     break;
 
-                case MIRIZOGameState.LevelIdentifier.L41:
+                case LevelIdentifier.L41:
                     toReturn = MIRIZOResource.GetString("Location_41");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L42:
+                case LevelIdentifier.L42:
                     toReturn = MIRIZOResource.GetString("Location_42");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L43:
+                case LevelIdentifier.L43:
                     toReturn = MIRIZOResource.GetString("Location_43");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L44:
+                case LevelIdentifier.L44:
                     toReturn = MIRIZOResource.GetString("Location_44");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L45:
+                case LevelIdentifier.L45:
                     toReturn = MIRIZOResource.GetString("Location_45");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L46:
+                case LevelIdentifier.L46:
                     toReturn = MIRIZOResource.GetString("Location_46");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L47:
+                case LevelIdentifier.L47:
                     toReturn = MIRIZOResource.GetString("Location_47");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L48:
+                case LevelIdentifier.L48:
                     toReturn = MIRIZOResource.GetString("Location_48");
                     break;
 
-                case MIRIZOGameState.LevelIdentifier.L51:
+                case LevelIdentifier.L51:
                     toReturn = MIRIZOResource.GetString("Location_51");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L52:
+                case LevelIdentifier.L52:
                     toReturn = MIRIZOResource.GetString("Location_52");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L53:
+                case LevelIdentifier.L53:
                     toReturn = MIRIZOResource.GetString("Location_53");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L54:
+                case LevelIdentifier.L54:
                     toReturn = MIRIZOResource.GetString("Location_54");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L55:
+                case LevelIdentifier.L55:
                     toReturn = MIRIZOResource.GetString("Location_55");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L56:
+                case LevelIdentifier.L56:
                     toReturn = MIRIZOResource.GetString("Location_56");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L57:
+                case LevelIdentifier.L57:
                     toReturn = MIRIZOResource.GetString("Location_57");
                     break;
 
-                case MIRIZOGameState.LevelIdentifier.L61:
+                case LevelIdentifier.L61:
                     toReturn = MIRIZOResource.GetString("Location_61");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L62:
+                case LevelIdentifier.L62:
                     toReturn = MIRIZOResource.GetString("Location_62");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L63:
+                case LevelIdentifier.L63:
                     toReturn = MIRIZOResource.GetString("Location_63");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L64:
+                case LevelIdentifier.L64:
                     toReturn = MIRIZOResource.GetString("Location_64");
                     break;
 
-                case MIRIZOGameState.LevelIdentifier.L71:
+                case LevelIdentifier.L71:
                     toReturn = MIRIZOResource.GetString("Location_71");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L72:
+                case LevelIdentifier.L72:
                     toReturn = MIRIZOResource.GetString("Location_72");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L73:
+                case LevelIdentifier.L73:
                     toReturn = MIRIZOResource.GetString("Location_73");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L74:
+                case LevelIdentifier.L74:
                     toReturn = MIRIZOResource.GetString("Location_74");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L75:
+                case LevelIdentifier.L75:
                     toReturn = MIRIZOResource.GetString("Location_75");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L76:
+                case LevelIdentifier.L76:
                     toReturn = MIRIZOResource.GetString("Location_76");
                     break;
-                case MIRIZOGameState.LevelIdentifier.L77:
+                case LevelIdentifier.L77:
                     toReturn = MIRIZOResource.GetString("Location_77");
                     break;
 
                 // Endless worlds have no per-level name, so the label is built as the world label
                 // plus the number.
-                case MIRIZOGameState.LevelIdentifier.World1:
+                case LevelIdentifier.World1:
                     toReturn = MIRIZOResource.GetString("Endless_World_Label") + " 1";
                     break;
 
-                case MIRIZOGameState.LevelIdentifier.World2:
+                case LevelIdentifier.World2:
                     toReturn = MIRIZOResource.GetString("Endless_World_Label") + " 2";
                     break;
 
-                case MIRIZOGameState.LevelIdentifier.World3:
+                case LevelIdentifier.World3:
                     toReturn = MIRIZOResource.GetString("Endless_World_Label") + " 3";
                     break;
 
-                case MIRIZOGameState.LevelIdentifier.World4:
+                case LevelIdentifier.World4:
                     toReturn = MIRIZOResource.GetString("Endless_World_Label") + " 4";
                     break;
 
-                case MIRIZOGameState.LevelIdentifier.World5:
+                case LevelIdentifier.World5:
                     toReturn = MIRIZOResource.GetString("Endless_World_Label") + " 5";
                     break;
 

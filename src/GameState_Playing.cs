@@ -9,14 +9,6 @@ using Bleed_II.Cameras;
 
 namespace Bleed_II
 {
-    public enum GameMode
-    {
-        Story,
-        ArcadeNewGame,
-        ArcadeFreeStyle,
-        Challenge,
-        Endless
-    }
     public class GameState_Playing : MIRIZOGameState
     {
         #region Singletons

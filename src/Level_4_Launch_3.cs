@@ -49,7 +49,7 @@ namespace Bleed_II
         /// The looping cue is stored on the level so the same instance can be reached after it
         /// starts playing.
         /// </summary>
-        IJCAudioEngine.LoopingCue loopingCue_debrisField;
+        MIRIZOAudioEngine.LoopingCue loopingCue_debrisField;
 
         // Cinematic
         PlayerCinematic cine_playerOne;

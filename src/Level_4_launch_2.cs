@@ -1,14 +1,4 @@
 using Bleed_II.Entities;
-using Bleed_II.Entities.Bosses;
-using Bleed_II.Entities.Bosses.LesserChrion;
-using Bleed_II.Entities.Enemies;
-using Bleed_II.Entities.Enemies.Robots;
-using Bleed_II.Entities.Enemies.Robots.Parts;
-using Bleed_II.Entities.Interactables;
-using Bleed_II.Sound;
-using Bleed_II.Systems;
-using Bleed_II.Systems.Cameras;
-using Bleed_II.Systems.Persistence;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using Cameras;
 
 using Steamworks;
 using System.Linq;

@@ -1,10 +1,3 @@
-using MIRIZOStyleEngine;
-using MIRIZOCameras;
-using MIRIZOEntityEngine;
-using MIRIZOTimeEngine;
-using MIRIZOUtility;
-using MIRIZOParticleEngine;
-using MIRIZOAudioEngine;
 using Microsoft.Xna.Framework;
 using System;
 using System.Linq;
@@ -29,7 +22,7 @@ namespace Bleed_II
             {
                 case 0: // MANTIS CORE PREP/INTRO
                     
-                    MIRIZOStyleEngine.MIRIZOStyleEngine.Persist();
+                    MIRIZOStyleEngine.Persist();
 
                     if (checkpointPhase <= 2)
                     {
@@ -69,16 +62,16 @@ namespace Bleed_II
                                 Vector2 emitPosition = new Vector2(175, 108) * Game1.TileSize;
                                 for (int i = 0; i < 10; i++)
                                 {
-                                    MIRIZOParticleEngine.MIRIZOParticleEngine.GetInstance().MakeParticle(
-                                        emitPosition + MIRIZOUtility.MIRIZOUtility.GetRandomVector2() * 96.0f,
-                                        MIRIZOUtility.MIRIZOUtility.GetRandomVector2(-50, -20) * (float)Game1.RandomNumber.Next(12, 20),
+                                    MIRIZOParticleEngine.GetInstance().MakeParticle(
+                                        emitPosition + MIRIZOUtility.GetRandomVector2() * 96.0f,
+                                        MIRIZOUtility.GetRandomVector2(-50, -20) * (float)Game1.RandomNumber.Next(12, 20),
                                         2.5f,
                                         new Rectangle(770, 60 + Game1.RandomNumber.Next(0, 4) * 20, 20, 20),
                                         null,
                                         Color.White,
                                         255,
                                         0.0f,
-                                        MIRIZOUtility.MIRIZOUtility.Vector2ToRadians(MIRIZOUtility.MIRIZOUtility.GetRandomVector2()),
+                                        MIRIZOUtility.Vector2ToRadians(MIRIZOUtility.GetRandomVector2()),
                                         MathHelper.ToRadians(Game1.RandomNumber.Next(-12, -4)),
                                         4.0f,
                                         1.0f,
@@ -91,7 +84,7 @@ namespace Bleed_II
                                         false);
                                 }
 
-                                MIRIZOAudioEngine.MIRIZOAudioEngine.PlaySound(
+                                MIRIZOAudioEngine.PlaySound(
                                     "Segment Slider Glass Break",
                                     null,
                                     0.9f,
@@ -203,7 +196,7 @@ namespace Bleed_II
 
                         // The checkpoint advances only after the intro entity is no longer active.
                         // A count of zero means it has finished.
-                        if (MIRIZOEntityEngine.MIRIZOEntityEngine.FindAllActive<B_MantisCoreII_Intro>().Count <= 0)
+                        if (MIRIZOEntityEngine.FindAllActive<B_MantisCoreII_Intro>().Count <= 0)
                             ReachedCheckpoint();
                     }
                     break;
@@ -215,7 +208,7 @@ namespace Bleed_II
                     {
                         // The phases run in order: wait for the boss to die, then wait for its
                         // outro to end, then hold for 1000 ms before the checkpoint.
-                        if (MIRIZOEntityEngine.MIRIZOEntityEngine.FindAllActive<B_MantisCoreII>().Count <= 0)
+                        if (MIRIZOEntityEngine.FindAllActive<B_MantisCoreII>().Count <= 0)
                         {
                             checkpointPhase++;
                             checkpointTimer = 0.0f;
@@ -223,7 +216,7 @@ namespace Bleed_II
                     }
                     else if (checkpointPhase == 1)
                     {
-                        if (MIRIZOEntityEngine.MIRIZOEntityEngine.FindAllActive<B_MantisCoreII_Outro>().Count <= 0)
+                        if (MIRIZOEntityEngine.FindAllActive<B_MantisCoreII_Outro>().Count <= 0)
                         {
                             checkpointPhase++;
                             checkpointTimer = 0.0f;
@@ -231,7 +224,7 @@ namespace Bleed_II
                     }
                     else
                     {
-                        MIRIZOStyleEngine.MIRIZOStyleEngine.Persist();
+                        MIRIZOStyleEngine.Persist();
 
                         checkpointTimer += elapsedTimeMilliseconds;
 
@@ -245,7 +238,7 @@ namespace Bleed_II
                 case 2: // POST MANTIS CORE SKYWALK BUILDING KO + WHALE CORE PRE-BOSS INTRO
                     // levelInfo switches to L73 from this checkpoint on.
                     this.levelInfo = LevelIdentifier.L73;
-                    MIRIZOStyleEngine.MIRIZOStyleEngine.Persist();
+                    MIRIZOStyleEngine.Persist();
 
                     int play65Y = BOSS_ROOM_I_MIN_Y + 3 * Game1.TileSize;
                     // The players are kept 384 px inside each side of the current view. Because
@@ -324,7 +317,7 @@ namespace Bleed_II
 
                             if (!Game1.IsRivalInUse)
                             {
-                                MIRIZOAudioEngine.MIRIZOAudioEngine.PlaySound("Rival Laugh",
+                                MIRIZOAudioEngine.PlaySound("Rival Laugh",
                                     new Vector2(whaleCorePreBossIntro.Center.X, BOSS_ROOM_I_MAX_Y - 15 * Game1.TileSize),
                                     1.1f, -99.0f, false);
                             }
@@ -353,11 +346,11 @@ namespace Bleed_II
 
                         whaleCorePreBossIntro.Teleport(new Vector2(
                             whaleCorePreBossIntro.Center.X,
-                            whaleCorePreBossIntro.Center.Y + (whalePingY * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed)));
+                            whaleCorePreBossIntro.Center.Y + (whalePingY * MIRIZOTimeEngine.TimeSpeed)));
                         // The settle tolerance scales with TimeSpeed, since a step at high speed
                         // could jump past a fixed tolerance. The 800 ms hold counts only while the
                         // boss is inside it.
-                        if (Math.Abs(whaleCorePreBossIntro.Center.Y - whaleYDest) < 8.0f * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed)
+                        if (Math.Abs(whaleCorePreBossIntro.Center.Y - whaleYDest) < 8.0f * MIRIZOTimeEngine.TimeSpeed)
                         {
                             checkpointTimer += elapsedTimeMilliseconds;
                             if (checkpointTimer >= 800.0f)
@@ -371,14 +364,14 @@ namespace Bleed_II
                     {
                         // The camera pans left by 11 px per time unit until it reaches
                         // CHASE_CAMERA_X, and then snaps to it.
-                        this.preBossCameraX -= 11.0f * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed;
+                        this.preBossCameraX -= 11.0f * MIRIZOTimeEngine.TimeSpeed;
                         if (this.preBossCameraX <= CHASE_CAMERA_X)
                         {
                             this.preBossCameraX = CHASE_CAMERA_X;
                             whaleCorePreBossIntro.MarkAs_Dangerous();
 
                             foreach (B_WhaleCore_Missile missle in
-                                MIRIZOEntityEngine.MIRIZOEntityEngine.FindAllActive<B_WhaleCore_Missile>())
+                                MIRIZOEntityEngine.FindAllActive<B_WhaleCore_Missile>())
                             {
                                 // When the pan ends, missiles whose left edge lies within 256 px
                                 // of the view's right edge or beyond it are removed.
@@ -430,7 +423,7 @@ namespace Bleed_II
                                 whaleCorePreBossIntro.Center.Y));
 
                         foreach (B_WhaleCore_Missile missle in
-                            MIRIZOEntityEngine.MIRIZOEntityEngine.FindAllActive<B_WhaleCore_Missile>())
+                            MIRIZOEntityEngine.FindAllActive<B_WhaleCore_Missile>())
                         {
                             // Missiles are cleared only inside a band near the top of the view,
                             // from 384 px above it to 128 px below it, and only left of 80% of the
@@ -481,7 +474,7 @@ namespace Bleed_II
                                 // This uses FindAll rather than FindAllActive, so inactive
                                 // pre-boss instances are dismissed too.
                                 foreach (B_WhaleCore_PreBoss whalePreBoss in
-                                    MIRIZOEntityEngine.MIRIZOEntityEngine.FindAll<B_WhaleCore_PreBoss>())
+                                    MIRIZOEntityEngine.FindAll<B_WhaleCore_PreBoss>())
                                 {
                                     whalePreBoss.Dismiss();
                                 }
@@ -492,7 +485,7 @@ namespace Bleed_II
                     }
                     else if (checkpointPhase == 1)
                     {
-                        MIRIZOStyleEngine.MIRIZOStyleEngine.Persist();
+                        MIRIZOStyleEngine.Persist();
 
                         // The chase camera stays in use until player one is in the upper-left
                         // area, x ≤ 90 and y ≤ 32 tiles. Only then does the camera lock toward the
@@ -535,7 +528,7 @@ namespace Bleed_II
                         }
 
                         foreach (B_WhaleCore_Missile missle in
-                            MIRIZOEntityEngine.MIRIZOEntityEngine.FindAllActive<B_WhaleCore_Missile>())
+                            MIRIZOEntityEngine.FindAllActive<B_WhaleCore_Missile>())
                         {
                             // Only missiles that have gone 128 px past the right edge of the view
                             // are removed here.
@@ -557,11 +550,11 @@ namespace Bleed_II
                     }
                     else
                     {
-                        MIRIZOStyleEngine.MIRIZOStyleEngine.Persist();
+                        MIRIZOStyleEngine.Persist();
 
                         cameraAndPlayerBehaviour_bossRoomII();
 
-                        if (MIRIZOEntityEngine.MIRIZOEntityEngine.FindAllActive<B_WhaleCore_Intro>().Count <= 0)
+                        if (MIRIZOEntityEngine.FindAllActive<B_WhaleCore_Intro>().Count <= 0)
                             ReachedCheckpoint();
                     }
                     break;
@@ -573,7 +566,7 @@ namespace Bleed_II
                     cameraAndPlayerBehaviour_bossRoomII();
                     if (checkpointPhase == 0)
                     {
-                        if (MIRIZOEntityEngine.MIRIZOEntityEngine.FindAllActive<B_WhaleCore>().Count <= 0)
+                        if (MIRIZOEntityEngine.FindAllActive<B_WhaleCore>().Count <= 0)
                         {
                             checkpointPhase++;
                             checkpointTimer = 0.0f;
@@ -581,9 +574,9 @@ namespace Bleed_II
                     }
                     else
                     {
-                        MIRIZOStyleEngine.MIRIZOStyleEngine.Persist();
+                        MIRIZOStyleEngine.Persist();
 
-                        if (MIRIZOEntityEngine.MIRIZOEntityEngine.FindAllActive<B_WhaleCore_Outro>().Count <= 0)
+                        if (MIRIZOEntityEngine.FindAllActive<B_WhaleCore_Outro>().Count <= 0)
                             ReachedCheckpoint();
                     }
                     break;
@@ -593,7 +586,7 @@ namespace Bleed_II
                     // sequence, including before the reticle appears.
                     loopingCue_reticle.Update(this.ReticlePosition, 0.0f, 1.0f, 15.0f);
 
-                    MIRIZOStyleEngine.MIRIZOStyleEngine.Persist();
+                    MIRIZOStyleEngine.Persist();
                     Game1.Camera.OverrideZoom(0.45f);
 
                     int playerY = BOSS_ROOM_II_MIN_Y - 2 * Game1.TileSize;
@@ -671,8 +664,8 @@ namespace Bleed_II
                         }
                         else if (checkpointPhase == 1)
                         {
-                            this.reticleAlpha = MathHelper.Clamp(this.reticleAlpha + 16.0f * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed, 0.0f, 255.0f);
-                            this.reticleOffset = MathHelper.Lerp(reticleOffset, 0.0f, 0.15f * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed);
+                            this.reticleAlpha = MathHelper.Clamp(this.reticleAlpha + 16.0f * MIRIZOTimeEngine.TimeSpeed, 0.0f, 255.0f);
+                            this.reticleOffset = MathHelper.Lerp(reticleOffset, 0.0f, 0.15f * MIRIZOTimeEngine.TimeSpeed);
 
                             float destY = this.be_skywalk.CenterFinal.Y - 9 * Game1.TileSize;
 
@@ -682,7 +675,7 @@ namespace Bleed_II
                             if (reticlePositionY >= destY - 48.0f)
                             {
                                 this.reticlePositionY = destY;
-                                this.reticleRotationDeg += 1.5f * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed;
+                                this.reticleRotationDeg += 1.5f * MIRIZOTimeEngine.TimeSpeed;
 
                                 checkpointTimer += elapsedTimeMilliseconds;
                                 if (checkpointTimer >= 300.0f)
@@ -692,7 +685,7 @@ namespace Bleed_II
                                     // unit, so the fade takes about 16 frames at speed 1.
                                     if (reticleAlpha >= 255.0f)
                                     {
-                                        MIRIZOAudioEngine.MIRIZOAudioEngine.PlaySound("Semi Core Aim Confirm", null, 1.0f,
+                                        MIRIZOAudioEngine.PlaySound("Semi Core Aim Confirm", null, 1.0f,
                                             -99.0f, false);
                                         reticleAnimFrameY = 2;
                                         reticleAnimTimer = 0.0f;
@@ -703,8 +696,8 @@ namespace Bleed_II
                             }
                             else
                             {
-                                this.reticlePositionY += 24.0f * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed;
-                                this.reticleRotationDeg += 6.5f * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed;
+                                this.reticlePositionY += 24.0f * MIRIZOTimeEngine.TimeSpeed;
+                                this.reticleRotationDeg += 6.5f * MIRIZOTimeEngine.TimeSpeed;
                             }
 
                             reticleAnimTimer += elapsedTimeMilliseconds;
@@ -725,7 +718,7 @@ namespace Bleed_II
                         }
                         else if (checkpointPhase == 2)
                         {
-                            this.reticleRotationDeg += 1.5f * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed;
+                            this.reticleRotationDeg += 1.5f * MIRIZOTimeEngine.TimeSpeed;
                             reticleAnimTimer += elapsedTimeMilliseconds * 3.0f;
 
                             if (reticleAnimTimer >= 200.0f)
@@ -755,12 +748,12 @@ namespace Bleed_II
                             // The projectile falls 64 px per time unit. Every 25 ms it emits a
                             // fire trail near the skywalk centre and advances its animation
                             // through frames 0 to 2.
-                            nukePositionY += 64.0f * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed;
+                            nukePositionY += 64.0f * MIRIZOTimeEngine.TimeSpeed;
 
                             nukeAnimTimer += elapsedTimeMilliseconds;
                             if (nukeAnimTimer > 25.0f)
                             {
-                                MIRIZOParticleEngine.MIRIZOParticleEngine.GetInstance().Make_FireTrail(
+                                MIRIZOParticleEngine.GetInstance().Make_FireTrail(
                                     new Vector2(be_skywalk.CenterFinal.X + Game1.RandomNumber.Next(-96,96), nukePositionY - 160.0f), new Vector2(0.0f, -16.0f), true, true);
 
                                 nukeAnimFrameX++;
@@ -786,7 +779,7 @@ namespace Bleed_II
                                     true,
                                     false);
 
-                                MIRIZOAudioEngine.MIRIZOAudioEngine.PlaySound(
+                                MIRIZOAudioEngine.PlaySound(
                                     "Rumble Rock Long",
                                     new Vector2(be_skywalk.CenterFinal.X, nukePositionY),
                                     1.0f,
@@ -845,10 +838,10 @@ namespace Bleed_II
 
                             if (nukeAnimTimer >= 64.0f)
                             {
-                                MIRIZOParticleEngine.MIRIZOParticleEngine.GetInstance().Make_Explosion(
+                                MIRIZOParticleEngine.GetInstance().Make_Explosion(
                                     new Vector2((float)be_skywalk.CenterFinal.X - ((float)nukeAnimFrameX * 224),
                                     (float)BOSS_ROOM_II_MAX_Y), 7, 6.0f);
-                                MIRIZOParticleEngine.MIRIZOParticleEngine.GetInstance().Make_Explosion(
+                                MIRIZOParticleEngine.GetInstance().Make_Explosion(
                                     new Vector2((float)be_skywalk.CenterFinal.X + ((float)nukeAnimFrameX * 224),
                                     (float)BOSS_ROOM_II_MAX_Y), 7, 6.0f);
 
@@ -891,7 +884,7 @@ namespace Bleed_II
 
                             cine_playerOne.GenericAnimate(elapsedTimeMilliseconds);
                             cine_playerOne.Velocity = new Vector2(
-                                MathHelper.Lerp(cine_playerOne.Velocity.X, 0.0f, 0.1f * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed),
+                                MathHelper.Lerp(cine_playerOne.Velocity.X, 0.0f, 0.1f * MIRIZOTimeEngine.TimeSpeed),
                                 cine_playerOne.Velocity.Y);
 
                             if (Game1.IsCoop)
@@ -900,7 +893,7 @@ namespace Bleed_II
 
                                 cine_playerTwo.GenericAnimate(elapsedTimeMilliseconds);
                                 cine_playerTwo.Velocity = new Vector2(
-                                    MathHelper.Lerp(cine_playerTwo.Velocity.X, 0.0f, 0.1f * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed),
+                                    MathHelper.Lerp(cine_playerTwo.Velocity.X, 0.0f, 0.1f * MIRIZOTimeEngine.TimeSpeed),
                                     cine_playerTwo.Velocity.Y);
                             }
 

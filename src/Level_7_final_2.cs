@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework.Input;
-using Bleed_II.Framework;
 
 #endregion
 

@@ -21,7 +21,7 @@ namespace Bleed_II
         private const string LAYER_FG = "FG";
 
         #region General Utility
-        public static float Vector2ToRadians(Vector2 input)
+        public static float Vector2ToRadians(this Vector2 input)
         {
             // Angle is measured clockwise from straight up in screen space, where Y grows
             // downward. So (0,-1) gives 0 and (1,0) gives +PI/2.

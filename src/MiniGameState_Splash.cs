@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 
 namespace Bleed_II
 {
@@ -47,10 +46,10 @@ namespace Bleed_II
         float cineTimer = 0;
         int creditsBlackAlpha = 255;
 
-        public override void Reset(IJCGameState parent)
+        public override void Reset(MIRIZOGameState parent)
         {
             // Coin flip that picks which of the two credit names goes on the left this run.
-            if (IJCGameStateEngine.MenuRandom.Next(0, 2) == 1)
+            if (MIRIZOGameStateEngine.MenuRandom.Next(0, 2) == 1)
             {
                 joonasFirst = true;
             }
@@ -198,7 +197,7 @@ namespace Bleed_II
                 }
             }
 
-            if (Game1.MouseState.LeftButton == ButtonState.Pressed && Game1.PreviousMouseState.LeftButton != ButtonState.Pressed && !IJCGameStateEngine.InTransition)
+            if (Game1.MouseState.LeftButton == ButtonState.Pressed && Game1.PreviousMouseState.LeftButton != ButtonState.Pressed && !MIRIZOGameStateEngine.InTransition)
             {
                 pressedOK();
             }
@@ -247,7 +246,7 @@ namespace Bleed_II
             {
                 spriteBatch.Draw
                 (
-                    IJCResource.TextureMenuAnimations,
+                    MIRIZOResource.TextureMenuAnimations,
                     new Vector2(160, 90) * 4,
                     new Rectangle(912, 588, 94, 94),
                     Color.White,
@@ -263,22 +262,22 @@ namespace Bleed_II
             // logo, sliding halves, or credits.
             if (cinePhase >= 5)
             {
-                spriteBatch.Draw(IJCGameStateEngine.MenuTitlesTexture, LOGO_POSITION, new Rectangle(0, 0, 172, 46), Color.White, 0, new Vector2(86, 23), logoScale, SpriteEffects.None, 0);
-                if (IJCSaveGameEngine.CurrentData.ScreenFlashingEnabled)
+                spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, LOGO_POSITION, new Rectangle(0, 0, 172, 46), Color.White, 0, new Vector2(86, 23), logoScale, SpriteEffects.None, 0);
+                if (MIRIZOSaveGameEngine.CurrentData.ScreenFlashingEnabled)
                 {
-                    spriteBatch.Draw(IJCGameStateEngine.MenuTitlesTexture, LOGO_POSITION, new Rectangle(224, 0, 172, 46), new Color(255, 255, 255, (byte)MathHelper.Clamp(255 * logoShineAlpha, 0, 255)), 0, new Vector2(86, 23), logoScale, SpriteEffects.None, 0);
+                    spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, LOGO_POSITION, new Rectangle(224, 0, 172, 46), new Color(255, 255, 255, (byte)MathHelper.Clamp(255 * logoShineAlpha, 0, 255)), 0, new Vector2(86, 23), logoScale, SpriteEffects.None, 0);
                 }
             }
             else if (cinePhase >= 3)
             {
-                spriteBatch.Draw(IJCGameStateEngine.MenuTitlesTexture, introBleedPosition, new Rectangle(0, 114, 140, 36), Color.White, 0, new Vector2(70, 18), 4, SpriteEffects.None, 0);
-                spriteBatch.Draw(IJCGameStateEngine.MenuTitlesTexture, intro2Position, new Rectangle(172, 0, 52, 46), Color.White, 0, new Vector2(26, 23), 4, SpriteEffects.None, 0);
+                spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, introBleedPosition, new Rectangle(0, 114, 140, 36), Color.White, 0, new Vector2(70, 18), 4, SpriteEffects.None, 0);
+                spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, intro2Position, new Rectangle(172, 0, 52, 46), Color.White, 0, new Vector2(26, 23), 4, SpriteEffects.None, 0);
             }
             else if (cinePhase >= 1)
             {
                 spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), Color.Black);
-                spriteBatch.Draw(IJCResource.TextureMenuAnimations, new Vector2(160, 50) * 4, new Rectangle(322, 948, 206, 76), Color.White, 0, new Vector2(103, 38), 4, SpriteEffects.None, 0);
-                spriteBatch.Draw(IJCResource.TextureMenuAnimations, new Vector2(160, 100) * 4, new Rectangle(0, 972, 106, 46), Color.White, 0, new Vector2(51, 23), 4, SpriteEffects.None, 0);
+                spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Vector2(160, 50) * 4, new Rectangle(322, 948, 206, 76), Color.White, 0, new Vector2(103, 38), 4, SpriteEffects.None, 0);
+                spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Vector2(160, 100) * 4, new Rectangle(0, 972, 106, 46), Color.White, 0, new Vector2(51, 23), 4, SpriteEffects.None, 0);
                 int joonasCredits = 0;
                 // The offset swaps the two source rectangles, 106 and 212, so the names change
                 // sides.
@@ -286,8 +285,8 @@ namespace Bleed_II
                 {
                     joonasCredits = 106;
                 }
-                spriteBatch.Draw(IJCResource.TextureMenuAnimations, new Vector2(106, 148) * 4, new Rectangle(106 + joonasCredits, 972, 106, 46), Color.White, 0, new Vector2(53, 23), 4, SpriteEffects.None, 0);
-                spriteBatch.Draw(IJCResource.TextureMenuAnimations, new Vector2(244, 148) * 4, new Rectangle(212 - joonasCredits, 972, 106, 46), Color.White, 0, new Vector2(53, 23), 4, SpriteEffects.None, 0);
+                spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Vector2(106, 148) * 4, new Rectangle(106 + joonasCredits, 972, 106, 46), Color.White, 0, new Vector2(53, 23), 4, SpriteEffects.None, 0);
+                spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Vector2(244, 148) * 4, new Rectangle(212 - joonasCredits, 972, 106, 46), Color.White, 0, new Vector2(53, 23), 4, SpriteEffects.None, 0);
                 // This black overlay carries the fade alpha on top of the credits.
                 spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (byte)creditsBlackAlpha));
             }

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Storage;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using MIRIZOAudioEngine;
 using Steamworks;
 
 namespace Bleed_II
@@ -17,7 +14,7 @@ namespace Bleed_II
 
         Texture2D spriteSheet;
 
-        LoopingCue loopingCue_thrusters;
+        MIRIZOAudioEngine.LoopingCue loopingCue_thrusters;
 
         bool isDamaged;
 
@@ -61,7 +58,7 @@ namespace Bleed_II
         {
             // The cue is created at full volume 0.55 and pitch 0. Update then drives it each frame
             // from the hull speed.
-            loopingCue_thrusters = MIRIZOAudioEngine.MIRIZOAudioEngine.CreateLoopingCue("Semi Core Jet loop", THRUSTERS_MAX_VOLUME, 0.0f);
+            loopingCue_thrusters = MIRIZOAudioEngine.CreateLoopingCue("Semi Core Jet loop", THRUSTERS_MAX_VOLUME, 0.0f);
 
             nukeFlap_Lerp = 0.0f;
             cockpitAnimation = RivalCockpitAnimation.Idle;
@@ -143,9 +140,9 @@ namespace Bleed_II
             if ((Int32)cockpitAnimation != animationNumber && !Game1.IsRivalInUse && !DEBUG_FAKE_AIRSHIP)
             {
                 if (animationNumber == 1)
-                    MIRIZOAudioEngine.MIRIZOAudioEngine.PlaySound("Rival Get Hit", Center);
+                    MIRIZOAudioEngine.PlaySound("Rival Get Hit", Center);
                 else if (animationNumber == 2)
-                    MIRIZOAudioEngine.MIRIZOAudioEngine.PlaySound("Rival Laugh", Center);
+                    MIRIZOAudioEngine.PlaySound("Rival Laugh", Center);
             }
 
 
@@ -162,7 +159,7 @@ namespace Bleed_II
         /// </summary>
         public WE_3_WhaleCoreAttack AttackThisEnemy(Enemy attackTarget, bool isMissile)
         {
-            WE_3_WhaleCoreAttack returnValue = MIRIZOEntityEngine.MIRIZOEntityEngine.MakeGenericEntity<WE_3_WhaleCoreAttack>(Vector2.Zero, Vector2.Zero);
+            WE_3_WhaleCoreAttack returnValue = MIRIZOEntityEngine.MakeGenericEntity<WE_3_WhaleCoreAttack>(Vector2.Zero, Vector2.Zero);
             returnValue.SetTarget(attackTarget);
             returnValue.SetAttackType(isMissile);
 
@@ -187,11 +184,11 @@ namespace Bleed_II
 
 
 
-                MIRIZOAudioEngine.MIRIZOAudioEngine.PlaySound("Generic Shoot Rocket", missileCannonM_Position, 0.95f, -99);
+                MIRIZOAudioEngine.PlaySound("Generic Shoot Rocket", missileCannonM_Position, 0.95f, -99);
             }
             else
             {
-                MIRIZOAudioEngine.MIRIZOAudioEngine.PlaySound("Semi Core Mega Missile Launch", nukeFlap_Position, 1, -99, true);
+                MIRIZOAudioEngine.PlaySound("Semi Core Mega Missile Launch", nukeFlap_Position, 1, -99, true);
             }
 
 
@@ -361,7 +358,7 @@ namespace Bleed_II
             // value and the previous direction is the end value. At TimeSpeed 1 the arm keeps 15%
             // of last frame's direction, so it trails the player slightly. A higher TimeSpeed
             // keeps more of the old direction.
-            rival_armDirectionVector = Vector2.Lerp(MIRIZOUtility.NormalizedVectorFacingTarget(rival_ArmPivot, Game1.Player.Center), rival_armDirectionVector, (150.0f / 1000 * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed));
+            rival_armDirectionVector = Vector2.Lerp(MIRIZOUtility.NormalizedVectorFacingTarget(rival_ArmPivot, Game1.Player.Center), rival_armDirectionVector, (150.0f / 1000 * MIRIZOTimeEngine.TimeSpeed));
 
             // The dot product with straight up picks the head frame. Above 0.9 means the arm
             // points up, below -0.9 means down. The X sign then picks a left or right set, with
@@ -411,12 +408,12 @@ namespace Bleed_II
                 cockpitAnimation = RivalCockpitAnimation.Damaged;
 
                 desiredShakeVector *= 2;
-                shakeVector = Vector2.Lerp(shakeVector, desiredShakeVector, (1.0f / 2 * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed));
+                shakeVector = Vector2.Lerp(shakeVector, desiredShakeVector, (1.0f / 2 * MIRIZOTimeEngine.TimeSpeed));
             }
 
             // The blend factor is 0.5 times TimeSpeed. At TimeSpeed 1, each frame moves halfway
             // toward a new random target in ±6 pixels on each axis (±12 while damaged).
-            shakeVector = Vector2.Lerp(shakeVector, desiredShakeVector, (1.0f / 2 * MIRIZOTimeEngine.MIRIZOTimeEngine.TimeSpeed));
+            shakeVector = Vector2.Lerp(shakeVector, desiredShakeVector, (1.0f / 2 * MIRIZOTimeEngine.TimeSpeed));
 
 
 
@@ -439,7 +436,7 @@ namespace Bleed_II
 
 
 
-            List<EnemyBullet_Generic> activeBullets = MIRIZOEntityEngine.MIRIZOEntityEngine.FindAllActive<EnemyBullet_Generic>();
+            List<EnemyBullet_Generic> activeBullets = MIRIZOEntityEngine.FindAllActive<EnemyBullet_Generic>();
 
             for (Int32 i = 0; i < activeBullets.Count; i++)
             {

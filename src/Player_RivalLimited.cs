@@ -37,7 +37,7 @@ namespace Bleed_II
             // Load the sheet after base.loadContent so it replaces whatever sheet the base
             // assigns.
             this.spriteSheet = Game1.Instance.Content.Load<Texture2D>("Sprites/Player/spriteSheet_rival");
-            this.attackType = Bullet.ReflectType.Yellow;
+            this.attackType = ReflectType.Yellow;
             this.particleColour = new Color(255, 255, 80);
         }
 

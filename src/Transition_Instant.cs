@@ -1,4 +1,3 @@
-using IJCXNALib;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -1,5 +1,3 @@
-using MIRIZOFrameworkEngine;
-using MIRIZOStyleEngine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

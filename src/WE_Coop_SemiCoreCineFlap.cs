@@ -1,5 +1,3 @@
-using MIRIZOScreenEngine;
-using MIRIZOStyleEngine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

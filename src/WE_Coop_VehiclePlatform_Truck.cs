@@ -1,4 +1,3 @@
-using IJCutils;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

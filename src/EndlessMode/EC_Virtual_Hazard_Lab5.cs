@@ -1,4 +1,3 @@
-using Bleed_II.Particles;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;

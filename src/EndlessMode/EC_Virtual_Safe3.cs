@@ -1,10 +1,4 @@
 using System;
-using Bleed_II.Enumerations;
-using Bleed_II.ObjectTypes.TimedLevel;
-using Bleed_II.Particles;
-using JigLibX.Collision;
-using JigLibX.Geometry;
-using JigLibX.Math;
 using Microsoft.Xna.Framework;
 using Bleed_II.EndlessMode;
 

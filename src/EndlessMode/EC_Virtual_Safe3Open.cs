@@ -1,10 +1,3 @@
-using Bleed_II.Enumerations;
-using Bleed_II.Gameplay;
-using Bleed_II.ObjectTypes.TimedLevel;
-using Bleed_II.Particles;
-using JigLibX.Collision;
-using JigLibX.Geometry;
-using JigLibX.Math;
 using Microsoft.Xna.Framework;
 using System;
 

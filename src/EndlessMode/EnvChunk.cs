@@ -27,7 +27,7 @@ namespace Bleed_II.EndlessMode
         /// extension.
         /// </summary>
         protected void LoadLevel(string fileName)
-            => IJCUtility.XML_LoadToIntArrays(Game1.Instance.Content.RootDirectory + @"\" + fileName + ".tmx", ref grid_BG, ref grid_Collision, ref grid_FG);
+            => MIRIZOUtility.XML_LoadToIntArrays(Game1.Instance.Content.RootDirectory + @"\" + fileName + ".tmx", ref grid_BG, ref grid_Collision, ref grid_FG);
 
         public int ChunkID { get => chunkID; set => chunkID = value; }
         public int[,] Grid_BG => grid_BG;
@@ -263,7 +263,7 @@ namespace Bleed_II.EndlessMode
                     return 15;
 
                 default:
-                    return IJCEndlessModeEngine.CurrentEnvironment.GetMirroredTile(tileID);
+                    return MIRIZOEndlessModeEngine.CurrentEnvironment.GetMirroredTile(tileID);
 
             }
         }
@@ -308,9 +308,9 @@ namespace Bleed_II.EndlessMode
 
             if (isBigAttacker && !(Game1.IsCoop || Game1.IsRivalInUse || Game1.IsValentineInUse))
             {
-                bool isUnreflectable = IJCEndlessModeEngine.GetRandomBool();
+                bool isUnreflectable = MIRIZOEndlessModeEngine.GetRandomBool();
             }
-            else if (IJCEndlessModeEngine.GetRandomBool(IJCDifficultyEngine.GetUnreflectableChance()))
+            else if (MIRIZOEndlessModeEngine.GetRandomBool(MIRIZODifficultyEngine.GetUnreflectableChance()))
             {
                 reflectType = Enemy.DetermineReflectType(BulletReflectProperties.OppositePlayer);
             }
@@ -319,7 +319,7 @@ namespace Bleed_II.EndlessMode
         }
         protected InvaderWeaponType GetRandomInvaderWeapon()
         {
-            if (IJCEndlessModeEngine.GetRandomBool(30))
+            if (MIRIZOEndlessModeEngine.GetRandomBool(30))
             {
                 return InvaderWeaponType.RocketLauncher;
             }
@@ -328,12 +328,12 @@ namespace Bleed_II.EndlessMode
 
         protected void SpawnGenericEnemy_Ground(Vector2 center, bool isFacingRight, InvaderWeaponType? invaderWeapon = null, bool flipWhenTraversingBackwards = true, bool flipWhenLayoutIsHorFlipped = false)
         {
-            if (IJCEndlessModeEngine.GetNoGenericEnemy())
+            if (MIRIZOEndlessModeEngine.GetNoGenericEnemy())
             {
                 return;
             }
 
-            if (invaderWeapon.HasValue || IJCEndlessModeEngine.GetRandomBool(20))
+            if (invaderWeapon.HasValue || MIRIZOEndlessModeEngine.GetRandomBool(20))
             {
                 // The idle bounds are in tiles, 8 either side of the centre. Spawn_Invader
                 // converts them to world X and mirrors them.
@@ -342,14 +342,14 @@ namespace Bleed_II.EndlessMode
             }
 
 
-            EndlessEnvironmentType envType = IJCEndlessModeEngine.CurrentEnvironment.GetEnvironmentType();
+            EndlessEnvironmentType envType = MIRIZOEndlessModeEngine.CurrentEnvironment.GetEnvironmentType();
             switch (envType)
             {
                 case EndlessEnvironmentType.Manor:
                     Spawn_ManorKitty(center, isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
                     break;
                 case EndlessEnvironmentType.Lava:
-                    if (IJCEndlessModeEngine.GetRandomBool(15))
+                    if (MIRIZOEndlessModeEngine.GetRandomBool(15))
                     {
                         Spawn_Invader(center, invaderWeapon, isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped, (int)(center.X - 8), (int)(center.X + 8));
                     }
@@ -361,11 +361,11 @@ namespace Bleed_II.EndlessMode
                 case EndlessEnvironmentType.Security:
                     // The offset is negative, so it lifts flying spawns above the ground point
                     // they were given.
-                    Vector2 offset = new Vector2(0, -IJCEndlessModeEngine.EndlessRNG.Next(2, 5));
-                    if (IJCEndlessModeEngine.GetRandomBool(20))
+                    Vector2 offset = new Vector2(0, -MIRIZOEndlessModeEngine.EndlessRNG.Next(2, 5));
+                    if (MIRIZOEndlessModeEngine.GetRandomBool(20))
                     {
-                        Spawn_SecurityDrone(center + offset + (IJCEndlessModeEngine.GetRandomVector2() * IJCEndlessModeEngine.EndlessRNG.Next(0, 3)), isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
-                        Spawn_SecurityDrone(center + offset + (IJCEndlessModeEngine.GetRandomVector2() * IJCEndlessModeEngine.EndlessRNG.Next(0, 3)), isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
+                        Spawn_SecurityDrone(center + offset + (MIRIZOEndlessModeEngine.GetRandomVector2() * MIRIZOEndlessModeEngine.EndlessRNG.Next(0, 3)), isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
+                        Spawn_SecurityDrone(center + offset + (MIRIZOEndlessModeEngine.GetRandomVector2() * MIRIZOEndlessModeEngine.EndlessRNG.Next(0, 3)), isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
                     }
                     else
                     {
@@ -373,24 +373,24 @@ namespace Bleed_II.EndlessMode
                     }
                     break;
                 case EndlessEnvironmentType.Lab:
-                    Vector2 offset2 = new Vector2(0, -IJCEndlessModeEngine.EndlessRNG.Next(3, 6));
+                    Vector2 offset2 = new Vector2(0, -MIRIZOEndlessModeEngine.EndlessRNG.Next(3, 6));
                     // Lab ghosts are always placed with a random scatter around a point lifted
                     // above the ground.
-                    Spawn_LabGhost(center + offset2 + (IJCEndlessModeEngine.GetRandomVector2() * IJCEndlessModeEngine.EndlessRNG.Next(3, 7)));
-                    if (IJCEndlessModeEngine.GetRandomBool(50))
+                    Spawn_LabGhost(center + offset2 + (MIRIZOEndlessModeEngine.GetRandomVector2() * MIRIZOEndlessModeEngine.EndlessRNG.Next(3, 7)));
+                    if (MIRIZOEndlessModeEngine.GetRandomBool(50))
                     {
-                        Spawn_LabGhost(center + offset2 + (IJCEndlessModeEngine.GetRandomVector2() * IJCEndlessModeEngine.EndlessRNG.Next(3, 7)));
+                        Spawn_LabGhost(center + offset2 + (MIRIZOEndlessModeEngine.GetRandomVector2() * MIRIZOEndlessModeEngine.EndlessRNG.Next(3, 7)));
                     }
                     break;
                 case EndlessEnvironmentType.Organic:
-                    if (IJCEndlessModeEngine.GetRandomBool(25))
+                    if (MIRIZOEndlessModeEngine.GetRandomBool(25))
                     {
                         Spawn_Invader(center, invaderWeapon, isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped, (int)(center.X - 8), (int)(center.X + 8));
                     }
                     else
                     {
-                        Vector2 center_offset = center + new Vector2(0, -IJCEndlessModeEngine.EndlessRNG.Next(2, 5)) + (IJCEndlessModeEngine.GetRandomVector2() * IJCEndlessModeEngine.EndlessRNG.Next(0, 3));
-                        if (IJCEndlessModeEngine.GetRandomBool(20))
+                        Vector2 center_offset = center + new Vector2(0, -MIRIZOEndlessModeEngine.EndlessRNG.Next(2, 5)) + (MIRIZOEndlessModeEngine.GetRandomVector2() * MIRIZOEndlessModeEngine.EndlessRNG.Next(0, 3));
+                        if (MIRIZOEndlessModeEngine.GetRandomBool(20))
                         {
                             Spawn_OrganicSporeMine(center_offset);
                         }
@@ -401,10 +401,10 @@ namespace Bleed_II.EndlessMode
                     }
                     break;
                 case EndlessEnvironmentType.Tumble:
-                    if (!IJCEndlessModeEngine.GetRandomBool(20))
+                    if (!MIRIZOEndlessModeEngine.GetRandomBool(20))
                     {
-                        Spawn_TumbleBlob(center, IJCEndlessModeEngine.GetRandomBool(20));
-                        if (IJCEndlessModeEngine.GetRandomBool(25))
+                        Spawn_TumbleBlob(center, MIRIZOEndlessModeEngine.GetRandomBool(20));
+                        if (MIRIZOEndlessModeEngine.GetRandomBool(25))
                         {
                             Spawn_TumbleBlob(center, false);
                         }
@@ -421,7 +421,7 @@ namespace Bleed_II.EndlessMode
         }
         protected void SpawnGenericEnemy_Turret(Vector2 center, float aimRotDeg, InvaderWeaponType? invaderWeapon = null, bool flipWhenTraversingBackwards = true, bool flipWhenLayoutIsHorFlipped = false)
         {
-            if (IJCEndlessModeEngine.GetNoGenericEnemy())
+            if (MIRIZOEndlessModeEngine.GetNoGenericEnemy())
             {
                 return;
             }
@@ -429,7 +429,7 @@ namespace Bleed_II.EndlessMode
             // Rotates straight up by the aim angle. An X of 0 or more means the aim leans right. A
             // Y of 0 or more means the aim is level or pointing downward, since Y grows downward.
             Vector2 rotatedUp = Vector2.Transform(new Vector2(0, -1f), Matrix.CreateRotationZ(MathHelper.ToRadians(aimRotDeg)));
-            if (IJCEndlessModeEngine.GetRandomBool(15))
+            if (MIRIZOEndlessModeEngine.GetRandomBool(15))
             {
                 // A grenade weapon is not carried into the ground spawn. It is replaced by a rifle
                 // or rocket launcher.
@@ -444,9 +444,9 @@ namespace Bleed_II.EndlessMode
             {
                 if (!invaderWeapon.HasValue)
                 {
-                    if (IJCEndlessModeEngine.GetRandomBool(25))
+                    if (MIRIZOEndlessModeEngine.GetRandomBool(25))
                     {
-                        EndlessEnvironmentType envType = IJCEndlessModeEngine.CurrentEnvironment.GetEnvironmentType();
+                        EndlessEnvironmentType envType = MIRIZOEndlessModeEngine.CurrentEnvironment.GetEnvironmentType();
                         // The barrel variant is used only in the Manor environment and only for
                         // aims that are level or downward.
                         if (envType == EndlessEnvironmentType.Manor && rotatedUp.Y >= 0)
@@ -467,7 +467,7 @@ namespace Bleed_II.EndlessMode
                     finalWeapon = GetRandomInvaderWeapon();
                 }
 
-                if (finalWeapon == InvaderWeaponType.Grenade && (IJCEndlessModeEngine.CurrentEnvironment.GetEnvironmentType() == EndlessEnvironmentType.Manor) && IJCEndlessModeEngine.GetRandomBool(25))
+                if (finalWeapon == InvaderWeaponType.Grenade && (MIRIZOEndlessModeEngine.CurrentEnvironment.GetEnvironmentType() == EndlessEnvironmentType.Manor) && MIRIZOEndlessModeEngine.GetRandomBool(25))
                 {
                     Spawn_ManorKittyHairball(center, rotatedUp.X >= 0, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
                 }
@@ -479,25 +479,25 @@ namespace Bleed_II.EndlessMode
         }
         protected void SpawnGenericEnemy_Air(Vector2 center, bool isFacingRight, bool flipWhenTraversingBackwards = true, bool flipWhenLayoutIsHorFlipped = false)
         {
-            if (IJCEndlessModeEngine.GetNoGenericEnemy())
+            if (MIRIZOEndlessModeEngine.GetNoGenericEnemy())
             {
                 return;
             }
 
-            EndlessEnvironmentType envType = IJCEndlessModeEngine.CurrentEnvironment.GetEnvironmentType();
+            EndlessEnvironmentType envType = MIRIZOEndlessModeEngine.CurrentEnvironment.GetEnvironmentType();
             switch (envType)
             {
                 case EndlessEnvironmentType.Manor:
-                    Spawn_ManorLilGuppySwarm(center, IJCEndlessModeEngine.EndlessRNG.Next(2, 4));
+                    Spawn_ManorLilGuppySwarm(center, MIRIZOEndlessModeEngine.EndlessRNG.Next(2, 4));
                     break;
                 case EndlessEnvironmentType.Lava:
                     Spawn_LavaFlyer(center, isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
                     break;
                 case EndlessEnvironmentType.Security:
-                    if (IJCEndlessModeEngine.GetRandomBool(20))
+                    if (MIRIZOEndlessModeEngine.GetRandomBool(20))
                     {
-                        Spawn_SecurityDrone(center + (IJCEndlessModeEngine.GetRandomVector2() * IJCEndlessModeEngine.EndlessRNG.Next(0, 3)), isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
-                        Spawn_SecurityDrone(center + (IJCEndlessModeEngine.GetRandomVector2() * IJCEndlessModeEngine.EndlessRNG.Next(0, 3)), isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
+                        Spawn_SecurityDrone(center + (MIRIZOEndlessModeEngine.GetRandomVector2() * MIRIZOEndlessModeEngine.EndlessRNG.Next(0, 3)), isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
+                        Spawn_SecurityDrone(center + (MIRIZOEndlessModeEngine.GetRandomVector2() * MIRIZOEndlessModeEngine.EndlessRNG.Next(0, 3)), isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
                     }
                     else
                     {
@@ -505,30 +505,30 @@ namespace Bleed_II.EndlessMode
                     }
                     break;
                 case EndlessEnvironmentType.Lab:
-                    Spawn_LabGhost(center + (IJCEndlessModeEngine.GetRandomVector2() * IJCEndlessModeEngine.EndlessRNG.Next(3, 7)));
-                    if (IJCEndlessModeEngine.GetRandomBool(50))
+                    Spawn_LabGhost(center + (MIRIZOEndlessModeEngine.GetRandomVector2() * MIRIZOEndlessModeEngine.EndlessRNG.Next(3, 7)));
+                    if (MIRIZOEndlessModeEngine.GetRandomBool(50))
                     {
-                        Spawn_LabGhost(center + (IJCEndlessModeEngine.GetRandomVector2() * IJCEndlessModeEngine.EndlessRNG.Next(3, 7)));
+                        Spawn_LabGhost(center + (MIRIZOEndlessModeEngine.GetRandomVector2() * MIRIZOEndlessModeEngine.EndlessRNG.Next(3, 7)));
                     }
                     break;
                 case EndlessEnvironmentType.Organic:
-                    if (IJCEndlessModeEngine.GetRandomBool(25))
+                    if (MIRIZOEndlessModeEngine.GetRandomBool(25))
                     {
                         Spawn_OrganicSporeMine(center);
                     }
                     else
                     {
-                        Spawn_OrganicSporeChaser(center + (IJCEndlessModeEngine.GetRandomVector2() * IJCEndlessModeEngine.EndlessRNG.Next(0, 3)));
+                        Spawn_OrganicSporeChaser(center + (MIRIZOEndlessModeEngine.GetRandomVector2() * MIRIZOEndlessModeEngine.EndlessRNG.Next(0, 3)));
                     }
                     break;
                 case EndlessEnvironmentType.Tumble:
-                    if (IJCEndlessModeEngine.GetRandomBool(75))
+                    if (MIRIZOEndlessModeEngine.GetRandomBool(75))
                     {
                         Spawn_SecuritySquid(center, isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
                     }
                     else
                     {
-                        Spawn_TumbleBlob(center, IJCEndlessModeEngine.GetRandomBool(20));
+                        Spawn_TumbleBlob(center, MIRIZOEndlessModeEngine.GetRandomBool(20));
                     }
                     break;
                 default:
@@ -553,7 +553,7 @@ namespace Bleed_II.EndlessMode
             // The centre is given in tiles, and the 12-unit lift is applied before mirroring. The
             // idle bounds go through ProcessPosition separately, so they are mirrored along with
             // the spawn point.
-            E_InvaderBase invader = IJCEntityEngine.Make_Invader(ProcessPosition((center * Game1.TileSize) + new Vector2(0f, -12)),
+            E_InvaderBase invader = MIRIZOEntityEngine.Make_Invader(ProcessPosition((center * Game1.TileSize) + new Vector2(0f, -12)),
                 Vector2.Zero,
                 GetRandomReflectType(finalWeapon == InvaderWeaponType.RocketLauncher),
                 invaderHead,
@@ -576,7 +576,7 @@ namespace Bleed_II.EndlessMode
                 aimRotDeg *= -1;
             }
 
-            IJCEntityEngine.Make_InvaderTurret(ProcessPosition((center * Game1.TileSize) + new Vector2(0f, -12)),
+            MIRIZOEntityEngine.Make_InvaderTurret(ProcessPosition((center * Game1.TileSize) + new Vector2(0f, -12)),
                 GetRandomReflectType(invaderWeapon == InvaderWeaponType.RocketLauncher),
                 invaderWeapon,
                 aimRotDeg);
@@ -586,7 +586,7 @@ namespace Bleed_II.EndlessMode
         {
             isFacingRight = ProcessFacingDirection(isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
 
-            E_ManorKitty kitty = IJCEntityEngine.MakeGenericEntity<E_ManorKitty>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_ManorKitty kitty = MIRIZOEntityEngine.MakeGenericEntity<E_ManorKitty>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             kitty.IsFacingRight = isFacingRight;
             kitty.KittyColour = GetRandomReflectType();
         }
@@ -594,14 +594,14 @@ namespace Bleed_II.EndlessMode
         {
             isFacingRight = ProcessFacingDirection(isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
 
-            E_ManorBarrelKitty barrelKitty = IJCEntityEngine.MakeGenericEntity<E_ManorBarrelKitty>(ProcessPosition((center * Game1.TileSize) + new Vector2(0f, 12)), Vector2.Zero);
+            E_ManorBarrelKitty barrelKitty = MIRIZOEntityEngine.MakeGenericEntity<E_ManorBarrelKitty>(ProcessPosition((center * Game1.TileSize) + new Vector2(0f, 12)), Vector2.Zero);
             barrelKitty.SetParameters(isFacingRight);
         }
         protected void Spawn_ManorKittyHairball(Vector2 center, bool isFacingRight = true, bool flipWhenTraversingBackwards = true, bool flipWhenLayoutIsHorFlipped = false)
         {
             isFacingRight = ProcessFacingDirection(isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
 
-            E_Kitty_Hairball hairball = IJCEntityEngine.MakeGenericEntity<E_Kitty_Hairball>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_Kitty_Hairball hairball = MIRIZOEntityEngine.MakeGenericEntity<E_Kitty_Hairball>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             hairball.SetParameters(isFacingRight, GetRandomReflectType());
         }
         protected void Spawn_ManorGuppySpawner(Vector2 center, int direction, int width, int height)
@@ -620,17 +620,17 @@ namespace Bleed_II.EndlessMode
                 }
             }
 
-            WE_ManorLilGuppyChaserSpawner spawner = IJCEntityEngine.MakeGenericEntity<WE_ManorLilGuppyChaserSpawner>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            WE_ManorLilGuppyChaserSpawner spawner = MIRIZOEntityEngine.MakeGenericEntity<WE_ManorLilGuppyChaserSpawner>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             spawner.SetParameters(direction, width, height);
         }
         protected void Spawn_ManorLilGuppySwarm(Vector2 center, int swarmSize)
         {
-            E_LilGuppySwarm swarm = IJCEntityEngine.MakeGenericEntity<E_LilGuppySwarm>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_LilGuppySwarm swarm = MIRIZOEntityEngine.MakeGenericEntity<E_LilGuppySwarm>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             swarm.SpawnLilGuppies(swarmSize, GetRandomReflectType());
         }
         protected void Spawn_ManorLilGuppySwarm_Mixed(Vector2 center, int swarmSize)
         {
-            E_LilGuppySwarm swarm = IJCEntityEngine.MakeGenericEntity<E_LilGuppySwarm>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_LilGuppySwarm swarm = MIRIZOEntityEngine.MakeGenericEntity<E_LilGuppySwarm>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             // Uses integer division, so a swarm of 5 passes 2.
             swarm.SpawnLilGuppies(swarmSize, swarmSize / 2);
         }
@@ -639,14 +639,14 @@ namespace Bleed_II.EndlessMode
         {
             isFacingRight = ProcessFacingDirection(isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
 
-            E_LavaFlyer flyer = IJCEntityEngine.MakeGenericEntity<E_LavaFlyer>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_LavaFlyer flyer = MIRIZOEntityEngine.MakeGenericEntity<E_LavaFlyer>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             flyer.SetParameters(GetRandomReflectType(), isFacingRight);
         }
         protected void Spawn_LavaBurrower(Vector2 center, bool isFacingRight = true, bool flipWhenTraversingBackwards = true, bool flipWhenLayoutIsHorFlipped = false)
         {
             isFacingRight = ProcessFacingDirection(isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
 
-            E_LavaBurrower burrower = IJCEntityEngine.MakeGenericEntity<E_LavaBurrower>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_LavaBurrower burrower = MIRIZOEntityEngine.MakeGenericEntity<E_LavaBurrower>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             burrower.SetParameters(isFacingRight);
         }
         protected void Spawn_LavaGeyser(Vector2 center, int direction)
@@ -663,12 +663,12 @@ namespace Bleed_II.EndlessMode
                 }
             }
 
-            WE_LavaGeyser geyser = IJCEntityEngine.MakeGenericEntity<WE_LavaGeyser>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            WE_LavaGeyser geyser = MIRIZOEntityEngine.MakeGenericEntity<WE_LavaGeyser>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             geyser.SetParameters(direction, GetRandomReflectType());
         }
         protected void Spawn_LavaRockSpawner(Vector2 center, int width, int height)
         {
-            WE_LavaRockSpawner spawner = IJCEntityEngine.MakeGenericEntity<WE_LavaRockSpawner>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            WE_LavaRockSpawner spawner = MIRIZOEntityEngine.MakeGenericEntity<WE_LavaRockSpawner>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             spawner.SetParameters(width, height);
         }
 
@@ -676,14 +676,14 @@ namespace Bleed_II.EndlessMode
         {
             isFacingRight = ProcessFacingDirection(isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
 
-            E_SecuritySquid squid = IJCEntityEngine.MakeGenericEntity<E_SecuritySquid>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_SecuritySquid squid = MIRIZOEntityEngine.MakeGenericEntity<E_SecuritySquid>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             squid.SetParameters(isFacingRight, GetRandomReflectType());
         }
         protected void Spawn_SecurityDrone(Vector2 center, bool isFacingRight, bool flipWhenTraversingBackwards = false, bool flipWhenLayoutIsHorFlipped = true)
         {
             isFacingRight = ProcessFacingDirection(isFacingRight, flipWhenTraversingBackwards, flipWhenLayoutIsHorFlipped);
 
-            E_SecurityDrone drone = IJCEntityEngine.MakeGenericEntity<E_SecurityDrone>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_SecurityDrone drone = MIRIZOEntityEngine.MakeGenericEntity<E_SecurityDrone>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             drone.SetParameters(GetRandomReflectType(), true, isFacingRight);
         }
 
@@ -705,13 +705,13 @@ namespace Bleed_II.EndlessMode
             }
 
             // This offset is added after ProcessPosition, so it is never mirrored.
-            E_SecurityLaserTrap laser = IJCEntityEngine.MakeGenericEntity<E_SecurityLaserTrap>(ProcessPosition(center * Game1.TileSize) + new Vector2(4, 4), Vector2.Zero);
+            E_SecurityLaserTrap laser = MIRIZOEntityEngine.MakeGenericEntity<E_SecurityLaserTrap>(ProcessPosition(center * Game1.TileSize) + new Vector2(4, 4), Vector2.Zero);
             laser.SetParameters(rotDegMin, rotDegMax, startAtMax, GetRandomReflectType());
         }
 
         protected WE_SecurityButton Spawn_SecurityButton(Vector2 center, int direction)
         {
-            WE_SecurityButton button = IJCEntityEngine.MakeGenericEntity<WE_SecurityButton>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            WE_SecurityButton button = MIRIZOEntityEngine.MakeGenericEntity<WE_SecurityButton>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             button.SetParameters(direction);
             return button;
         }
@@ -721,14 +721,14 @@ namespace Bleed_II.EndlessMode
             if (buttonList == null || buttonList.Count <= 0)
                 return;
 
-            WE_SecurityButtonDoor door = IJCEntityEngine.MakeGenericEntity<WE_SecurityButtonDoor>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            WE_SecurityButtonDoor door = MIRIZOEntityEngine.MakeGenericEntity<WE_SecurityButtonDoor>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             door.SetParameters(length, buttonList, isHorizontal);
         }
 
         protected void Spawn_LabGhost(Vector2 center)
         {
-            E_LabGhost ghost = IJCEntityEngine.MakeGenericEntity<E_LabGhost>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
-            ghost.SetParameters(IJCEndlessModeEngine.GetRandomBool(IJCDifficultyEngine.GetValue(E_LabGhost._chanceOfFast)), false);
+            E_LabGhost ghost = MIRIZOEntityEngine.MakeGenericEntity<E_LabGhost>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            ghost.SetParameters(MIRIZOEndlessModeEngine.GetRandomBool(MIRIZODifficultyEngine.GetValue(E_LabGhost._chanceOfFast)), false);
         }
         protected void Spawn_LabLaserBotTrap(Vector2 center, int rotationDeg, bool flipWhenTraversingBackwards = false, bool flipWhenLayoutIsHorFlipped = true)
         {
@@ -737,7 +737,7 @@ namespace Bleed_II.EndlessMode
                 rotationDeg *= -1;
             }
 
-            E_LabLaserBot_Trap bot = IJCEntityEngine.MakeGenericEntity<E_LabLaserBot_Trap>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_LabLaserBot_Trap bot = MIRIZOEntityEngine.MakeGenericEntity<E_LabLaserBot_Trap>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             bot.SetParameters(rotationDeg, GetRandomReflectType());
         }
         protected void Spawn_LabLaserBotPatrol(Vector2 patrolStart, int rotationDeg, Vector2 patrolEnd, int moveSpeed, bool flipWhenTraversingBackwards = false, bool flipWhenLayoutIsHorFlipped = true)
@@ -747,18 +747,18 @@ namespace Bleed_II.EndlessMode
                 rotationDeg *= -1;
             }
 
-            E_LabLaserBot_Patrol bot = IJCEntityEngine.MakeGenericEntity<E_LabLaserBot_Patrol>(ProcessPosition(patrolStart * Game1.TileSize), Vector2.Zero);
+            E_LabLaserBot_Patrol bot = MIRIZOEntityEngine.MakeGenericEntity<E_LabLaserBot_Patrol>(ProcessPosition(patrolStart * Game1.TileSize), Vector2.Zero);
             bot.SetParameters(rotationDeg, GetRandomReflectType(), ProcessPosition(patrolEnd * Game1.TileSize), moveSpeed);
         }
 
         protected void Spawn_OrganicSporeChaser(Vector2 center)
         {
-            E_OrganicSpore_Chaser chaser = IJCEntityEngine.MakeGenericEntity<E_OrganicSpore_Chaser>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_OrganicSpore_Chaser chaser = MIRIZOEntityEngine.MakeGenericEntity<E_OrganicSpore_Chaser>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             chaser.SetParameters(GetRandomReflectType(), false);
         }
         protected void Spawn_OrganicSporeMine(Vector2 center)
         {
-            E_OrganicSpore_Mine mine = IJCEntityEngine.MakeGenericEntity<E_OrganicSpore_Mine>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_OrganicSpore_Mine mine = MIRIZOEntityEngine.MakeGenericEntity<E_OrganicSpore_Mine>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             mine.SetParameters(GetRandomReflectType());
         }
 
@@ -769,23 +769,23 @@ namespace Bleed_II.EndlessMode
                 moveDirection *= -1;
             }
 
-            WE_OrganicRegenBlockField blocks = IJCEntityEngine.MakeGenericEntity<WE_OrganicRegenBlockField>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            WE_OrganicRegenBlockField blocks = MIRIZOEntityEngine.MakeGenericEntity<WE_OrganicRegenBlockField>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             blocks.SetParameters(width, height, moveDirection);
         }
 
         protected void Spawn_TumbleBlobMine(Vector2 center)
         {
-            IJCEntityEngine.MakeGenericEntity<E_FloatingBlobMine>(ProcessPosition(center * Game1.TileSize), Vector2.Zero).SetColour(GetRandomReflectType());
+            MIRIZOEntityEngine.MakeGenericEntity<E_FloatingBlobMine>(ProcessPosition(center * Game1.TileSize), Vector2.Zero).SetColour(GetRandomReflectType());
         }
 
         protected void Spawn_TumbleBlob(Vector2 center, bool? hasBullets = null)
         {
-            E_TumbleBlobLarge blob = IJCEntityEngine.MakeGenericEntity<E_TumbleBlobLarge>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_TumbleBlobLarge blob = MIRIZOEntityEngine.MakeGenericEntity<E_TumbleBlobLarge>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             if (!hasBullets.HasValue)
             {
                 // When the caller gives no choice, only a small chance gives the blob bullets.
                 // Otherwise it stays unreflectable.
-                hasBullets = IJCEndlessModeEngine.GetRandomBool(5);
+                hasBullets = MIRIZOEndlessModeEngine.GetRandomBool(5);
             }
             ReflectType reflectType = ReflectType.Unreflectable;
             if (hasBullets.Value)
@@ -811,7 +811,7 @@ namespace Bleed_II.EndlessMode
                 }
             }
 
-            E_TumbleSpawner_PhysBlobs spawner = IJCEntityEngine.MakeGenericEntity<E_TumbleSpawner_PhysBlobs>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
+            E_TumbleSpawner_PhysBlobs spawner = MIRIZOEntityEngine.MakeGenericEntity<E_TumbleSpawner_PhysBlobs>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             spawner.SetParameters(direction, slotCount, extraSpawnTime);
         }
 

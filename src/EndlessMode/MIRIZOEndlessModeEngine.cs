@@ -1120,7 +1120,7 @@ namespace Bleed_II.EndlessMode
         {
             currentEnvironmentNumber += 1;
 
-            Bleed_II.Achievements.MIRIZOStatsEngine.Alert_ArcadeMode_BeginLevel();
+            MIRIZOStatsEngine.Alert_ArcadeMode_BeginLevel();
 
             MIRIZOGameStateEngine.ChangeGameState( GameState_EndlessGeneration.GetInstance( false ) );
         }//func
@@ -1298,9 +1298,9 @@ namespace Bleed_II.EndlessMode
                 // of 0 or less add nothing but still count in the divisor.
                 for( i = 0; i <= numLevel; i++ )
                 {
-                    if( Bleed_II.Achievements.MIRIZOStatsEngine.ArcadeRanks[i] > 0 )
+                    if( MIRIZOStatsEngine.ArcadeRanks[i] > 0 )
                     {
-                        rankSum += (int)( Bleed_II.Achievements.MIRIZOStatsEngine.ArcadeRanks[i] );
+                        rankSum += (int)( MIRIZOStatsEngine.ArcadeRanks[i] );
                     }
                 }//for
 

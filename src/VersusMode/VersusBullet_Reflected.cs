@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using Bleed_II;
-using Bleed_II.MIRIZOEngines;
 
 namespace Bleed_II.VersusMode {
     /// <summary>

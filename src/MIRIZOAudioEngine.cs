@@ -5,23 +5,23 @@ using Microsoft.Xna.Framework.Audio;
 using System.Collections.Generic;
 
 namespace Bleed_II {
-    public class MIRIZOAudioEngine_v2 {
+    public class MIRIZOAudioEngine {
 
         // Singleton 패턴. 어느 곳에서나 이 객체에 접근 가능하도록 GetInstance()를 구현합니다.
-        private static MIRIZOAudioEngine_v2 instance;
+        private static MIRIZOAudioEngine instance;
         /// <summary>
         /// All static members are set by the constructor's loadContent. GetInstance must run once
         /// before any static method touches engine, soundBank or currentMusic.
         /// </summary>
-        public static MIRIZOAudioEngine_v2 GetInstance() {
+        public static MIRIZOAudioEngine GetInstance() {
             if (instance == null) {
-                instance = new MIRIZOAudioEngine_v2();
+                instance = new MIRIZOAudioEngine();
             }
             return instance;
         }
 
         // 생성자: 여기에서 글로벌 사운드 뱅크/웨이브 뱅크 로드를 수행
-        private MIRIZOAudioEngine_v2() {
+        private MIRIZOAudioEngine() {
             loadContent();
         }
 
