@@ -94,7 +94,7 @@ namespace Bleed_II
         /// Call this once per frame. Finished commands are released before RunCallbacks, so a
         /// command that completes during this frame's callbacks keeps the slot until the next
         /// frame. A new command started right after a completion is therefore refused for one
-        /// frame.
+        /// frame. While in a Steam lobby, the netplay packets that have arrived are then read.
         /// </summary>
         public static void Update()
         {
@@ -109,6 +109,8 @@ namespace Bleed_II
 
             SteamAPI.RunCallbacks();
 
+            if (ActiveSteamLobbyState == SteamLobbyState.Found)
+                MIRIZONetworking_ReadPackets_P2P();
         }
 
         /// <summary>
@@ -153,24 +155,24 @@ namespace Bleed_II
             // the same four difficulties to the same four achievements.
             if (Game1.IsConsoleVersion)
             {
-                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared_ShittyConsoleVersion(DifficultyLevel.Easy))
+                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared_ShittyConsoleVersion(DifficultyLevel.Easy, false))
                     setAchievement(Bleed2Achievement.StoryClearEasy);
-                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared_ShittyConsoleVersion(DifficultyLevel.Normal))
+                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared_ShittyConsoleVersion(DifficultyLevel.Normal, false))
                     setAchievement(Bleed2Achievement.StoryClearNormal);
-                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared_ShittyConsoleVersion(DifficultyLevel.Hard))
+                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared_ShittyConsoleVersion(DifficultyLevel.Hard, false))
                     setAchievement(Bleed2Achievement.StoryClearHard);
-                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared_ShittyConsoleVersion(DifficultyLevel.VeryHard))
+                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared_ShittyConsoleVersion(DifficultyLevel.VeryHard, false))
                     setAchievement(Bleed2Achievement.StoryClearVeryHard);
             }
             else
             {
-                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared(DifficultyLevel.Easy))
+                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared(DifficultyLevel.Easy, false))
                     setAchievement(Bleed2Achievement.StoryClearEasy);
-                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared(DifficultyLevel.Normal))
+                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared(DifficultyLevel.Normal, false))
                     setAchievement(Bleed2Achievement.StoryClearNormal);
-                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared(DifficultyLevel.Hard))
+                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared(DifficultyLevel.Hard, false))
                     setAchievement(Bleed2Achievement.StoryClearHard);
-                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared(DifficultyLevel.VeryHard))
+                if (MIRIZOSaveGameEngine.CurrentData.IsStoryModeCleared(DifficultyLevel.VeryHard, false))
                     setAchievement(Bleed2Achievement.StoryClearVeryHard);
 
             }
@@ -849,7 +851,9 @@ namespace Bleed_II
                 ClawedGirl_P2,
                 White_P2,
                 Valentine_P2,
-                Plucky_P2
+                Plucky_P2,
+                // Not a stored value: the name for "no character known", the same as None.
+                Unknown = None
             }
         }
 
@@ -1670,6 +1674,464 @@ namespace Bleed_II
 
                 isFinished = true;
             }
+        }
+        #endregion
+
+        #region netplay - steam lobby
+        private static CSteamID activeSteamLobby = CSteamID.Nil;
+        private static SteamLobbyState activeSteamLobbyState = SteamLobbyState.None;
+        /// <summary>
+        /// Lives as long as the helper, so the lobby-created callback still fires after the call
+        /// that asked for it has returned.
+        /// </summary>
+        private static CallResult<LobbyCreated_t> LOCALLobbyCreatedResult;
+
+        public enum SteamLobbyState
+        {
+            None,
+            Creating,
+            Found
+        }
+
+        /// <summary>
+        /// The parent game modes a netplay session can start. ExtraInfo in the options packets
+        /// refines them (New Game or Freestyle for Arcade, the seed for Endless).
+        /// </summary>
+        public enum NetworkParentGameMode
+        {
+            Arcade,
+            Endless
+        }
+
+        public static SteamLobbyState ActiveSteamLobbyState
+        {
+            get { return activeSteamLobbyState; }
+        }
+
+        /// <summary>
+        /// The lobby's owner is the host: they play Player One and set the lobby options. Outside
+        /// a lobby nobody is host.
+        /// </summary>
+        public static bool MIRIZONetworking_IsHost
+        {
+            get
+            {
+                if (!IsSteamInitialized || activeSteamLobbyState != SteamLobbyState.Found)
+                    return false;
+
+                return SteamMatchmaking.GetLobbyOwner(activeSteamLobby) == SteamUser.GetSteamID();
+            }
+        }
+
+        /// <summary>
+        /// Asks Steam for a friends-only lobby for two. The state reads Creating until the
+        /// callback reports it Found, or None when Steam could not make one.
+        /// </summary>
+        public static void MIRIZONetworking_CreateSteamLobby()
+        {
+            if (!IsSteamInitialized)
+                return;
+
+            MIRIZONetworking_LeaveSteamLobby();
+
+            if (LOCALLobbyCreatedResult == null)
+                LOCALLobbyCreatedResult = CallResult<LobbyCreated_t>.Create(LOCALOnLobbyCreated);
+
+            activeSteamLobbyState = SteamLobbyState.Creating;
+            SteamAPICall_t hSteamAPICall = SteamMatchmaking.CreateLobby(ELobbyType.k_ELobbyTypeFriendsOnly, 2);
+            LOCALLobbyCreatedResult.Set(hSteamAPICall, null);
+        }
+
+        private static void LOCALOnLobbyCreated(LobbyCreated_t pCallback, bool bIOFailure)
+        {
+            if (pCallback.m_eResult == EResult.k_EResultOK && !bIOFailure)
+            {
+                activeSteamLobby = new CSteamID(pCallback.m_ulSteamIDLobby);
+                activeSteamLobbyState = SteamLobbyState.Found;
+            }
+            else
+            {
+                activeSteamLobby = CSteamID.Nil;
+                activeSteamLobbyState = SteamLobbyState.None;
+            }
+        }
+
+        /// <summary>
+        /// Safe to call when not in a lobby. A lobby still being created is dropped too, as its
+        /// callback is cancelled.
+        /// </summary>
+        public static void MIRIZONetworking_LeaveSteamLobby()
+        {
+            if (LOCALLobbyCreatedResult != null)
+                LOCALLobbyCreatedResult.Cancel();
+
+            if (IsSteamInitialized && activeSteamLobbyState == SteamLobbyState.Found)
+                SteamMatchmaking.LeaveLobby(activeSteamLobby);
+
+            activeSteamLobby = CSteamID.Nil;
+            activeSteamLobbyState = SteamLobbyState.None;
+            netAvatar_P1 = null;
+            netAvatar_P2 = null;
+        }
+
+        /// <summary>
+        /// Counts the local user too, so 1 means nobody has joined yet. 0 outside a lobby.
+        /// </summary>
+        public static int MIRIZONetworking_GetSteamLobbyMemberCount()
+        {
+            if (!IsSteamInitialized || activeSteamLobbyState != SteamLobbyState.Found)
+                return 0;
+
+            return SteamMatchmaking.GetNumLobbyMembers(activeSteamLobby);
+        }
+
+        /// <summary>
+        /// Opens Steam's overlay on the invite dialog for the active lobby.
+        /// </summary>
+        public static void MIRIZONetworking_ActivateOverlay_InviteToActiveSteamLobby()
+        {
+            if (!IsSteamInitialized || activeSteamLobbyState != SteamLobbyState.Found)
+                return;
+
+            SteamFriends.ActivateGameOverlayInviteDialog(activeSteamLobby);
+        }
+        #endregion
+
+        #region netplay - avatars
+        private static Texture2D netAvatar_P1 = null;
+        private static Texture2D netAvatar_P2 = null;
+
+        /// <summary>
+        /// The host's avatar. Null until MIRIZONetworking_RefreshUserAvatars finds one.
+        /// </summary>
+        public static Texture2D NetAvatar_P1
+        {
+            get { return netAvatar_P1; }
+        }
+
+        /// <summary>
+        /// The other member's avatar. Null until MIRIZONetworking_RefreshUserAvatars finds one.
+        /// </summary>
+        public static Texture2D NetAvatar_P2
+        {
+            get { return netAvatar_P2; }
+        }
+
+        /// <summary>
+        /// Reads both lobby members' small avatars again: the lobby owner's for P1 and the other
+        /// member's for P2. A member with no avatar (or no second member) leaves that one null.
+        /// Creates textures, so it must run on the graphics thread.
+        /// </summary>
+        public static void MIRIZONetworking_RefreshUserAvatars()
+        {
+            if (!IsSteamInitialized || activeSteamLobbyState != SteamLobbyState.Found)
+                return;
+
+            CSteamID owner = SteamMatchmaking.GetLobbyOwner(activeSteamLobby);
+            CSteamID other = CSteamID.Nil;
+            int memberCount = SteamMatchmaking.GetNumLobbyMembers(activeSteamLobby);
+            for (int i = 0; i < memberCount; i++)
+            {
+                CSteamID member = SteamMatchmaking.GetLobbyMemberByIndex(activeSteamLobby, i);
+                if (member != owner)
+                {
+                    other = member;
+                    break;
+                }
+            }
+
+            // The textures of the previous refresh are no longer drawn once replaced.
+            if (netAvatar_P1 != null) netAvatar_P1.Dispose();
+            if (netAvatar_P2 != null) netAvatar_P2.Dispose();
+            netAvatar_P1 = getSmallAvatarTexture(owner);
+            netAvatar_P2 = (other == CSteamID.Nil) ? null : getSmallAvatarTexture(other);
+        }
+
+        private static Texture2D getSmallAvatarTexture(CSteamID user)
+        {
+            int avatar = SteamFriends.GetSmallFriendAvatar(user);
+            uint width;
+            uint height;
+            if (!SteamUtils.GetImageSize(avatar, out width, out height) || width == 0u || height == 0u)
+                return null;
+
+            byte[] rawData = new byte[width * height * 4];
+            if (!SteamUtils.GetImageRGBA(avatar, rawData, (int)(width * height) * 4))
+                return null;
+
+            Texture2D texture = new Texture2D(Game1.Instance.GraphicsDevice, (int)width, (int)height, false, SurfaceFormat.Color);
+            texture.SetData<byte>(rawData);
+            return texture;
+        }
+        #endregion
+
+        #region netplay - P2P packets
+        /// <summary>
+        /// Sends the packet reliably, in order, to every other member of the active lobby. Does
+        /// nothing outside a lobby or while no one else is in it.
+        /// </summary>
+        public static void MIRIZONetworking_SendMIRIZOPacket_P2P(MIRIZOPacket packet)
+        {
+            if (!IsSteamInitialized || activeSteamLobbyState != SteamLobbyState.Found)
+                return;
+
+            byte[] data = packet.GetBytes();
+            CSteamID self = SteamUser.GetSteamID();
+            int memberCount = SteamMatchmaking.GetNumLobbyMembers(activeSteamLobby);
+            for (int i = 0; i < memberCount; i++)
+            {
+                CSteamID member = SteamMatchmaking.GetLobbyMemberByIndex(activeSteamLobby, i);
+                if (member != self)
+                    SteamNetworking.SendP2PPacket(member, data, (uint)data.Length, EP2PSend.k_EP2PSendReliable);
+            }
+        }
+
+        /// <summary>
+        /// Called from Update while in a lobby: reads every packet that has arrived and hands each
+        /// to its receiver. Packets that cannot be read are dropped.
+        /// </summary>
+        private static void MIRIZONetworking_ReadPackets_P2P()
+        {
+            uint packetSize;
+            while (SteamNetworking.IsP2PPacketAvailable(out packetSize))
+            {
+                byte[] data = new byte[packetSize];
+                uint bytesRead;
+                CSteamID sender;
+                if (!SteamNetworking.ReadP2PPacket(data, packetSize, out bytesRead, out sender))
+                    break;
+
+                MIRIZOPacket packet = MIRIZOPacket.FromBytes(data, (int)bytesRead);
+                if (packet != null)
+                    packet.Alert();
+            }
+        }
+
+        /// <summary>
+        /// The first byte of every packet on the wire. New types go at the end.
+        /// </summary>
+        public enum MIRIZOPacketType
+        {
+            Heartbeat,
+            OptionChange,
+            StartGame,
+            QuitLobby,
+            Handshake,
+            DesyncDetection,
+            FrameData,
+            QuitMultiplayer
+        }
+
+        /// <summary>
+        /// Base of every netplay packet: a type byte and then the packet's own fields, written
+        /// little endian by BinaryWriter. Alert hands a received packet to the game's handler.
+        /// </summary>
+        public abstract class MIRIZOPacket
+        {
+            public abstract MIRIZOPacketType PacketType { get; }
+
+            protected virtual void writeFields(BinaryWriter writer) { }
+            protected virtual void readFields(BinaryReader reader) { }
+            public abstract void Alert();
+
+            public byte[] GetBytes()
+            {
+                using (MemoryStream stream = new MemoryStream())
+                {
+                    using (BinaryWriter writer = new BinaryWriter(stream))
+                    {
+                        writer.Write((byte)PacketType);
+                        writeFields(writer);
+                    }
+                    return stream.ToArray();
+                }
+            }
+
+            /// <summary>
+            /// Null for an empty, unknown or short packet.
+            /// </summary>
+            public static MIRIZOPacket FromBytes(byte[] data, int size)
+            {
+                if (data == null || size <= 0)
+                    return null;
+
+                MIRIZOPacket packet;
+                switch ((MIRIZOPacketType)data[0])
+                {
+                    case MIRIZOPacketType.Heartbeat: packet = new MIRIZOPacket_Heartbeat(0, false); break;
+                    case MIRIZOPacketType.OptionChange: packet = new MIRIZOPacket_OptionChange(); break;
+                    case MIRIZOPacketType.StartGame: packet = new MIRIZOPacket_StartGame(); break;
+                    case MIRIZOPacketType.QuitLobby: packet = new MIRIZOPacket_QuitLobby(); break;
+                    case MIRIZOPacketType.Handshake: packet = new MIRIZOPacket_Handshake(); break;
+                    case MIRIZOPacketType.DesyncDetection: packet = new MIRIZOPacket_DesyncDetection(-1); break;
+                    case MIRIZOPacketType.FrameData: packet = new MIRIZOPacket_FrameData(new MIRIZOReplayEngine.ReplayFrameData()); break;
+                    case MIRIZOPacketType.QuitMultiplayer: packet = new MIRIZOPacket_QuitMultiplayer(); break;
+                    default: return null;
+                }
+
+                try
+                {
+                    using (BinaryReader reader = new BinaryReader(new MemoryStream(data, 1, size - 1)))
+                        packet.readFields(reader);
+                }
+                catch (EndOfStreamException)
+                {
+                    return null;
+                }
+                return packet;
+            }
+        }
+
+        /// <summary>
+        /// Ping probe: a request (IsResponse false) is echoed back with the same ID as a response.
+        /// </summary>
+        public class MIRIZOPacket_Heartbeat : MIRIZOPacket
+        {
+            public int HeartbeatID;
+            public bool IsResponse;
+
+            public MIRIZOPacket_Heartbeat(int heartbeatID, bool isResponse)
+            {
+                HeartbeatID = heartbeatID;
+                IsResponse = isResponse;
+            }
+
+            public override MIRIZOPacketType PacketType { get { return MIRIZOPacketType.Heartbeat; } }
+            protected override void writeFields(BinaryWriter writer) { writer.Write(HeartbeatID); writer.Write(IsResponse); }
+            protected override void readFields(BinaryReader reader) { HeartbeatID = reader.ReadInt32(); IsResponse = reader.ReadBoolean(); }
+            public override void Alert() { GameState_NetplayLobby.Alert_GotHeartbeat(this); }
+        }
+
+        /// <summary>
+        /// The host's full lobby options, sent to start the match; MIRIZOPacket_OptionChange
+        /// carries the same options while they are being chosen.
+        /// </summary>
+        public class MIRIZOPacket_StartGame : MIRIZOPacket
+        {
+            public byte InputDelayInFrames;
+            public NetworkParentGameMode GameMode;
+            public DifficultyLevel DifficultyLevel;
+            public int ExtraInfo;
+            public MIRIZOReplayEngine.ReplayHeaderData.ReplayHeaderCharacter Player1Char;
+            public MIRIZOReplayEngine.ReplayHeaderData.ReplayHeaderCharacter Player2Char;
+
+            public MIRIZOPacket_StartGame() { }
+
+            public MIRIZOPacket_StartGame(byte inputDelayInFrames, NetworkParentGameMode gameMode, DifficultyLevel difficultyLevel, int extraInfo,
+                MIRIZOReplayEngine.ReplayHeaderData.ReplayHeaderCharacter player1Char, MIRIZOReplayEngine.ReplayHeaderData.ReplayHeaderCharacter player2Char)
+            {
+                InputDelayInFrames = inputDelayInFrames;
+                GameMode = gameMode;
+                DifficultyLevel = difficultyLevel;
+                ExtraInfo = extraInfo;
+                Player1Char = player1Char;
+                Player2Char = player2Char;
+            }
+
+            public override MIRIZOPacketType PacketType { get { return MIRIZOPacketType.StartGame; } }
+
+            protected override void writeFields(BinaryWriter writer)
+            {
+                writer.Write(InputDelayInFrames);
+                writer.Write((byte)GameMode);
+                writer.Write((byte)DifficultyLevel);
+                writer.Write(ExtraInfo);
+                writer.Write((byte)Player1Char);
+                writer.Write((byte)Player2Char);
+            }
+
+            protected override void readFields(BinaryReader reader)
+            {
+                InputDelayInFrames = reader.ReadByte();
+                GameMode = (NetworkParentGameMode)reader.ReadByte();
+                DifficultyLevel = (DifficultyLevel)reader.ReadByte();
+                ExtraInfo = reader.ReadInt32();
+                Player1Char = (MIRIZOReplayEngine.ReplayHeaderData.ReplayHeaderCharacter)reader.ReadByte();
+                Player2Char = (MIRIZOReplayEngine.ReplayHeaderData.ReplayHeaderCharacter)reader.ReadByte();
+            }
+
+            public override void Alert() { GameState_NetplayLobby.Alert_NetworkHostStartedGame(this); }
+        }
+
+        public class MIRIZOPacket_OptionChange : MIRIZOPacket_StartGame
+        {
+            public MIRIZOPacket_OptionChange() { }
+
+            public MIRIZOPacket_OptionChange(byte inputDelayInFrames, NetworkParentGameMode gameMode, DifficultyLevel difficultyLevel, int extraInfo,
+                MIRIZOReplayEngine.ReplayHeaderData.ReplayHeaderCharacter player1Char, MIRIZOReplayEngine.ReplayHeaderData.ReplayHeaderCharacter player2Char)
+                : base(inputDelayInFrames, gameMode, difficultyLevel, extraInfo, player1Char, player2Char)
+            {
+            }
+
+            public override MIRIZOPacketType PacketType { get { return MIRIZOPacketType.OptionChange; } }
+            public override void Alert() { GameState_NetplayLobby.Alert_UpdateLobbyOptionsFromPacket(this); }
+        }
+
+        /// <summary>
+        /// The other player left the netplay lobby.
+        /// </summary>
+        public class MIRIZOPacket_QuitLobby : MIRIZOPacket
+        {
+            public override MIRIZOPacketType PacketType { get { return MIRIZOPacketType.QuitLobby; } }
+            public override void Alert() { GameState_NetplayLobby.Alert_PlayerLeftLobby(this); }
+        }
+
+        /// <summary>
+        /// The other player left a running netplay game.
+        /// </summary>
+        public class MIRIZOPacket_QuitMultiplayer : MIRIZOPacket
+        {
+            public override MIRIZOPacketType PacketType { get { return MIRIZOPacketType.QuitMultiplayer; } }
+            public override void Alert() { MIRIZONetplayEngine.Alert_PlayerLeftGame(this); }
+        }
+
+        public class MIRIZOPacket_Handshake : MIRIZOPacket
+        {
+            public override MIRIZOPacketType PacketType { get { return MIRIZOPacketType.Handshake; } }
+            public override void Alert() { MIRIZONetplayEngine.Alert_GotHandshake(this); }
+        }
+
+        /// <summary>
+        /// The sender's game-state hash, compared with the local one to spot a desync.
+        /// </summary>
+        public class MIRIZOPacket_DesyncDetection : MIRIZOPacket
+        {
+            public int HashValue;
+
+            public MIRIZOPacket_DesyncDetection(int hashValue)
+            {
+                HashValue = hashValue;
+            }
+
+            public override MIRIZOPacketType PacketType { get { return MIRIZOPacketType.DesyncDetection; } }
+            protected override void writeFields(BinaryWriter writer) { writer.Write(HashValue); }
+            protected override void readFields(BinaryReader reader) { HashValue = reader.ReadInt32(); }
+            public override void Alert() { MIRIZONetplayEngine.Alert_GotDesyncDetectPacket(this); }
+        }
+
+        /// <summary>
+        /// One frame of the sender's input, in the replay engine's 7-byte frame layout.
+        /// </summary>
+        public class MIRIZOPacket_FrameData : MIRIZOPacket
+        {
+            public MIRIZOReplayEngine.ReplayFrameData FrameData;
+
+            public MIRIZOPacket_FrameData(MIRIZOReplayEngine.ReplayFrameData frameData)
+            {
+                FrameData = frameData;
+            }
+
+            public override MIRIZOPacketType PacketType { get { return MIRIZOPacketType.FrameData; } }
+            protected override void writeFields(BinaryWriter writer) { writer.Flush(); FrameData.WriteToStream(writer.BaseStream); }
+
+            protected override void readFields(BinaryReader reader)
+            {
+                if (reader.BaseStream.Length - reader.BaseStream.Position < 7)
+                    throw new EndOfStreamException();
+                FrameData.ReadFromStream(reader.BaseStream);
+            }
+
+            public override void Alert() { MIRIZONetplayEngine.Alert_NewNetworkFrameData(FrameData); }
         }
         #endregion
     }

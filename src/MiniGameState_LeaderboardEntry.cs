@@ -21,6 +21,12 @@ namespace Bleed_II
         private int downloadDotsTimer = 0;
         private int downloadDots = 1;
 
+        /// <summary>
+        /// The overlay is laid out in 320x180 units, drawn four times as large on the 1280x720
+        /// screen.
+        /// </summary>
+        private static int ScaleFactor4 { get { return 4; } }
+
         private MiniGameState_LeaderboardEntry() { }
         
         /// <summary>
