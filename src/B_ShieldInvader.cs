@@ -673,7 +673,7 @@ namespace Bleed_II
         {
             // Enemy bullets are cleared before the death burst, so the burst's bullets are made
             // after the clear and remain.
-            this.Boss.DismissEnemyBullets();
+            Boss.DismissEnemyBullets();
 
             if (killedByPlayer)
             {

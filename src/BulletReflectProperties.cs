@@ -7,6 +7,7 @@ namespace Bleed_II
     public enum BulletReflectProperties
     {
         MatchingPlayer,
+        MatchPlayer = MatchingPlayer,
         OppositePlayer,
         Purple,
         Yellow,

@@ -135,7 +135,7 @@ namespace Bleed_II {
             int speed = MIRIZODifficultyEngine.GetValue(B_Valentine_PII._invaderGrenadeBulletSpeed);
             // Adds 0 to 2 extra bullets to the difficulty count, and a random value from 0.0 to
             // 0.9 in steps of 0.1.
-            base.Enemy.FireBulletBurst(Center, 32, count + Game1.RandomNumber.Next(0, 3), speed, 
+            Enemy.FireBulletBurst(Center, 32, count + Game1.RandomNumber.Next(0, 3), speed, 
                 0, 360, ReflectType, Game1.RandomNumber.Next(0, 10) * .1f, BulletStyle.Ball96);
 
             base.die();

@@ -124,7 +124,7 @@ namespace Bleed_II {
                 // The landing sound and shake fire only on the frame the body touches down, and
                 // only while it still has weight.
                 if (wasOnGround == false && this.onGround) {
-                    this.Player.PlayEnvironmentalSound_Land(this.Center, 0.75f);
+                    Player.PlayEnvironmentalSound_Land(this.Center, 0.75f);
                     Game1.Camera.Shake(12, 0.95f);
                 }
             }

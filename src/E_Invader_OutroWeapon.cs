@@ -110,7 +110,7 @@ namespace Bleed_II {
             base.Update(elapsedTimeMilliseconds);
 
             if (!wasOnGround && this.onGround) {
-                this.Player.PlayEnvironmentalSound_Land(this.Center, 0.4f);
+                Player.PlayEnvironmentalSound_Land(this.Center, 0.4f);
             }
         }
 

@@ -135,10 +135,10 @@ namespace Bleed_II {
             if (other is B_RoboBunny) {
                 ((B_RoboBunny)other).WasHitByReflectedGrenade(velocity, preservedReflectType);
                 for (int i = 0; i < 2; i++) {
-                    MakeParticle_BigExplosion((int)MinX - 32, (int)MaxX + 32, (int)MinY - 32, (int)MaxY + 32, -1);
+                    Boss.MakeParticle_BigExplosion((int)MinX - 32, (int)MaxX + 32, (int)MinY - 32, (int)MaxY + 32, -1);
                 }
                 for (int i = 0; i < 4; i++) {
-                    MakeParticle_LittleExplosion((int)MinX - 32, (int)MaxX + 32, (int)MinY - 32, (int)MaxY + 32);
+                    Boss.MakeParticle_LittleExplosion((int)MinX - 32, (int)MaxX + 32, (int)MinY - 32, (int)MaxY + 32);
                 }
                 alive = false;
             }

@@ -44,6 +44,11 @@ namespace Bleed_II
         public bool Invincible { get { return invincible; } }
         public bool BlocksBigShots { get { return blocksBigShots; } }
 
+        /// <summary>
+        /// Draw scale of the enemy sprites: one sprite pixel is four world units.
+        /// </summary>
+        protected int RENDER_SCALE { get { return 4; } }
+
         public override void Initialize()
         {
             health = maxHealth;
@@ -291,7 +296,7 @@ namespace Bleed_II
         /// characters in co-op the amount is left unchanged. The int cast truncates, so e.g. 15 ×
         /// 1.5 = 22.
         /// </summary>
-        public void TakeReflectedDamage(int damageAmount, bool flashScreen = false)
+        public void TakeReflectedDamage(int damageAmount, bool flashScreen = false, bool restoreFlinch = true)
         {
             if (Game1.Player is Player_Plucky && (!Game1.IsCoop || Game1.PlayerTwo is Player_Plucky))
             {
@@ -305,8 +310,10 @@ namespace Bleed_II
             MIRIZOStyleEngine.Alert_HitEnemy(12321);
             MIRIZOStyleEngine.Alert_HitEnemy(12321);
             // damageSource is null, so reflected hits go through the "other" per-frame bucket, not
-            // either player's.
+            // either player's. Without restoreFlinch the hit leaves the flinch timer as it was.
+            float flinchTimerBeforeHit = flinchTimer;
             TakeDamage(damageAmount, 52, Vector2.Zero, null);
+            if (!restoreFlinch) { flinchTimer = flinchTimerBeforeHit; }
 
             if (flashScreen)
             {
@@ -330,7 +337,7 @@ namespace Bleed_II
         /// then 20 from player one deal 10, then 20, then nothing. A dead enemy ignores everything,
         /// and an invincible one runs only the invincible reaction.
         /// </summary>
-        public void TakeDamage(int damageAmount, int weaponCode, Vector2 bulletDirection, Player damageSource)
+        public void TakeDamage(int damageAmount, int weaponCode, Vector2 bulletDirection = default, Player damageSource = null)
         {
             if (!Alive)
             {
@@ -618,7 +625,7 @@ namespace Bleed_II
         /// Nothing happens unless the DeathBullets cheat setting is on. A single shot retargets
         /// toward the player whose colour matches, which changes this enemy's target.
         /// </summary>
-        protected void fireDeathBullets(DeathBulletStyle deathBulletStyle, ReflectType reflectType, Vector2? overridePosition = null)
+        protected void fireDeathBullets(DeathBulletStyle deathBulletStyle, ReflectType reflectType = ReflectType.Unreflectable, Vector2? overridePosition = null)
         {
             if (!MIRIZOCheatEngine.DeathBullets)
             {

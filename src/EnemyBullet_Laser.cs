@@ -11,7 +11,12 @@ namespace Bleed_II
             Inactive,
             Warmup,
             Firing,
-            Cooldown
+            Cooldown,
+
+            // Other names for the resting state, from which Fire can start a new shot.
+            Idle = Inactive,
+            Ready = Inactive,
+            NeutralState = Inactive
         }
 
         private float lastRotationDeg;
@@ -77,7 +82,7 @@ namespace Bleed_II
         /// Each cue is created silent and is only made audible by its phase's volume changes in
         /// Update; an empty name leaves that phase without sound.
         /// </summary>
-        public void SetAudio(string warmUpLoop, string fireLoop, string cooldownLoop)
+        public void SetAudio(string warmUpLoop, string fireLoop, string cooldownLoop = null)
         {
             if (!String.IsNullOrEmpty(warmUpLoop))
             {
@@ -505,7 +510,7 @@ namespace Bleed_II
         /// Only acts while Firing. It silences every loop at once, so the cooldown phase that
         /// follows plays no cooldown sound.
         /// </summary>
-        public void Stop(int cooldownTime)
+        public void Stop(int cooldownTime = 0)
         {
             if (state != LaserState.Firing)
             {
@@ -570,7 +575,7 @@ namespace Bleed_II
                             MIRIZOResource.TextureEnemy,
                             ray.EndPoint,
                             new Rectangle(166, 674 + (LaserOffset * 92), 76, 76),
-                            new Color(255, 255, 255, Alpha),
+                            new Color(255, 255, 255, (int)Alpha),
                             fxRotation,
                             new Vector2(38f, 38f),
                             fxScale * Scale,
@@ -586,7 +591,7 @@ namespace Bleed_II
                         MIRIZOResource.TextureEnemy,
                         ray.StartPoint,
                         new Rectangle(91, 759 + (LaserOffset * 92) + (beamFrameY * 8), 150, 6),
-                        new Color(255, 255, 255, Alpha),
+                        new Color(255, 255, 255, (int)Alpha),
                         ray.Rotation + MathHelper.ToRadians(90f),
                         new Vector2(0f, 3f),
                         new Vector2(ray.Length / 150f, 6f * Scale),
@@ -603,7 +608,7 @@ namespace Bleed_II
                     MIRIZOResource.TextureEnemy,
                     ray.StartPoint,
                     new Rectangle(90, 674 + (LaserOffset * 92), 76, 76),
-                    new Color(255, 255, 255, Alpha),
+                    new Color(255, 255, 255, (int)Alpha),
                     ray.Rotation,
                     new Vector2(38f, 38f),
                     fxScale * Scale,

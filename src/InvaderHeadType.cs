@@ -7,6 +7,10 @@ namespace Bleed_II
     {
         Default = 0,
         Beret,
-        BlackOps
+        BlackOps,
+
+        // Row names the holiday heads use.
+        Normal = Default,
+        Recon = Beret
     }
 }

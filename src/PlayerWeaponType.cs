@@ -11,6 +11,7 @@ namespace Bleed_II
         RocketLauncher,
         LaserRifle,
         Chainsaw,
-        White
+        White,
+        Unknown
     }
 }

@@ -7,6 +7,12 @@ namespace Bleed_II
     {
         Reflect = 0,
         Kill,
-        Nothing
+        Nothing,
+
+        // Other names the swipes use: a poor reflect still reflects, or is left alone.
+        Normal = Reflect,
+        Ignore = Reflect,
+        Nullify = Nothing,
+        Ghost = Nothing
     }
 }

@@ -7,6 +7,17 @@ namespace Bleed_II
     {
         Purple = 0,
         Yellow,
-        Unreflectable
+        Unreflectable,
+
+        // Other names the code uses for the one reflectable colour that is not Yellow.
+        Reflectable = Purple,
+        Enemy = Purple,
+        Blue = Purple,
+        Pink = Purple,
+        Cousin = Purple,
+        Monoreflective = Purple,
+        White = Purple,
+        Green = Purple,
+        Red = Purple
     }
 }

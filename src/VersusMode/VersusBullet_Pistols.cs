@@ -283,7 +283,7 @@ namespace Bleed_II.VersusMode
             if (suppressDrawCounter > 0)
                 return;
 
-            spriteBatch.Draw(OwnerSpriteSheet, Center, new Rectangle(522 - (coopOffsetX * 13), 44, 13, 64), new Color(255, 255, 255, BulletAlpha), MIRIZOUtility.Vector2ToRadians(Velocity), 
+            spriteBatch.Draw(OwnerSpriteSheet, Center, new Rectangle(522 - (coopOffsetX * 13), 44, 13, 64), new Color(255, 255, 255, (int)BulletAlpha), MIRIZOUtility.Vector2ToRadians(Velocity), 
                 new Vector2(6, 9), 4, SpriteEffects.None, 0);
             
             base.Draw(spriteBatch);

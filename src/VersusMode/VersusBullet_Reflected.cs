@@ -283,7 +283,7 @@ namespace Bleed_II.VersusMode {
             // In co-op the sprite source moves 13 pixels left for every owner. This differs from
             // die(), which also checks for Player_Wryn.
             spriteBatch.Draw(OwnerSpriteSheet, Center,
-                new Rectangle(522 - coopOffsetX * 13, 44, 13, 64), new Color(255, 255, 255, BulletAlpha),
+                new Rectangle(522 - coopOffsetX * 13, 44, 13, 64), new Color(255, 255, 255, (int)BulletAlpha),
                 MIRIZOUtility.Vector2ToRadians(Velocity), new Vector2(6, 9), 4, SpriteEffects.None, 0);
 
             base.Draw(spriteBatch);
