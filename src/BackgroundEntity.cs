@@ -72,6 +72,14 @@ namespace Bleed_II
             }
         }
 
+        /// <summary>
+        /// The scale the texture is drawn at.
+        /// </summary>
+        protected float DrawScale
+        {
+            get { return Scale; }
+        }
+
         protected Vector2 Origin
         {
             get { return new Vector2(TextureWidth, TextureHeight) * 0.5f; }

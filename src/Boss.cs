@@ -76,7 +76,7 @@ namespace Bleed_II {
             MIRIZOParticleEngine.GetInstance().MakeParticle(center, Vector2.Zero, 0, new Rectangle(0, 104, 52, 52), null, Color.White, 255, 0, 0, 0, 4, 1, 24, 4,
                 true, launchDelay);
         }
-        public static void MakeParticle_FinalExplosion(Vector2 center, bool flashScreen, int positionVariance = 256, bool makeTrails = true, float rotationRad = 0, bool playSFX = true, bool ignoreOverrideGravity = false) {
+        public static void MakeParticle_FinalExplosion(Vector2 center, bool flashScreen = false, int positionVariance = 256, bool makeTrails = true, float rotationRad = 0, bool playSFX = true, bool ignoreOverrideGravity = false) {
             // Endless mode never flashes the screen, which also suppresses the rumble below.
             if (GameState_Playing.IsEndlessMode) { flashScreen = false; }
 
@@ -166,7 +166,7 @@ namespace Bleed_II {
             if (GameState_Playing.IsChallengeMode || GameState_Playing.IsEndlessMode) {
                 return;
             }
-            EnemyBullet[] temp = MIRIZOEntityEngine.FindAllActive<EnemyBullet>();
+            var temp = MIRIZOEntityEngine.FindAllActive<EnemyBullet>();
             foreach (EnemyBullet enemyBullet in temp) {
                 // Bullets are cleared through WasAbsorbed rather than removed directly.
                 enemyBullet.WasAbsorbed();

@@ -8,6 +8,10 @@ namespace Bleed_II
         Easy = 0,
         Normal = 1,
         Hard = 2,
-        VeryHard = 3
+        VeryHard = 3,
+        // The two middle steps, for thresholds that rise one step from Easy and another from
+        // Normal.
+        Medium_1 = Normal,
+        Medium_2 = Hard
     }
 }

@@ -852,7 +852,7 @@ namespace Bleed_II
                     drawColour = new Color(80, 80, 255);
                 }
 
-                spriteBatch.Draw(Game1.Empty, new Rectangle((int)item.ChunkTopLeft_WorldSpace.X, (int)item.ChunkTopLeft_WorldSpace.Y, item.ChunkWidth_WorldSpace, item.ChunkHeight_WorldSpace), new Color(drawColour.R, drawColour.G, drawColour.B, 128));
+                spriteBatch.Draw(Game1.Empty, new Rectangle((int)item.ChunkTopLeft_WorldSpace.X, (int)item.ChunkTopLeft_WorldSpace.Y, item.ChunkWidth_WorldSpace, item.ChunkHeight_WorldSpace), new Color(drawColour.R, drawColour.G, drawColour.B, (byte)128));
             }
             spriteBatch.End();
             Game1.Instance.GraphicsDevice.SetRenderTarget(null);
@@ -912,6 +912,15 @@ namespace Bleed_II
             spriteBatch.Draw(renderTarget_gameplay, new Rectangle(0, 0, (int)Game1.RESOLUTION.X, (int)Game1.RESOLUTION.Y), Color.White);
             spriteBatch.End();
             Game1.Instance.GraphicsDevice.SetRenderTarget(null);
+        }
+
+        /// <summary>
+        /// True while a mini state (such as pause) has been up since the last played frame; that
+        /// frame's input is then flagged as menu input.
+        /// </summary>
+        public bool WasJustInMenu
+        {
+            get { return wasJustInMenu; }
         }
     }
 }

@@ -45,6 +45,9 @@ namespace Bleed_II
         // All public particles use the same texture.
         private static Texture2D particleTexture;
 
+        // Alpha of a particle drawn with no transparency.
+        public const byte FULLY_OPAQUE = 255;
+
         #endregion
         #region -- [ Properties ] --------------------------------------------------------------------
 
@@ -137,7 +140,7 @@ namespace Bleed_II
         public void MakeParticle(
             Vector2 center, Vector2 velocity, float weight, Rectangle texCoords, Vector2? origin,
             Color colour, byte alpha, float fadeSpeed, float rotation, float rotationSpeed_inDeg,
-            float scale, float scaleFactor, int fps, int animMaxFrame, bool dieOnAnimEnd,
+            float scale, float scaleFactor, int fps = 0, int animMaxFrame = 0, bool dieOnAnimEnd = true,
             int launchDelay = 0, int lifeTime = -1, bool inBackground = false, bool ignoreCustomGravity = false
             )
         {
@@ -501,6 +504,189 @@ namespace Bleed_II
             }
         }
         
+        #endregion
+
+        #region -- [ Particle ] ---------------------------------------------------------------------
+
+        /// <summary>
+        /// One pooled particle. Frames sit side by side on the particle texture, starting at
+        /// texCoords and each texCoords.Width wide; frames 0 to animMaxFrame play at fps. A particle
+        /// dies when its animation ends (if dieOnAnimEnd), when it has faded out, or when its life
+        /// timer reaches MAX_PARTICLE_LIFETIME_IN_MILSEC. Motion, spin, growth and fade are steps per
+        /// update scaled by the time speed; the timers run on the elapsed time Update is given.
+        /// </summary>
+        public class Particle
+        {
+            public const int MAX_PARTICLE_LIFETIME_IN_MILSEC = 5000;
+
+            private bool alive;
+            private Vector2 center;
+            private Vector2 velocity;
+            private float weight;
+            private Rectangle texCoords;
+            private Vector2 origin;
+            private Color colour;
+            private float alpha;
+            private float fadeSpeed;
+            private float rotation;
+            private float rotationSpeed_inDeg;
+            private float scale;
+            private float scaleFactor;
+            private int fps;
+            private int animMaxFrame;
+            private bool dieOnAnimEnd;
+            private float launchDelay;
+            private bool inBackground;
+            private bool ignoreCustomGravity;
+
+            private float lifeTimer;
+            private float animTimer;
+            private int animFrame;
+
+            public Particle()
+            {
+                Reset();
+            }
+
+            public bool Alive { get { return alive; } }
+            public bool IsInBackground { get { return inBackground; } }
+
+            /// <summary>
+            /// Kills the particle and clears its timers, so it is free for MakeParticle to reuse.
+            /// </summary>
+            public void Reset()
+            {
+                alive = false;
+                center = Vector2.Zero;
+                velocity = Vector2.Zero;
+                weight = 0f;
+                texCoords = Rectangle.Empty;
+                origin = Vector2.Zero;
+                colour = Color.White;
+                alpha = 255f;
+                fadeSpeed = 0f;
+                rotation = 0f;
+                rotationSpeed_inDeg = 0f;
+                scale = 1f;
+                scaleFactor = 1f;
+                fps = 0;
+                animMaxFrame = 0;
+                dieOnAnimEnd = false;
+                launchDelay = 0f;
+                inBackground = false;
+                ignoreCustomGravity = false;
+                lifeTimer = 0f;
+                animTimer = 0f;
+                animFrame = 0;
+            }
+
+            /// <summary>
+            /// Brings the particle to life. A null origin means the middle of the frame. The
+            /// particle waits launchDelay ms, unseen and unmoving, before it starts.
+            /// </summary>
+            public void SetParameters(
+                Vector2 center, Vector2 velocity, float weight, Rectangle texCoords, Vector2? origin,
+                Color colour, int alpha, float fadeSpeed, float rotation, float rotationSpeed_inDeg,
+                float scale, float scaleFactor, int fps, int animMaxFrame, bool dieOnAnimEnd,
+                int launchDelay, bool inBackground, bool ignoreCustomGravity)
+            {
+                this.center = center;
+                this.velocity = velocity;
+                this.weight = weight;
+                this.texCoords = texCoords;
+                this.origin = origin ?? new Vector2(texCoords.Width * 0.5f, texCoords.Height * 0.5f);
+                this.colour = colour;
+                this.alpha = alpha;
+                this.fadeSpeed = fadeSpeed;
+                this.rotation = rotation;
+                this.rotationSpeed_inDeg = rotationSpeed_inDeg;
+                this.scale = scale;
+                this.scaleFactor = scaleFactor;
+                this.fps = fps;
+                this.animMaxFrame = animMaxFrame;
+                this.dieOnAnimEnd = dieOnAnimEnd;
+                this.launchDelay = launchDelay;
+                this.inBackground = inBackground;
+                this.ignoreCustomGravity = ignoreCustomGravity;
+                lifeTimer = 0f;
+                animTimer = 0f;
+                animFrame = 0;
+                alive = true;
+            }
+
+            public void SetLifeTimer(int lifeTimer)
+            {
+                this.lifeTimer = lifeTimer;
+            }
+
+            public void Update(float elapsedTimeMilliseconds)
+            {
+                if (!alive) { return; }
+
+                if (launchDelay > 0)
+                {
+                    launchDelay -= elapsedTimeMilliseconds;
+                    return;
+                }
+
+                lifeTimer += elapsedTimeMilliseconds;
+                if (lifeTimer >= MAX_PARTICLE_LIFETIME_IN_MILSEC)
+                {
+                    alive = false;
+                    return;
+                }
+
+                float timeSpeed = MIRIZOTimeEngine.TimeSpeed;
+
+                // Gravity is the level's override unless the particle asks for plain gravity, as
+                // in Make_ExplosionTrail.
+                if (ignoreCustomGravity)
+                    velocity += GameState_Playing.Gravity * weight * timeSpeed;
+                else
+                    velocity += GameState_Playing.CurrentLevel.OverrideGravity * weight * timeSpeed;
+                center += velocity * timeSpeed;
+
+                rotation += MathHelper.ToRadians(rotationSpeed_inDeg) * timeSpeed;
+                scale *= 1f + (scaleFactor - 1f) * timeSpeed;
+
+                alpha -= fadeSpeed * timeSpeed;
+                if (alpha <= 0)
+                {
+                    alive = false;
+                    return;
+                }
+
+                if (fps > 0)
+                {
+                    animTimer += elapsedTimeMilliseconds;
+                    while (animTimer >= 1000f / fps)
+                    {
+                        animTimer -= 1000f / fps;
+                        animFrame++;
+                        if (animFrame > animMaxFrame)
+                        {
+                            if (dieOnAnimEnd)
+                            {
+                                alive = false;
+                                return;
+                            }
+                            animFrame = 0;
+                        }
+                    }
+                }
+            }
+
+            public void Draw(SpriteBatch spriteBatch)
+            {
+                if (!alive || launchDelay > 0) { return; }
+
+                spriteBatch.Draw(MIRIZOParticleEngine.ParticleTexture, center,
+                    new Rectangle(texCoords.X + animFrame * texCoords.Width, texCoords.Y, texCoords.Width, texCoords.Height),
+                    new Color(colour.R, colour.G, colour.B, (byte)MathHelper.Clamp(alpha, 0, 255)),
+                    rotation, origin, scale, SpriteEffects.None, 0f);
+            }
+        }
+
         #endregion
     }
 }

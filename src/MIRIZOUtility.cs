@@ -33,7 +33,7 @@ namespace Bleed_II
             return number * number;
         }
 
-        public static Vector2 SafeNormalize(Vector2 vector2)
+        public static Vector2 SafeNormalize(this Vector2 vector2)
         {
             Vector2 safeVector = vector2;
             if (safeVector != Vector2.Zero)
