@@ -128,7 +128,7 @@ namespace Bleed_II
 
             instance = this;
 
-            // Relative mouse mode makes Mouse.GetState report motion deltas, which processInput
+            // Relative mouse mode makes Mouse.GetStateEXT report motion deltas, which processInput
             // depends on to move its own virtual cursor.
             Mouse.IsRelativeMouseModeEXT = true;
         }
@@ -616,7 +616,7 @@ namespace Bleed_II
             // Previous states must be copied before the new ones are read, or edge checks that
             // compare current and previous state would see the same value twice.
             PreviousMouseState = MouseState;
-            MouseState = Mouse.GetState();
+            MouseState = Mouse.GetStateEXT();
 
             Pkbs = Kbs;
             Kbs = Keyboard.GetState();

@@ -535,7 +535,7 @@ namespace Bleed_II
                     item != PlayerWeaponType.Pistols &&
                     item != PlayerWeaponType.Unknown)
                 {
-                    Game1.Player.WeaponEngine.AssignHeldWeapons(null);
+                    Game1.Player.WeaponEngine.AssignHeldWeapons(null, 0);
                     break;
                 }
             }
@@ -548,7 +548,7 @@ namespace Bleed_II
                         item != PlayerWeaponType.Pistols &&
                         item != PlayerWeaponType.Unknown)
                     {
-                        Game1.PlayerTwo.WeaponEngine.AssignHeldWeapons(null);
+                        Game1.PlayerTwo.WeaponEngine.AssignHeldWeapons(null, 0);
                         break;
                     }
                 }

@@ -562,7 +562,7 @@ namespace Bleed_II
             // The shine layer is drawn only when screen flashing is enabled in the save data.
             // Without it the title just scales down.
             if (MIRIZOSaveGameEngine.CurrentData.ScreenFlashingEnabled)
-                spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, gameClearPosition, new Microsoft.Xna.Framework.Rectangle(162, 410, 162, 64), new Color(255, 255, 255, (byte)MathHelper.Clamp(255 * gameClearShineAlpha, 0, 255)),
+                spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, gameClearPosition, new Microsoft.Xna.Framework.Rectangle(162, 410, 162, 64), new Color(255, 255, 255, (int)MathHelper.Clamp(255 * gameClearShineAlpha, 0, 255)),
                         0, new Vector2(81, 32), gameClearScale, SpriteEffects.None, 0);
 
             spriteBatch.End();

@@ -22,7 +22,7 @@ namespace Bleed_II
         /// </summary>
         static SpriteFont font_credits;
         
-        private GameState_BoringCredits()
+        protected GameState_BoringCredits()
         {
             musicTrack = "bgm_wryn";
         }
@@ -377,7 +377,7 @@ namespace Bleed_II
         /// Reaching the end, clicking, confirming and cancelling all lead here. All of them go to
         /// the extras menu.
         /// </summary>
-        void creditsOver()
+        protected virtual void creditsOver()
         {
             MIRIZOGameStateEngine.ChangeGameState(GameState_MainExtras.GetInstance());
         }

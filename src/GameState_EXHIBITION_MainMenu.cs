@@ -347,13 +347,13 @@ namespace Bleed_II
                 // the lerp brings it under 1.
                 spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, logoPosition,
                                         new Rectangle(224, 0, 172, 46),
-                                        new Color(255, 255, 255, (byte)MathHelper.Clamp(255f * logoShineAlpha, 0f, 255f)),
+                                        new Color(255, 255, 255, (int)(byte)MathHelper.Clamp(255f * logoShineAlpha, 0f, 255f)),
                                         0f, new Vector2(86, 23), logoScale, SpriteEffects.None, 0f);
             }
 
             spriteBatch.Draw(MIRIZOGameStateEngine.MenuItemsTexture, PRESS_START_POS,
                                         new Rectangle(320, 320, 160, 16),
-                                        new Color(255, 255, 255, (byte)MathHelper.Clamp(255f * pressStartAlpha, 0f, 255f)),
+                                        new Color(255, 255, 255, (int)(byte)MathHelper.Clamp(255f * pressStartAlpha, 0f, 255f)),
                                         0f, new Vector2(80, 8), 4f, SpriteEffects.None, 0f);
 
             spriteBatch.End();

@@ -410,7 +410,7 @@ namespace Bleed_II
                 //draw the flash effect
                 if (MIRIZOSaveGameEngine.CurrentData.ScreenFlashingEnabled)
                     spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720),
-                                     new Color(192, 192, 192, flashAlpha));
+                                     new Color(192, 192, 192, (int)flashAlpha));
 
                 spriteBatch.End();
 
@@ -449,34 +449,34 @@ namespace Bleed_II
             spriteBatch.Draw(staticEffect,
                              new Vector2(640, 360),
                              staticTextureBounds,
-                             new Color(255, 255, 255, staticAlpha),
+                             new Color(255, 255, 255, (int)staticAlpha),
                              0, new Vector2(160, 90), staticScale, SpriteEffects.None, 0.0f);
 
             //draw white background
             spriteBatch.Draw(Game1.Empty,
                              new Vector2(640, 360),
                              null,
-                             new Color(255, 255, 255, whiteAlpha),
+                             new Color(255, 255, 255, (int)whiteAlpha),
                              0, new Vector2(1, 1), staticScale * new Vector2(160, 90), SpriteEffects.None, 0.0f);
 
             //draw the scan lines
             spriteBatch.Draw(Game1.Empty, new Vector2(640, ScanLineA), null,
-                             new Color(0, 0, 0, scanLineAlpha),
+                             new Color(0, 0, 0, (int)scanLineAlpha),
                              0, Vector2.One, new Vector2(640, 64), SpriteEffects.None, 0.0f);
             
             //draw the scan lines
             spriteBatch.Draw(Game1.Empty, new Vector2(640, ScanLineB), null,
-                             new Color(0, 0, 0, scanLineAlpha),
+                             new Color(0, 0, 0, (int)scanLineAlpha),
                              0, Vector2.One, new Vector2(640, 96), SpriteEffects.None, 0.0f);
             
             //draw the scan lines
             spriteBatch.Draw(Game1.Empty, new Vector2(640, ScanLineC), null,
-                             new Color(0, 0, 0, scanLineAlpha),
+                             new Color(0, 0, 0, (int)scanLineAlpha),
                              0, Vector2.One, new Vector2(640, 32), SpriteEffects.None, 0.0f);
             
             //draw the scan lines
             spriteBatch.Draw(Game1.Empty, new Vector2(640, ScanLineD), null,
-                             new Color(0, 0, 0, scanLineAlpha),
+                             new Color(0, 0, 0, (int)scanLineAlpha),
                              0, Vector2.One, new Vector2(640, 32), SpriteEffects.None, 0.0f);
 
             //draw the current dialogue, use this for the death one liners

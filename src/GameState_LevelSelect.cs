@@ -721,7 +721,7 @@ namespace Bleed_II
 			#region Draw Difficulty Selection Menu
 
 			#region DSM background
-			spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), new Color(23, 9, 30, DifficultyMenuBlackAlpha));
+			spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), new Color(23, 9, 30, (int)DifficultyMenuBlackAlpha));
 			#endregion
 
 			#region DSM title
@@ -772,13 +772,13 @@ namespace Bleed_II
 				staticTexture,
 				new Rectangle((165 + NewX) * 4, 96, 472, 264),
 				new Rectangle(staticX, staticY, 120, 68),
-				new Color(255, 255, 255, (byte)staticAlpha));
+				new Color(255, 255, 255, (int)staticAlpha));
 
 			spriteBatch.Draw(
 				Game1.Empty,
 				new Rectangle((165 + NewX) * 4, 96, 472, 264),
 				null,
-				new Color(0, 0, 0, (byte)previewBlackAlpha));
+				new Color(0, 0, 0, (int)previewBlackAlpha));
 			#endregion
 
 			#region Record stuff
@@ -892,7 +892,7 @@ namespace Bleed_II
 				MIRIZOGameStateEngine.MenuTitlesTexture,
 				new Vector2(640, difficultyMenuY) + new Vector2(0,-25) * 4,
 				new Rectangle(0, 382, 254, 22),
-				new Color(255, 255, 255, DifficultyMenuBlackAlpha),
+				new Color(255, 255, 255, (int)DifficultyMenuBlackAlpha),
 				0f,
 				new Vector2(127, 11) * 1f,
 				4f,

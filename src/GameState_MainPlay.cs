@@ -303,7 +303,7 @@ namespace Bleed_II
                 if (MIRIZOInputEngine.gpsPlayerTwo.Buttons.X == ButtonState.Pressed && MIRIZOInputEngine.pgpsPlayerTwo.Buttons.X != ButtonState.Pressed)
                 {
                     MIRIZOAudioEngine.PlaySoundWithoutEffects("Menu OK");
-                    this.swapCharacters();
+                    this.SwapCharacters();
                 }
                 else if (MIRIZOInputEngine.gpsPlayerTwo.Buttons.Y == ButtonState.Pressed && MIRIZOInputEngine.pgpsPlayerTwo.Buttons.Y != ButtonState.Pressed)
                 {
@@ -421,7 +421,7 @@ namespace Bleed_II
         /// Swaps which variant each player controls. Every branch creates new player objects rather
         /// than moving the existing ones.
         /// </summary>
-        private void swapCharacters()
+        public void SwapCharacters()
         {
             if (Game1.Player is Player_Plucky) 
 	        {
@@ -697,7 +697,7 @@ namespace Bleed_II
         /// 372, plus 36 for a P2 variant. Example: Valentine_P2 gives (180, 408). Wryn and any
         /// unmatched type use column 0.
         /// </summary>
-        private void drawPlayerIcon(SpriteBatch spriteBatch, Vector2 drawCenter, Player player)
+        public void drawPlayerIcon(SpriteBatch spriteBatch, Vector2 drawCenter, Player player)
         {
             int PlayerIndex = 0;
             int expandedIndex = 0;
@@ -841,7 +841,7 @@ namespace Bleed_II
             MIRIZOUtility.DrawStringAlignedRight(spriteBatch, MIRIZOResource.FontMenuItems, text, position, color2);
         }
 
-        private void drawStringCenteredWithBorder(SpriteBatch spriteBatch, Vector2 position, string text, bool isHighlighted)
+        public void drawStringCenteredWithBorder(SpriteBatch spriteBatch, Vector2 position, string text, bool isHighlighted)
         {
             Color color1 = this.COLOUR_BG_UNSELECTED;
 

@@ -467,7 +467,7 @@ namespace Bleed_II
             MIRIZODialogueEngine.GetInstance().Draw(spriteBatch);
 
             // Draw screen fade
-            spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (byte)MathHelper.Clamp(cineFadeAlpha, 0f, 255f)));
+            spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (int)MathHelper.Clamp(cineFadeAlpha, 0f, 255f)));
 
             spriteBatch.End();
 

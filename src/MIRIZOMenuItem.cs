@@ -655,6 +655,31 @@ namespace Bleed_II
             DrawTextWithBorderCentered(spriteBatch, center + new Vector2(0, -2) * 4, text, bgColour, fgColour);
         }
 
+        /// <summary>
+        /// The small selector in the greyed colours of DrawDisabledMenuItem, for options that can
+        /// be seen but not changed.
+        /// </summary>
+        public static void DrawDisabledSmallTextSelector(SpriteBatch spriteBatch, Vector2 center, bool isHighlighted, string text)
+        {
+            int selectedID = 0;
+            Color bgColour = new Color(40, 40, 40);
+            Color fgColour = new Color(112, 112, 112);
+            if (isHighlighted == true)
+            {
+                selectedID = 1;
+                bgColour.R += 60;
+                bgColour.G += 60;
+                bgColour.B += 60;
+                fgColour.R += 60;
+                fgColour.G += 60;
+                fgColour.B += 60;
+            }
+
+            spriteBatch.Draw(MIRIZOGameStateEngine.MenuItemsTexture, center, new Rectangle(0, 235 + selectedID * 32, 78, 10), fgColour, 0, new Vector2(39, 5), 4, SpriteEffects.None, 0);
+
+            DrawTextWithBorderCentered(spriteBatch, center + new Vector2(0, -2) * 4, text, bgColour, fgColour);
+        }
+
         public static void DrawTabOrX(SpriteBatch spriteBatch, Vector2 center, bool isHighlighted)
         {
             Rectangle rect = new Rectangle(78, 224, 36, 16);

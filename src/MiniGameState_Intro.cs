@@ -39,6 +39,11 @@ namespace Bleed_II
             return instance;
         }
 
+        /// <summary>
+        /// The intro is laid out in 320x180 units, drawn 4 times larger on the 1280x720 screen.
+        /// </summary>
+        private static int SIZE_MULTIPLIER { get { return 4; } }
+
         private float CIRCLE_SCALE_MIN { get { return 0.5f; } }
         private float CIRCLE_SCALE_MAX { get { return 10f; } }
 

@@ -563,7 +563,7 @@ namespace Bleed_II
                     0.0f, new Vector2(162 / 2, 64 / 2), levelClearScale, SpriteEffects.None, 0);
                 if (MIRIZOSaveGameEngine.CurrentData.ScreenFlashingEnabled)
                 {
-                    spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, levelClearPosition, new Rectangle(162, 410, 162, 64), new Color(255, 255, 255, (byte)(MathHelper.Clamp(255 * levelClearShineAlpha, 0, 255))),
+                    spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, levelClearPosition, new Rectangle(162, 410, 162, 64), new Color(255, 255, 255, (int)(byte)(MathHelper.Clamp(255 * levelClearShineAlpha, 0, 255))),
                      0.0f, new Vector2(162 / 2, 64 / 2), levelClearScale, SpriteEffects.None, 0);
                 }
             }
@@ -573,7 +573,7 @@ namespace Bleed_II
                     0.0f, new Vector2(178/2, 68/2), levelClearScale, SpriteEffects.None, 0);
                 if (MIRIZOSaveGameEngine.CurrentData.ScreenFlashingEnabled)
                 {
-                    spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, levelClearPosition, new Rectangle(178, 46, 178, 68), new Color(255, 255, 255, (byte)(MathHelper.Clamp(255*levelClearShineAlpha, 0, 255))),
+                    spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, levelClearPosition, new Rectangle(178, 46, 178, 68), new Color(255, 255, 255, (int)(byte)(MathHelper.Clamp(255*levelClearShineAlpha, 0, 255))),
                      0.0f, new Vector2(178 / 2, 68 / 2), levelClearScale, SpriteEffects.None, 0);
                 }
             }
@@ -676,7 +676,7 @@ namespace Bleed_II
 
                     // The overall grade uses 48x50 cells in column 344, indexed by the 1-based
                     // rank.
-                    spriteBatch.Draw(MIRIZOGameStateEngine.MenuItemsTexture, new Vector2(overallHUDPos, 584), new Rectangle(344, (MIRIZOStatsEngine.LevelEndRank_Overall-1) * 50, 48, 50), new Color(255,255,255, (byte)overallRankAlpha),
+                    spriteBatch.Draw(MIRIZOGameStateEngine.MenuItemsTexture, new Vector2(overallHUDPos, 584), new Rectangle(344, (MIRIZOStatsEngine.LevelEndRank_Overall-1) * 50, 48, 50), new Color(255,255,255, (int)(byte)overallRankAlpha),
                         0.0f, new Vector2(24 + 3, 16 + 17), overallRankScale, SpriteEffects.None, 0);
 
                     Color timeColour1 = TextColourBG;

@@ -613,10 +613,10 @@ namespace Bleed_II
             spriteBatch.Draw(
                 Game1.Empty,
                 new Microsoft.Xna.Framework.Rectangle(0, 0, 1280, 720),
-                new Microsoft.Xna.Framework.Color(0, 0, 0, this.darknessAlpha));
+                new Microsoft.Xna.Framework.Color(0, 0, 0, (int)this.darknessAlpha));
 
-            spriteBatch.Draw(Game1.Empty, this.rectLetterboxTop, new Microsoft.Xna.Framework.Color(0, 0, 0, this.letterboxAlpha));
-            spriteBatch.Draw(Game1.Empty, this.rectLetterboxBottom, new Microsoft.Xna.Framework.Color(0, 0, 0, this.letterboxAlpha));
+            spriteBatch.Draw(Game1.Empty, this.rectLetterboxTop, new Microsoft.Xna.Framework.Color(0, 0, 0, (int)this.letterboxAlpha));
+            spriteBatch.Draw(Game1.Empty, this.rectLetterboxBottom, new Microsoft.Xna.Framework.Color(0, 0, 0, (int)this.letterboxAlpha));
 
             // The seed banner is hidden during transitions and is only shown for endless runs with
             // a seed of 0 or more.

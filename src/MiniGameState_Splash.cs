@@ -227,7 +227,7 @@ namespace Bleed_II
                 Game1.Empty,
                 new Vector2(160, 90) * 4,
                 null,
-                new Color(0, 0, 0, circleMiddleAlpha),
+                new Color(0, 0, 0, (int)circleMiddleAlpha),
                 0,
                 Vector2.One,
                 128.0f * circleScale,
@@ -265,7 +265,7 @@ namespace Bleed_II
                 spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, LOGO_POSITION, new Rectangle(0, 0, 172, 46), Color.White, 0, new Vector2(86, 23), logoScale, SpriteEffects.None, 0);
                 if (MIRIZOSaveGameEngine.CurrentData.ScreenFlashingEnabled)
                 {
-                    spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, LOGO_POSITION, new Rectangle(224, 0, 172, 46), new Color(255, 255, 255, (byte)MathHelper.Clamp(255 * logoShineAlpha, 0, 255)), 0, new Vector2(86, 23), logoScale, SpriteEffects.None, 0);
+                    spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, LOGO_POSITION, new Rectangle(224, 0, 172, 46), new Color(255, 255, 255, (int)(byte)MathHelper.Clamp(255 * logoShineAlpha, 0, 255)), 0, new Vector2(86, 23), logoScale, SpriteEffects.None, 0);
                 }
             }
             else if (cinePhase >= 3)
@@ -288,7 +288,7 @@ namespace Bleed_II
                 spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Vector2(106, 148) * 4, new Rectangle(106 + joonasCredits, 972, 106, 46), Color.White, 0, new Vector2(53, 23), 4, SpriteEffects.None, 0);
                 spriteBatch.Draw(MIRIZOResource.TextureMenuAnimations, new Vector2(244, 148) * 4, new Rectangle(212 - joonasCredits, 972, 106, 46), Color.White, 0, new Vector2(53, 23), 4, SpriteEffects.None, 0);
                 // This black overlay carries the fade alpha on top of the credits.
-                spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (byte)creditsBlackAlpha));
+                spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (int)(byte)creditsBlackAlpha));
             }
 
             base.Draw(spriteBatch);
