@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Bleed_II;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// One running game for every test, started as Program starts it (new Game1(args)) and
+    /// stepped a frame at a time. Save data and the Steam stand-in's folder go to a fresh temporary
+    /// folder. Keys are "held" by putting them into the keyboard list that MonoGame's SDL platform
+    /// keeps, so the game reads them through Keyboard.GetState as it reads a real keyboard.
+    /// </summary>
+    public sealed class GameFixture : IDisposable
+    {
+        public readonly Game1 Game;
+        public readonly string DataFolder;
+
+        private readonly List<Keys> heldKeys;
+        private readonly object platform;
+        private readonly MethodInfo pumpEvents;
+
+        public GameFixture()
+        {
+            DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataFolder);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+            Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", Path.Combine(DataFolder, "steam"));
+
+            Game = new Game1(new[] { "window" });
+            platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
+            Game.RunOneFrame();
+            heldKeys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
+        /// <summary> Runs n frames, as Game.Run's loop would: window events first, then a tick. </summary>
+        public void Frames(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                pumpEvents.Invoke(platform, null);
+                Game.RunOneFrame();
+            }
+        }
+
+        /// <summary> Runs frames until the condition holds; false if it never did within max frames. </summary>
+        public bool FramesUntil(Func<bool> condition, int max = 3000)
+        {
+            for (int i = 0; i < max; i++)
+            {
+                if (condition()) return true;
+                Frames(1);
+            }
+            return condition();
+        }
+
+        public void Hold(Keys key) { if (!heldKeys.Contains(key)) heldKeys.Add(key); }
+        public void Release(Keys key) { heldKeys.Remove(key); }
+
+        /// <summary> A key press as a player makes it: down for a few frames, then up. </summary>
+        public void Press(Keys key, int holdFrames = 3)
+        {
+            Hold(key);
+            Frames(holdFrames);
+            Release(key);
+            Frames(2);
+        }
+
+        /// <summary> Waits out any screen transition, so the next press is not ignored. </summary>
+        public void Settle()
+        {
+            FramesUntil(() => !MIRIZOGameStateEngine.InTransition, 600);
+            Frames(2);
+        }
+
+        public void Dispose()
+        {
+            heldKeys.Clear();
+            Game.Dispose();
+        }
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture> { }
+}
