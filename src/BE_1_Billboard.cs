@@ -15,7 +15,7 @@ namespace Bleed_II
         int billboardNumber;
 
         public BE_1_Billboard(Vector2 center, int billboardNumber)
-            : base("Sprites/Levels/1_city_entities", center, 0f, 4, BGTileSettings.None)
+            : base("Sprites/Levels/1_city_entities", center, 0f, 4, BGTileSettings.None, Vector2.Zero)
         {
             // Clamped so an out-of-range number cannot read past row 4.
             this.billboardNumber = (int)MathHelper.Clamp(billboardNumber, 0, 4);

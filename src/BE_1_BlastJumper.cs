@@ -27,7 +27,7 @@ namespace Bleed_II
         public bool IsFacingRight;
 
         public BE_1_BlastJumper()
-            : base("Sprites/Levels/1_city_entities", new Vector2(-9999), 0f, 4, BGTileSettings.None)
+            : base("Sprites/Levels/1_city_entities", new Vector2(-9999), 0f, 4, BGTileSettings.None, Vector2.Zero)
         {
         }
         public void Initialize()
@@ -149,7 +149,7 @@ namespace Bleed_II
 
             // White copy of the sprite drawn over the grey one; its alpha carries the flash.
             spriteBatch.Draw(BackgroundTexture, CenterFinal + shakeVector,
-                new Rectangle(266, 254, 134, 84), new Color(255, 255, 255, (byte)whiteAlpha),
+                new Rectangle(266, 254, 134, 84), new Color(255, 255, 255, (int)whiteAlpha),
                 0, new Vector2(67, 42), 4f, spriteEffects, 0);
         }
     }

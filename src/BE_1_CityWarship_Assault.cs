@@ -87,7 +87,7 @@ namespace Bleed_II
         private bool drawPods = true;//used when the warship is being taken down, hides this effect
 
         public BE_1_CityWarship_Assault()
-            : base("Sprites/Levels/1_city_entities", new Vector2(-9999), 0.95f, 4, BGTileSettings.None)
+            : base("Sprites/Levels/1_city_entities", new Vector2(-9999), 0.95f, 4, BGTileSettings.None, Vector2.Zero)
         {
             for (int x = 0; x < 8; x++)
             {

@@ -60,7 +60,7 @@ namespace Bleed_II
 		/// pressedOK compares against it by enum order, so it only works if ChallengeBossType is
 		/// declared in unlock order. A cleared level above 5 unlocks everything up to Random.
 		/// </summary>
-		private ChallengeBossType MaxBossType
+		public static ChallengeBossType MaxBossType
 		{
 			get
 			{

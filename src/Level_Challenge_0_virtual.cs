@@ -1,0 +1,22 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Bleed_II
+{
+    /// <summary> The Virtual arena of challenge mode. </summary>
+    public class Level_Challenge_0_virtual : Level_Challenge
+    {
+        public Level_Challenge_0_virtual()
+            : base()
+        {
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/0_tutorial/0_tutorial_codeBlocksBG", Vector2.Zero, 1f, 4f, BGTileSettings.Both, Vector2.Zero));
+        }
+
+        public override void Initialize()
+        {
+            this.tileSet = Game1.Instance.Content.Load<Texture2D>("Sprites/Tilesets/0_tutorial");
+
+            base.Initialize();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Bleed_II
+{
+    /// <summary> The Launch arena of challenge mode. </summary>
+    public class Level_Challenge_4_launch : Level_Challenge
+    {
+        public Level_Challenge_4_launch()
+            : base()
+        {
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/4_launch/4_launch_spaceBG", Vector2.Zero, 1f, 4f, BGTileSettings.Both, Vector2.Zero));
+        }
+
+        public override void Initialize()
+        {
+            this.tileSet = Game1.Instance.Content.Load<Texture2D>("Sprites/Tilesets/4_launch");
+
+            base.Initialize();
+        }
+    }
+}

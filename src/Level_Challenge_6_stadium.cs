@@ -1,0 +1,30 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Bleed_II
+{
+    /// <summary> The Stadium arena of challenge mode. </summary>
+    public class Level_Challenge_6_stadium : Level_Challenge
+    {
+        public Level_Challenge_6_stadium()
+            : base()
+        {
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/6_arena/6_arena_bg_stage", Vector2.Zero, 1f, 4f, BGTileSettings.Both, Vector2.Zero));
+        }
+
+        public override void Initialize()
+        {
+            this.tileSet = Game1.Instance.Content.Load<Texture2D>("Sprites/Tilesets/1_city_int");
+
+            base.Initialize();
+        }
+
+        /// <summary>
+        /// Enemy.cs reports a stylish kill here; the crowd of the stadium cheers for it.
+        /// </summary>
+        public void Alert_SomethingCoolHappened()
+        {
+            MIRIZOAudioEngine.PlaySound("Crowd Cheer", null);
+        }
+    }
+}
