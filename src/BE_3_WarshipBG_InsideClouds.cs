@@ -191,7 +191,7 @@ namespace Bleed_II
         /// </summary>
         private byte drawAlpha { get { return (byte)MathHelper.Lerp(255, 0, (drawScale - MIN_SCALE) / (MAX_SCALE - MIN_SCALE)); } }
 
-        private Color drawColour { get { return new Color(255, 255, 255, drawAlpha); } }
+        private Color drawColour { get { return new Color(255, 255, 255, (int)drawAlpha); } }
 
         private Vector2 drawCenter { get { return CenterFinal + offsetVector + shakeVector; } }
 

@@ -477,7 +477,7 @@ namespace Bleed_II
 			{
 				// The byte cast relies on the alpha staying within 0..255, which the lerp toward 0
 				// keeps.
-				spriteBatch.Draw(texture_jumbotronTexture, CenterFinal, new Rectangle(0, 352, 236, 140), new Color(255, 255, 255, (byte)koBackgroundAlpha), 0f, new Vector2(118f, 70f), 4f, SpriteEffects.None, 0f);
+				spriteBatch.Draw(texture_jumbotronTexture, CenterFinal, new Rectangle(0, 352, 236, 140), new Color(255, 255, 255, (int)koBackgroundAlpha), 0f, new Vector2(118f, 70f), 4f, SpriteEffects.None, 0f);
 			}
 
 			//# Middle
@@ -487,7 +487,7 @@ namespace Bleed_II
 				// Source width grows with the open percent, while the origin stays at the full
 				// bar's centre, so the bar reveals from its left end.
 				spriteBatch.Draw(texture_jumbotronTexture, this.backgroundBarPosition, new Rectangle(0, 172, (int)(226f * messageBarDisplayPercent), 50), Color.White, 0, new Vector2(226f/2f, 50/2f), new Vector2(4f, messageBarScaleY), SpriteEffects.None, 0f);
-				spriteBatch.Draw(texture_jumbotronTexture, this.backgroundBarPosition, new Rectangle(226, 172, (int)(226f * messageBarDisplayPercent), 50), new Color(255, 255, 255, (byte)messageBarShineAlpha), 0, new Vector2(226f/2f, 50/2f), new Vector2(4f, messageBarScaleY), SpriteEffects.None, 0f);
+				spriteBatch.Draw(texture_jumbotronTexture, this.backgroundBarPosition, new Rectangle(226, 172, (int)(226f * messageBarDisplayPercent), 50), new Color(255, 255, 255, (int)messageBarShineAlpha), 0, new Vector2(226f/2f, 50/2f), new Vector2(4f, messageBarScaleY), SpriteEffects.None, 0f);
 			}
 
 			//Countdown
@@ -499,12 +499,12 @@ namespace Bleed_II
 				{
 					//KO
 					spriteBatch.Draw(texture_jumbotronTexture, this.backgroundBarPosition, new Rectangle(0, 232, 120, 60), Color.White, 0, new Vector2(120f/2f, 60f/2f), countdownScale, SpriteEffects.None, 0f);
-					spriteBatch.Draw(texture_jumbotronTexture, this.backgroundBarPosition, new Rectangle(0, 292, 120, 60), new Color(255, 255, 255, (byte)countdownShineAlpha), 0, new Vector2(120f/2f, 60f/2f), countdownScale, SpriteEffects.None, 0f);
+					spriteBatch.Draw(texture_jumbotronTexture, this.backgroundBarPosition, new Rectangle(0, 292, 120, 60), new Color(255, 255, 255, (int)countdownShineAlpha), 0, new Vector2(120f/2f, 60f/2f), countdownScale, SpriteEffects.None, 0f);
 				}
 				else
 				{
 					spriteBatch.Draw(texture_jumbotronTexture, this.backgroundBarPosition, new Rectangle(120 + (64 * countdownIndex), 232, 64, 60), Color.White, 0, new Vector2(64f/2f, 60f/2f), countdownScale, SpriteEffects.None, 0f);
-					spriteBatch.Draw(texture_jumbotronTexture, this.backgroundBarPosition, new Rectangle(120 + (64 * countdownIndex), 292, 64, 60), new Color(255, 255, 255, (byte)countdownShineAlpha), 0, new Vector2(64f/2f, 60f/2f), countdownScale, SpriteEffects.None, 0f);
+					spriteBatch.Draw(texture_jumbotronTexture, this.backgroundBarPosition, new Rectangle(120 + (64 * countdownIndex), 292, 64, 60), new Color(255, 255, 255, (int)countdownShineAlpha), 0, new Vector2(64f/2f, 60f/2f), countdownScale, SpriteEffects.None, 0f);
 				}
 			}
 			//Message

@@ -168,8 +168,8 @@ namespace Bleed_II
                     // Two passes give four dust puffs, spread within 320 and 160 of the centre.
                     for (int i = 0; i < 2; i++)
                     {
-                        MIRIZOParticleEngine.GetInstance().MakeParticle(this.center + (MIRIZOUtility.GetRandomVector2() * 320f), MIRIZOUtility.GetRandomVector2(-45, 0x2d) * 8f, -1f, new Microsoft.Xna.Framework.Rectangle(0x220, 0xeb, 0x1a, 0x1a), null, Color.White, 0xff, 0f, 0f, 0f, 4f, 1f, 0x10, 5, true, (double) Game1.RandomNumber.Next(0, 250), -1, false, true);
-                        MIRIZOParticleEngine.GetInstance().MakeParticle(this.center + (MIRIZOUtility.GetRandomVector2() * 160f), MIRIZOUtility.GetRandomVector2(-45, 0x2d) * 8f, -1f, new Microsoft.Xna.Framework.Rectangle(0x220, 0xeb, 0x1a, 0x1a), null, Color.White, 0xff, 0f, 0f, 0f, 4f, 1f, 0x10, 5, true, (double) Game1.RandomNumber.Next(0, 250), -1, false, true);
+                        MIRIZOParticleEngine.GetInstance().MakeParticle(this.center + (MIRIZOUtility.GetRandomVector2() * 320f), MIRIZOUtility.GetRandomVector2(-45, 0x2d) * 8f, -1f, new Microsoft.Xna.Framework.Rectangle(0x220, 0xeb, 0x1a, 0x1a), null, Color.White, 0xff, 0f, 0f, 0f, 4f, 1f, 0x10, 5, true, Game1.RandomNumber.Next(0, 250), -1, false, true);
+                        MIRIZOParticleEngine.GetInstance().MakeParticle(this.center + (MIRIZOUtility.GetRandomVector2() * 160f), MIRIZOUtility.GetRandomVector2(-45, 0x2d) * 8f, -1f, new Microsoft.Xna.Framework.Rectangle(0x220, 0xeb, 0x1a, 0x1a), null, Color.White, 0xff, 0f, 0f, 0f, 4f, 1f, 0x10, 5, true, Game1.RandomNumber.Next(0, 250), -1, false, true);
                     }
                     this.velocity = velocity;
                     this.finalRotationRad = finalRotationRad;

@@ -299,7 +299,7 @@ namespace Bleed_II {
             spriteBatch.Draw(this.texture,
                 this.Center,
                 new Rectangle(this.friendlyOffset + this.reticule_animFrameX * 32, 0, 32, 32),
-                new Color(255, 255, 255, (byte)this.reticule_alpha),
+                new Color(255, 255, 255, (int)this.reticule_alpha),
                 MathHelper.ToRadians(this.reticule_rotationDeg),
                 new Vector2(16, 16),
                 this.reticule_scale, SpriteEffects.None, 0f);
@@ -307,7 +307,7 @@ namespace Bleed_II {
             spriteBatch.Draw(this.texture,
                 this.trashCenter,
                 new Rectangle(128 + trash_X * 32, 0, 32, 32),
-                new Color(255, 255, 255, (byte)this.trash_alpha),
+                new Color(255, 255, 255, (int)this.trash_alpha),
                 MathHelper.ToRadians(this.trash_rotationDeg),
                 new Vector2(16, 16),
                 this.trash_Scale, SpriteEffects.None, 0f);

@@ -930,7 +930,7 @@ namespace Bleed_II
                                 if (!isFacingRight)
                                     targetPositionX = MAX_PREFERRED_X;
 
-                                MIRIZOAudioEngine.PlaySound("Blast Jumper Warn of Drop (after aerial attack)", volumeAdjustInDecibels: -99, onlyOneInstanceAllowed: true);
+                                MIRIZOAudioEngine.PlaySound("Blast Jumper Warn of Drop (after aerial attack)", onlyOneInstanceAllowed: true);
 
                                 // The reticle starts 192 above the floor, invisible and at scale
                                 // 12. The per-frame code after the switch fades it in and shrinks
@@ -985,7 +985,7 @@ namespace Bleed_II
                             attackTimer += elapsedTimeMilliseconds;
                             if (attackTimer >= MIRIZODifficultyEngine.GetValue(_takeOffWarnBeforeLand))
                             {
-                                MIRIZOAudioEngine.PlaySound("Blast Jumper Fall Down Fast (after aerial attack)", volumeAdjustInDecibels: -99, onlyOneInstanceAllowed: true);
+                                MIRIZOAudioEngine.PlaySound("Blast Jumper Fall Down Fast (after aerial attack)", onlyOneInstanceAllowed: true);
 
                                 velocity = Vector2.Zero;
                                 center.X = targetPositionX;
@@ -1025,7 +1025,7 @@ namespace Bleed_II
                             {
                                 bodyOffset.Y = 128;
                                 Game1.Camera.Shake(70, 0.975f);
-                                MIRIZOAudioEngine.PlaySound("Blast Jumper Land", volumeAdjustInDecibels: -99, onlyOneInstanceAllowed: true);
+                                MIRIZOAudioEngine.PlaySound("Blast Jumper Land", onlyOneInstanceAllowed: true);
                                 reticlePosition = new Vector2(-9999);
                                 MIRIZOParticleEngine.GetInstance().Make_DustCloud(legBG_Position + new Vector2(-4, 13) * 8, new Vector2(-9, 0));
                                 MIRIZOParticleEngine.GetInstance().Make_DustCloud(legBG_Position + new Vector2(-1, 13) * 8, new Vector2(-3, 0), false);
@@ -1613,8 +1613,8 @@ namespace Bleed_II
                 // highest valid hit wins, and with no hit the room bottom is the floor.
                 float yLevelTop = BossRoom_MaxY;
 
-                rayL.FindCollision(hb_legBG_Position, new Vector2(0, 1), false, false, true);
-                rayR.FindCollision(hb_legFG_Position, new Vector2(0, 1), false, false, true);
+                rayL.FindCollision(hb_legBG_Position, new Vector2(0, 1), false, false, true, -1, ReflectType.Unreflectable);
+                rayR.FindCollision(hb_legFG_Position, new Vector2(0, 1), false, false, true, -1, ReflectType.Unreflectable);
                 if (rayL.EndPoint.X > BossRoom_MinX && rayL.EndPoint.X < BossRoom_MaxX && rayL.EndPoint.Y > BossRoom_CenterY && rayL.EndPoint.Y <= yLevelTop)
                     yLevelTop = rayL.EndPoint.Y;
                 if (rayR.EndPoint.X > BossRoom_MinX && rayR.EndPoint.X < BossRoom_MaxX && rayR.EndPoint.Y > BossRoom_CenterY && rayR.EndPoint.Y <= yLevelTop)

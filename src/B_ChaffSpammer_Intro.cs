@@ -357,7 +357,7 @@ namespace Bleed_II
                     (byte)(37f * bgBrightness),
                     (byte)(174f * bgBrightness),
                     (byte)(152f * bgBrightness),
-                    192
+                    (byte)192
                 ),
                 this.shipRotationRad,
                 new Vector2(82f, 91f),

@@ -183,9 +183,9 @@ namespace Bleed_II
                 if (this.MaxY - 64 > this.BossRoom_MaxY)
                 {
                     Boss.MakeParticle_FinalExplosion(
-                        this.Center, shake_do: true, shake_duration: 256,
-                        shoot_do: true, shoot_delay_ms: 0f,
-                        gibs_do: true, shake_do_debris: false);
+                        this.Center, true, 256,
+                        true, 0f,
+                        true, false);
 
                     MIRIZOParticleEngine.GetInstance().Make_MetalBurst(this.Center, 24, 0, -60, 60, 12, 32, 0, 64, 400, 800);
                     Game1.Camera.Shake(64f, 0.95f);

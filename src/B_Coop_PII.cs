@@ -2204,7 +2204,7 @@ namespace Bleed_II
             // does.
             spriteBatch.Draw(spriteSheet, hb_shield.Center + floatOffset * 0.5f - ShakeVector + ShakeVector,
                             new Rectangle(shieldAnimFrameY * 100, 526, 100, 100),
-                            new Color(255, 255, 255, (byte)shieldOverlayAlpha),
+                            new Color(255, 255, 255, (int)shieldOverlayAlpha),
                             0,
                             new Vector2(50, 50),
                             4,

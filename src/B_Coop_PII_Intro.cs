@@ -1783,7 +1783,7 @@ namespace Bleed_II
                     526,
                     100,
                     100),
-                new Color(255, 255, 255, (byte)shieldOverlayAlpha),
+                new Color(255, 255, 255, (int)shieldOverlayAlpha),
                 0f,
                 new Vector2(50f, 50f),
                 4f,

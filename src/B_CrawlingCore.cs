@@ -1327,7 +1327,7 @@ namespace Bleed_II
                             // the beam's end point, not blocks along the beam.
                             if ((unit.Center - laserList[x].EndPoint).Length() < unit.Radius + 32)
                             {
-                                unit.WasHit(MIRIZODifficultyEngine.GetValue(_lasersHurtBlocksAmount), -1);
+                                unit.WasHit(MIRIZODifficultyEngine.GetValue(_lasersHurtBlocksAmount), -1, Vector2.Zero);
                             }
                         }
                         laserBlockAttackTimerList[x] = 0;

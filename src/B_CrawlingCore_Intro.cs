@@ -605,7 +605,7 @@ namespace Bleed_II
             // The red core is drawn over the normal core using alpha only, so at full health it is
             // invisible.
             spriteBatch.Draw(this.spriteSheet, this.corePosition, new Rectangle(416, 174, 40, 40),
-                new Color(255, 255, 255, this.RedCoreAlpha),
+                new Color(255, 255, 255, (int)this.RedCoreAlpha),
                 this.BodyRotationRad, new Vector2(20f, 20f), 4f, SpriteEffects.None, 0f);
 
             // Top Foot

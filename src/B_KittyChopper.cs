@@ -1542,7 +1542,7 @@ namespace Bleed_II
 
                 // The overlay fades with minigunReflectAlpha. Yellow uses the second column block,
                 // 104 pixels down.
-                spriteBatch.Draw(spriteSheet, MinigunPosition, new Rectangle(740, reflectTexOffset * 104 + (minigunAnimFrameX * 52), 28, 52), new Color(255, 255, 255, (byte)minigunReflectAlpha), rotationRad, new Vector2(14, 26), 4, SpriteEffects.None, 0);
+                spriteBatch.Draw(spriteSheet, MinigunPosition, new Rectangle(740, reflectTexOffset * 104 + (minigunAnimFrameX * 52), 28, 52), new Color(255, 255, 255, (int)minigunReflectAlpha), rotationRad, new Vector2(14, 26), 4, SpriteEffects.None, 0);
             }
 
             // This sprite is stored turned 90 degrees on the sheet, so its rotation is offset by

@@ -44,7 +44,7 @@ namespace Bleed_II
             set { mouthReflectAlpha = value; }
         }
         public Color MouthReflectColour {
-            get { return new Color(255, 255, 255, MouthReflectAlpha); }
+            get { return new Color(255, 255, 255, (int)MouthReflectAlpha); }
         }
         private int mouthReflectTextureOffset = 0;
         public int MouthReflectTextureOffset { get { return mouthReflectTextureOffset; } }
@@ -1458,7 +1458,7 @@ namespace Bleed_II
             spriteBatch.Draw(spriteSheet, CoreL_Position,
                 new Rectangle(
                     262, 152,
-                    40, 40), new Color(255, 255, 255, this.RedCoreAlpha),
+                    40, 40), new Color(255, 255, 255, (int)this.RedCoreAlpha),
                 00f,
                 new Vector2(20, 20),
                 4f, SpriteEffects.None, 0
@@ -1475,7 +1475,7 @@ namespace Bleed_II
             spriteBatch.Draw(spriteSheet, CoreR_Position,
                 new Rectangle(
                     262, 152,
-                    40, 40), new Color(255, 255, 255, this.RedCoreAlpha),
+                    40, 40), new Color(255, 255, 255, (int)this.RedCoreAlpha),
                 00f,
                 new Vector2(20, 20),
                 4f, SpriteEffects.None, 0

@@ -1444,7 +1444,7 @@ namespace Bleed_II
 			spriteBatch.Draw(spriteSheet, loadedMissileB_Position, new Rectangle(164, 96, 32, 26), Color.White, rotationRad - MathHelper.ToRadians(90), new Vector2(16, 13), 4, SpriteEffects.None, 0);
 			spriteBatch.Draw(spriteSheet, missileCover_Position, new Rectangle(164, 0, 54, 54), Color.White, rotationRad, new Vector2(27, 27), 4, SpriteEffects.None, 0);
 			spriteBatch.Draw(spriteSheet, core_Position, new Rectangle(218, 0, 40, 40), Color.White, 0, new Vector2(20, 20), 4, SpriteEffects.None, 0);
-			spriteBatch.Draw(spriteSheet, core_Position, new Rectangle(258, 0, 40, 40), new Color(255, 255, 255, RedCoreAlpha), 0, new Vector2(20, 20), 4, SpriteEffects.None, 0);
+			spriteBatch.Draw(spriteSheet, core_Position, new Rectangle(258, 0, 40, 40), new Color(255, 255, 255, (int)RedCoreAlpha), 0, new Vector2(20, 20), 4, SpriteEffects.None, 0);
 			// The overlay frame and tint follow only hb_frontM, which gets the same ReflectType as
 			// the other front plates.
 			spriteBatch.Draw(spriteSheet, drawCenter, new Rectangle(hb_frontM.ReflectTextureOffset * 164, 160, 164, 160), hb_frontM.ReflectColour, rotationRad, new Vector2(82, 80), 4, SpriteEffects.None, 0);

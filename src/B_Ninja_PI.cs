@@ -274,7 +274,7 @@ namespace Bleed_II
         /// clamp holds it at 255 until the shadow is moved away.
         /// </summary>
         float shadowAlpha => MathHelper.Clamp(MathHelper.Lerp(0, 255, (this.shadowScale - SHADOW_MIN_SCALE) * 2 / (SHADOW_MAX_SCALE - 1)), 0, 255);
-        Color shadowColour => new Color(255, 255, 255, (byte)this.shadowAlpha);
+        Color shadowColour => new Color(255, 255, 255, (int)this.shadowAlpha);
 
         float shadowAnimTimer;
         int shadowAnimFrameX;

@@ -417,7 +417,7 @@ namespace Bleed_II
                             if ((Center - targetPosition).Length() < 128 * MIRIZOTimeEngine.TimeSpeed)
                             {
                                 makeParticle_ReflectWarning(this.Center + new Vector2(0, -80), 3, hb_sword.ReflectType);
-                                MIRIZOAudioEngine.PlaySound("Ninja Charge Warning", this.Center, 1, loop: true);
+                                MIRIZOAudioEngine.PlaySound("Ninja Charge Warning", this.Center, 1, duckSound: true);
                                 attackPhase++; attackTimer = 0;
                             }
                         }
@@ -677,7 +677,7 @@ namespace Bleed_II
                             {
 
                                 Game1.Camera.Shake(64f, 0.975f);
-                                MIRIZOAudioEngine.PlaySound("Ninja Electric Attack Bullet SLAM", null, loop: true);
+                                MIRIZOAudioEngine.PlaySound("Ninja Electric Attack Bullet SLAM", null, duckSound: true);
                                 loopingCue_electricity.Volume = 0;
 
                                 // At least two bullets are needed, because the angle step divides
@@ -743,7 +743,7 @@ namespace Bleed_II
                             if (Velocity.X < 0) spriteEffects = SpriteEffects.None; else spriteEffects = SpriteEffects.FlipHorizontally;
                             if (OnGround)
                             {
-                                MIRIZOAudioEngine.PlaySound("Ninja Charge hits ground", this.Center, 0.8f, loop: true);
+                                MIRIZOAudioEngine.PlaySound("Ninja Charge hits ground", this.Center, 0.8f, duckSound: true);
                                 Player.PlayEnvironmentalSound_Land(this.Center);
 
                                 animFrameX = 3; animFrameY = 0;
@@ -986,8 +986,8 @@ namespace Bleed_II
             velocity = MIRIZOUtility.GetRandomVector2(30, 60) * 25;
             if (reflectDirection.X < 0) velocity.X *= -1;
 
-            MIRIZOAudioEngine.PlaySound("Ninja Deflected", this.Center, loop: true);
-            MIRIZOAudioEngine.PlaySound("Ninja Deflected STEREO", null, loop: true);
+            MIRIZOAudioEngine.PlaySound("Ninja Deflected", this.Center, duckSound: true);
+            MIRIZOAudioEngine.PlaySound("Ninja Deflected STEREO", null, duckSound: true);
 
             // Restarts the knockback sequence handled at the top of Update.
             attackPhase = 0;

@@ -96,7 +96,7 @@ namespace Bleed_II
 
                 if (whaleCore != null && whaleCore.Alive)
                 {
-                    whaleCore.PlayAnimation(WhaleCore_Animation.NukeFlap, 1000);
+                    whaleCore.PlayAnimation((int)WhaleCore_Animation.NukeFlap, 1000);
                     // NukeFlap_Lerp is raised gradually here and then pinned to 1 in phase 2.
                     whaleCore.NukeFlap_Lerp += 0.05f * MIRIZOTimeEngine.TimeSpeed;
                 }
@@ -112,7 +112,7 @@ namespace Bleed_II
             {
                 if (whaleCore != null && whaleCore.Alive)
                 {
-                    whaleCore.PlayAnimation(WhaleCore_Animation.NukeFlap, 1000);
+                    whaleCore.PlayAnimation((int)WhaleCore_Animation.NukeFlap, 1000);
                     whaleCore.NukeFlap_Lerp = 1;
 
                     introTimer += elapsedTimeMilliseconds;
@@ -143,7 +143,7 @@ namespace Bleed_II
             {
                 if (whaleCore != null && whaleCore.Alive)
                 {
-                    whaleCore.PlayAnimation(WhaleCore_Animation.NukeFlap, 1000);
+                    whaleCore.PlayAnimation((int)WhaleCore_Animation.NukeFlap, 1000);
                 }
                 // Waits until the final shot is gone before exploding.
                 if (lastAttack == null || lastAttack.Alive == false)
@@ -165,7 +165,7 @@ namespace Bleed_II
             {
                 if (whaleCore != null && whaleCore.Alive)
                 {
-                    whaleCore.PlayAnimation(WhaleCore_Animation.NukeFlap, 1250);
+                    whaleCore.PlayAnimation((int)WhaleCore_Animation.NukeFlap, 1250);
                 }
                 MakeParticle_FinalExplosion(Center);
                 MIRIZOAudioEngine.PlaySound("Ninja Death Explosion STEREO", null, 1, -99, true);

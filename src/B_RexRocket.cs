@@ -824,7 +824,7 @@ namespace Bleed_II
                 {
                     exhaustAnimFrameX = 0;
                 }
-                MIRIZOParticleEngine.GetInstance().Make_ColouredSmoke(RocketFlameCenter + (MIRIZOUtility.GetRandomVector2(0, 180) * Game1.RandomNumber.Next(32, 128)), MIRIZOUtility.GetRandomVector2(70, 110) * Game1.RandomNumber.Next(24, 32));
+                MIRIZOParticleEngine.GetInstance().Make_ColouredSmoke(RocketFlameCenter + (MIRIZOUtility.GetRandomVector2(0, 180) * Game1.RandomNumber.Next(32, 128)), MIRIZOUtility.GetRandomVector2(70, 110) * Game1.RandomNumber.Next(24, 32), ReflectType.Unreflectable);
                 exhaustAnimTimer = 0;
             }
 

@@ -194,22 +194,22 @@ namespace Bleed_II {
                 if (this.ReflectType == ReflectType.Yellow) { offsetX = 0; }
                 if (this.ReflectType == ReflectType.Purple) { offsetX = 1; }
                 if (this.ReflectType == ReflectType.Unreflectable) { offsetX = 2; }
-                var p = MIRIZOParticleEngine.GetInstance().MakeParticle(
-                    Position: Center + MIRIZOUtility.SafeNormalize(Velocity) * 4 * 8,
-                    Velocity: MIRIZOUtility.SafeNormalize(Velocity),
-                    VelocityDampen: 0,
-                    sourceRectangle: new Microsoft.Xna.Framework.Rectangle(790, 88 + offsetX * 58, 58, 58),
-                    Origin: new Microsoft.Xna.Framework.Vector2(4, 4) * 7.25f,
-                    Color: Microsoft.Xna.Framework.Color.White,
-                    Alpha: 255,
-                    AlphaDecay: 0,
-                    Rotation: MIRIZOUtility.Vector2ToRadians(Velocity),
-                    RotationDampen: 0,
-                    Scale: 4,
-                    ScaleDampen: 1,
-                    Timer: 4 * 6,
-                    animFrameCount: 3,
-                    loopAnim: true
+                MIRIZOParticleEngine.GetInstance().MakeParticle(
+                    center: Center + MIRIZOUtility.SafeNormalize(Velocity) * 4 * 8,
+                    velocity: MIRIZOUtility.SafeNormalize(Velocity),
+                    weight: 0,
+                    texCoords: new Microsoft.Xna.Framework.Rectangle(790, 88 + offsetX * 58, 58, 58),
+                    origin: new Microsoft.Xna.Framework.Vector2(4, 4) * 7.25f,
+                    colour: Microsoft.Xna.Framework.Color.White,
+                    alpha: 255,
+                    fadeSpeed: 0,
+                    rotation: MIRIZOUtility.Vector2ToRadians(Velocity),
+                    rotationSpeed_inDeg: 0,
+                    scale: 4,
+                    scaleFactor: 1,
+                    fps: 4 * 6,
+                    animMaxFrame: 3,
+                    dieOnAnimEnd: false
                 );
             }
         }

@@ -89,22 +89,22 @@ namespace Bleed_II {
             if (fxTimer > 31) {
                 fxTimer = 0;
                 {
-                    var p = MIRIZOParticleEngine.GetInstance().MakeParticle(
-                        Position: Center - MIRIZOUtility.SafeNormalize(Velocity) * 6 * 8 + MIRIZOUtility.GetRandomVector2() * 4 * 6,
-                        Velocity: Vector2.Transform(MIRIZOUtility.SafeNormalize(-Velocity) * 2, Matrix.CreateRotationZ(MathHelper.ToRadians(Game1.RandomNumber.Next(-16, 16)))),
-                        VelocityDampen: -0.25f,
-                        sourceRectangle: new Rectangle(49 * 8, 72 * 8 + 2, 18, 18),
-                        Color: Color.White,
-                        Alpha: 255,
-                        AlphaDecay: 0,
-                        Rotation: MathHelper.ToRadians(Game1.RandomNumber.Next(0, 360)),
-                        RotationDampen: 0,
-                        Scale: 4,
-                        ScaleDampen: 1,
-                        Timer: 64,
-                        animFrameCount: 6,
-                        loopAnim: true,
-                        followVelocity: true
+                    MIRIZOParticleEngine.GetInstance().MakeParticle(
+                        center: Center - MIRIZOUtility.SafeNormalize(Velocity) * 6 * 8 + MIRIZOUtility.GetRandomVector2() * 4 * 6,
+                        velocity: Vector2.Transform(MIRIZOUtility.SafeNormalize(-Velocity) * 2, Matrix.CreateRotationZ(MathHelper.ToRadians(Game1.RandomNumber.Next(-16, 16)))),
+                        weight: -0.25f,
+                        texCoords: new Rectangle(49 * 8, 72 * 8 + 2, 18, 18),
+                        origin: null,
+                        colour: Color.White,
+                        alpha: 255,
+                        fadeSpeed: 0,
+                        rotation: MathHelper.ToRadians(Game1.RandomNumber.Next(0, 360)),
+                        rotationSpeed_inDeg: 0,
+                        scale: 4,
+                        scaleFactor: 1,
+                        fps: 64,
+                        animMaxFrame: 6,
+                        dieOnAnimEnd: false
                     );
                 }
             }

@@ -372,9 +372,11 @@ namespace Bleed_II
                                     }
 
                                     Enemy.FireBullet(
-                                        muzzlePosition: MuzzlePosition,
-                                        target: PlayerTarget.Center,
-                                        bulletSpeed: Game1.RandomNumber.Next(MIRIZODifficultyEngine.GetValue(_idleShotSpeedMin), MIRIZODifficultyEngine.GetValue(_idleShotSpeedMax) + 1),
+                                        shotOrigin: MuzzlePosition,
+                                        shotTarget: PlayerTarget.Center,
+                                        variance: true,
+                                        shotSpeed: Game1.RandomNumber.Next(MIRIZODifficultyEngine.GetValue(_idleShotSpeedMin), MIRIZODifficultyEngine.GetValue(_idleShotSpeedMax) + 1),
+                                        bulletStyle: BulletStyle.Blast96,
                                         reflectType: reflect);
 
                                     MIRIZOParticleEngine.GetInstance().MakeParticle(

@@ -116,7 +116,7 @@ namespace Bleed_II
                         }
 
                         Game1.Camera.Shake(64.0f, 0.95f);
-                        MIRIZOAudioEngine.PlaySound("Explosion Medium", volume: 0.85f);
+                        MIRIZOAudioEngine.PlaySound("Explosion Medium", volumeModifier: 0.85f);
                     }
                     
                     MIRIZOAudioEngine.PlaySound("Robo-Bunny Quick Jump", Center);

@@ -445,7 +445,7 @@ namespace Bleed_II
                             this.GetNewPlayerTarget();
 
                             MIRIZOAudioEngine.PlaySound("Robo-Guppy Drop Warn",
-                                Vector2.Lerp(this.Center, Game1.Camera.Center, 0.4f), true);
+                                Vector2.Lerp(this.Center, Game1.Camera.Center, 0.4f), duckSound: true);
                             this.attackTimer = 0;
                             this.attackPhase++;
                         }
@@ -550,7 +550,7 @@ namespace Bleed_II
                         {
                             GameState_Playing.Camera.Shake(80, 0.95f);
 
-                            MIRIZOAudioEngine.PlaySound("Robo-Guppy Drop Smash on ground", this.Center, true);
+                            MIRIZOAudioEngine.PlaySound("Robo-Guppy Drop Smash on ground", this.Center, duckSound: true);
                             MIRIZOAudioEngine.PlayCommonSound_ExplosionMedium(this.Center);
 
                             // Five impact particles, spread left to right from -20 to +20 px/frame
@@ -707,7 +707,7 @@ namespace Bleed_II
                             this.TakeReflectedDamage((int)(this.MaxHealth * 0.1f), true);
                             this.ReflectType = ReflectType.Unreflectable;
 
-                            MIRIZOAudioEngine.PlaySound("Robo-Guppy Stop Roll", this.Center, true);
+                            MIRIZOAudioEngine.PlaySound("Robo-Guppy Stop Roll", this.Center, duckSound: true);
                             MIRIZOAudioEngine.PlayCommonSound_ExplosionLarge(this.Center);
                             this.loopingCue_roll.Volume = 0.0f;
 
@@ -737,7 +737,7 @@ namespace Bleed_II
                             this.makeParticle_ReflectWarning(
                                 this.Center + new Vector2(28, -17) * 4.0f, 3.0f, ReflectType);
 
-                            MIRIZOAudioEngine.PlaySound("Robo-Guppy Warn Roll", this.Center, true);
+                            MIRIZOAudioEngine.PlaySound("Robo-Guppy Warn Roll", this.Center, duckSound: true);
                             this.GetNewPlayerTarget_MatchingReflectType(this.ReflectType);
                             this.attackPhase++;
                             this.attackTimer = 0;
@@ -880,7 +880,7 @@ namespace Bleed_II
                                 // late deflection cannot restart it.
                                 this.ReflectType = ReflectType.Unreflectable;
 
-                                MIRIZOAudioEngine.PlaySound("Robo-Guppy Stop Roll", this.Center, true);
+                                MIRIZOAudioEngine.PlaySound("Robo-Guppy Stop Roll", this.Center, duckSound: true);
                                 MIRIZOAudioEngine.PlayCommonSound_ExplosionMedium(this.Center);
                                 this.loopingCue_roll.Volume = 0.0f;
 
@@ -1161,7 +1161,7 @@ namespace Bleed_II
                     this.movingRight = true;
                 }
 
-                MIRIZOAudioEngine.PlaySound("Robo-Guppy Roll DEFLECTED", this.Center, true);
+                MIRIZOAudioEngine.PlaySound("Robo-Guppy Roll DEFLECTED", this.Center, duckSound: true);
 
                 base.WasReflected_Perfect(reflectDirection, player);
             }

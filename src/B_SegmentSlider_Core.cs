@@ -225,10 +225,10 @@ namespace Bleed_II
 		{
 			spriteBatch.Draw(spriteSheet, drawCenter, new Rectangle(244 + (animFrameX * 74), 0, 74, 74), Color.White, 0, new Vector2(37f, 37f), 4, SpriteEffects.None, 0);
 			// The glow alpha runs from 0 to 255 and is cast straight to the byte alpha.
-			spriteBatch.Draw(spriteSheet, drawCenter, new Rectangle(536, coverAnimFrameX * 74, 74, 74), new Color(255, 255, 255, (byte)CoverReflectAlpha), 0, new Vector2(37f, 37f), 4, SpriteEffects.None, 0);
+			spriteBatch.Draw(spriteSheet, drawCenter, new Rectangle(536, coverAnimFrameX * 74, 74, 74), new Color(255, 255, 255, (int)CoverReflectAlpha), 0, new Vector2(37f, 37f), 4, SpriteEffects.None, 0);
 			// The cover is the only layer that rotates; the body and glow underneath stay fixed.
 			spriteBatch.Draw(spriteSheet, drawCenter, new Rectangle(392, 0, 100, 100), Color.White, coverRotationRad, new Vector2(50, 50), 4, SpriteEffects.None, 0);
-			spriteBatch.Draw(spriteSheet, drawCenter, new Rectangle(400 + (coverAnimFrameX * 100), 368, 100, 100), new Color(255, 255, 255, (byte)CoverReflectAlpha), coverRotationRad, new Vector2(50, 50), 4, SpriteEffects.None, 0);
+			spriteBatch.Draw(spriteSheet, drawCenter, new Rectangle(400 + (coverAnimFrameX * 100), 368, 100, 100), new Color(255, 255, 255, (int)CoverReflectAlpha), coverRotationRad, new Vector2(50, 50), 4, SpriteEffects.None, 0);
 			base.Draw(spriteBatch);
 		}
 

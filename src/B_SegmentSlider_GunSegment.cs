@@ -34,7 +34,7 @@ namespace Bleed_II
 		}
 		public Color TurretReflectColour
 		{
-			get { return new Color(255, 255, 255, (byte)turretReflectAlpha); }
+			get { return new Color(255, 255, 255, (int)turretReflectAlpha); }
 		}
 		public Vector2 TurretForwardVector
 		{

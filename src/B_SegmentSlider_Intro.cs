@@ -453,7 +453,7 @@ namespace Bleed_II
                     MIRIZOBossEngine.GetInstance().RegisterBoss(sli);
                     // Removed only after the fight boss is registered, so the boss is never
                     // missing for a frame.
-                    this.die(Murder: false);
+                    this.die(killedByPlayer: false);
                 }
             }
 

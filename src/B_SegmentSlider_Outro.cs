@@ -219,7 +219,7 @@ namespace Bleed_II
                 // The 2-second limit ends the sequence even if some segment never leaves.
                 if (exitTime || cineTimer > 2000f)
                 {
-                    this.die(Murder: false);
+                    this.die(killedByPlayer: false);
                 }
             }
 

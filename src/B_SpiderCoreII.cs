@@ -464,7 +464,7 @@ namespace Bleed_II
         }
         public Color Laser_ReflectColour {
             get {
-                return new Color(255, 255, 255, Laser_ReflectAlpha);
+                return new Color(255, 255, 255, (int)Laser_ReflectAlpha);
             }
         }
         public int Laser_ReflectTextureOffset {
@@ -1928,7 +1928,7 @@ namespace Bleed_II
             // draw cover core
             spriteBatch.Draw(spriteSheet, bodyCoverPosition, new Rectangle(402, 182, 40, 40), Color.White, 0f, new Vector2(20,20), 4f, SpriteEffects.None, 0);
             // The core does not rotate with the body. Its red layer gets stronger as health drops.
-            spriteBatch.Draw(spriteSheet, bodyCoverPosition, new Rectangle(402, 182 + 40, 40, 40), new Color(255,255,255,RedCoreAlpha), 0f, new Vector2(20, 20), 4f, SpriteEffects.None, 0);
+            spriteBatch.Draw(spriteSheet, bodyCoverPosition, new Rectangle(402, 182 + 40, 40, 40), new Color(255,255,255,(int)RedCoreAlpha), 0f, new Vector2(20, 20), 4f, SpriteEffects.None, 0);
             #endregion
 
             base.Draw(spriteBatch);

@@ -514,7 +514,7 @@ namespace Bleed_II
                 spriteBatch.Draw(spriteSheet, bodyCoverPosition, new Rectangle(402, 182, 40, 40), Color.White, 0, new Vector2(20, 20), 4, SpriteEffects.None, 0);
                 // The red core layer is drawn over the plain core with health-based alpha, so it
                 // fades in as damage is taken.
-                spriteBatch.Draw(spriteSheet, bodyCoverPosition, new Rectangle(402, 222, 40, 40), new Color(255, 255, 255, RedCoreAlpha), 0, new Vector2(20, 20), 4, SpriteEffects.None, 0);
+                spriteBatch.Draw(spriteSheet, bodyCoverPosition, new Rectangle(402, 222, 40, 40), new Color(255, 255, 255, (int)RedCoreAlpha), 0, new Vector2(20, 20), 4, SpriteEffects.None, 0);
             }
 
             // Drawn last, so anything the base class draws appears over every part above.

@@ -41,11 +41,11 @@ namespace Bleed_II
         /// These bounds lie 750 px beyond the room edges. The max is used to decide when the fallen
         /// boss has left the screen.
         /// </summary>
-        private float OFFSCREEN_Y_POSITION_MIN => Boss.BossRoom_MinY - 750;
-        private float OFFSCREEN_Y_POSITION_MAX => Boss.BossRoom_MaxY + 750;
+        private float OFFSCREEN_Y_POSITION_MIN => this.BossRoom_MinY - 750;
+        private float OFFSCREEN_Y_POSITION_MAX => this.BossRoom_MaxY + 750;
 
-        private float IDLE_Y_POSITION_MIN => Boss.BossRoom_MinY;
-        private float IDLE_Y_POSITION_MAX => Boss.BossRoom_MaxY;
+        private float IDLE_Y_POSITION_MIN => this.BossRoom_MinY;
+        private float IDLE_Y_POSITION_MAX => this.BossRoom_MaxY;
 
         private float previousRootRotationRad = 0;
 
@@ -186,7 +186,7 @@ namespace Bleed_II
 
                 // This eases toward 384 px above the room centre. The clamp caps the move at 6 px
                 // per frame, so a distant start does not jump.
-                var y = MathHelper.Lerp(this.Center.Y, Boss.BossRoom_CenterY - 384, 0.075f) - this.Center.Y;
+                var y = MathHelper.Lerp(this.Center.Y, this.BossRoom_CenterY - 384, 0.075f) - this.Center.Y;
                 this.center.Y += MathHelper.Clamp(y, -6, 6) * MIRIZOTimeEngine.TimeSpeed;
 
                 outroTimer += elapsedTimeMilliseconds;
@@ -231,7 +231,7 @@ namespace Bleed_II
 
                 // The target sits 128 px lower than in phase 0. The slide speed is capped by a
                 // difficulty-dependent value rather than a fixed 6.
-                var y = MathHelper.Lerp(this.Center.Y, Boss.BossRoom_CenterY - 384 + 128, 0.075f) - this.Center.Y;
+                var y = MathHelper.Lerp(this.Center.Y, this.BossRoom_CenterY - 384 + 128, 0.075f) - this.Center.Y;
                 this.center.Y += MathHelper.Clamp(y, -MIRIZODifficultyEngine.GetValue(B_SpiderCoreII._idleSlideSpeed), MIRIZODifficultyEngine.GetValue(B_SpiderCoreII._idleSlideSpeed)) * MIRIZOTimeEngine.TimeSpeed;
 
                 outroTimer += elapsedTimeMilliseconds;
@@ -528,7 +528,7 @@ namespace Bleed_II
         /// the byte cast.
         /// </summary>
         public byte Laser_ReflectAlpha { get { return (byte)MathHelper.Clamp(this.laser_reflectAlpha, 0, 255); } set { this.laser_reflectAlpha = value; } }
-        public Color Laser_ReflectColour => new Color(255, 255, 255, this.Laser_ReflectAlpha);
+        public Color Laser_ReflectColour => new Color(255, 255, 255, (int)this.Laser_ReflectAlpha);
         int laser_reflectTextureOffset;
         public int Laser_ReflectTextureOffset => laser_reflectTextureOffset;
 

@@ -64,7 +64,7 @@ namespace Bleed_II
             for (int i = 0; i < numberOfSegments * bulletsPerSegment; i++)
             {
                 EnemyBullet_Generic b = MIRIZOEntityEngine.MakeGenericEntity<EnemyBullet_Generic>(Center, Vector2.Zero);
-                b.SetProperties(BulletStyle.Ball96, bulletColour);
+                b.SetProperties(BulletStyle.Ball96, bulletColour, 0);
                 bulletList.Add(b);
             }
         }

@@ -1845,7 +1845,7 @@ namespace Bleed_II
             {
                 spriteBatch.Draw(spriteSheet, speechBubblePosition, new Rectangle(155 * 2, 449, 90, 54), Color.White, speechBubbleRotationRad, new Vector2(45, 27), speechBubbleScale, speechBubbleSpriteEffects, 0);
                 spriteBatch.Draw(spriteSheet, speechBubblePortraitPosition, new Rectangle(speechBubblePortraitIndex * 48, 440, 48, 47), 
-                    new Color(255, 255, 255, (byte)speechBubblePortraitAlpha), 0, new Vector2(23, 23), 4, 0, 0);
+                    new Color(255, 255, 255, (int)speechBubblePortraitAlpha), 0, new Vector2(23, 23), 4, 0, 0);
             }
             #endregion
 

@@ -748,7 +748,7 @@ namespace Bleed_II {
             spriteBatch.Draw(this.spriteSheet, hb_shield.Center - ShakeVector, new Rectangle(700, shieldAnimFrameY * 100, 100, 100), // rotation
             Color.White, 0f, new Vector2(50f, 50f), 4f, SpriteEffects.None, 0.0f);
             spriteBatch.Draw(this.spriteSheet, hb_shield.Center - ShakeVector, new Rectangle(700, 300 + shieldAnimFrameY * 100, 100, 100), // rotation
-            new Color(255, 255, 255, (byte)shieldOverlayAlpha), 0f, new Vector2(50f, 50f), 4f, SpriteEffects.None, 0.0f);
+            new Color(255, 255, 255, (int)shieldOverlayAlpha), 0f, new Vector2(50f, 50f), 4f, SpriteEffects.None, 0.0f);
 
             // scarf
             spriteBatch.Draw(this.spriteSheet, DrawCenter, new Rectangle(686 + animFrameScarfX * 16, 674, 16, 32), // rotation

@@ -30,7 +30,7 @@ namespace Bleed_II
             weight = 0;
             maxHealth = 9999;
 
-            damage = (float)MIRIZODifficultyEngine.GetValue(B_WarshipCore_PI._minesDamage);
+            damage = MIRIZODifficultyEngine.GetValue(B_WarshipCore_PI._minesDamage);
             invincible = true;
             alwaysUpdate = true;
             collidesWithEntities = false;
@@ -66,7 +66,7 @@ namespace Bleed_II
             mineTimer = 0;
             minePhase = 0;
             isSlowed = false;
-            damage = (float)MIRIZODifficultyEngine.GetValue(B_WarshipCore_PI._minesDamage);
+            damage = MIRIZODifficultyEngine.GetValue(B_WarshipCore_PI._minesDamage);
 
             base.Initialize();
         }

@@ -370,7 +370,7 @@ namespace Bleed_II
         //getting new colour based on reflect alpha value
         public Color CoreReflectColour
         {
-            get { return new Color(255, 255, 255, CoreReflectAlpha); }
+            get { return new Color(255, 255, 255, (int)CoreReflectAlpha); }
         }
 
         public override void Update(float elapsedTimeMilliseconds)

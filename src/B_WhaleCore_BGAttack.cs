@@ -537,7 +537,7 @@ namespace Bleed_II
             // full alpha set in Initialize.
             if (attackPhase <= 2)
             {
-               spriteBatch.Draw(spriteSheet, DrawOrigin, new Rectangle(474,192,62,28), new Color(255, 255, 255, (byte)sparkleAlpha), sparkleRotation, new Vector2(30, 15), sparkleScale, SpriteEffects.None, 0.0f);
+               spriteBatch.Draw(spriteSheet, DrawOrigin, new Rectangle(474,192,62,28), new Color(255, 255, 255, (int)sparkleAlpha), sparkleRotation, new Vector2(30, 15), sparkleScale, SpriteEffects.None, 0.0f);
             }
 
             if (attackPhase == 4)

@@ -263,14 +263,14 @@ namespace Bleed_II
                 // reticleOffset, pushing each arm outward so they slide in as the offset eases to
                 // zero.
                 spriteBatch.Draw(spriteSheet, this.Center, new Rectangle(474,
-                  64 + reticleFrameY * 32, 32, 32), new Color(255, 255, 255, (byte)reticleAlpha), 0, new Vector2(32 + reticleOffset), 4.0f, SpriteEffects.None, 0.0f);
+                  64 + reticleFrameY * 32, 32, 32), new Color(255, 255, 255, (int)reticleAlpha), 0, new Vector2(32 + reticleOffset), 4.0f, SpriteEffects.None, 0.0f);
                 spriteBatch.Draw(spriteSheet, this.Center, new Rectangle(474,
-                  64 + reticleFrameY * 32, 32, 32), new Color(255, 255, 255, (byte)reticleAlpha), MathHelper.ToRadians(90), new Vector2(32 + reticleOffset), 4.0f, SpriteEffects.None, 0.0f);
+                  64 + reticleFrameY * 32, 32, 32), new Color(255, 255, 255, (int)reticleAlpha), MathHelper.ToRadians(90), new Vector2(32 + reticleOffset), 4.0f, SpriteEffects.None, 0.0f);
 
                 spriteBatch.Draw(spriteSheet, this.Center, new Rectangle(474,
-                  64 + reticleFrameY * 32, 32, 32), new Color(255, 255, 255, (byte)reticleAlpha), MathHelper.ToRadians(180), new Vector2(32 + reticleOffset), 4.0f, SpriteEffects.None, 0.0f);
+                  64 + reticleFrameY * 32, 32, 32), new Color(255, 255, 255, (int)reticleAlpha), MathHelper.ToRadians(180), new Vector2(32 + reticleOffset), 4.0f, SpriteEffects.None, 0.0f);
                 spriteBatch.Draw(spriteSheet, this.Center, new Rectangle(474,
-                  64 + reticleFrameY * 32, 32, 32), new Color(255, 255, 255, (byte)reticleAlpha), MathHelper.ToRadians(270), new Vector2(32 + reticleOffset), 4.0f, SpriteEffects.None, 0.0f);
+                  64 + reticleFrameY * 32, 32, 32), new Color(255, 255, 255, (int)reticleAlpha), MathHelper.ToRadians(270), new Vector2(32 + reticleOffset), 4.0f, SpriteEffects.None, 0.0f);
             }
             else if (attackPhase > 2)
             {

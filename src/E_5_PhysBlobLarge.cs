@@ -220,7 +220,7 @@ namespace Bleed_II
             spriteBatch.Draw(this.spriteSheet,
                 this.Center + this.CustomFlinchVector + (Vector2.Transform(new Vector2(0, -this.BulletOffset) * this.bulletScaleVector, Matrix.CreateRotationZ(MathHelper.ToRadians(rotDeg)))),
                 new Rectangle(246, 956 + this.BulletColourOffset + (this.bulletAnimFrameX * 16), 16, 16),
-                new Color(255, 255, 255, (byte)this.bulletAlpha), MathHelper.ToRadians(rotDeg),
+                new Color(255, 255, 255, (int)this.bulletAlpha), MathHelper.ToRadians(rotDeg),
                 new Vector2(8, 8), 4, SpriteEffects.None, 0);
         }
         private void releaseBullets()

@@ -227,7 +227,7 @@ namespace Bleed_II
 
             if (killedByPlayer)
             {
-                GameState_Playing level = GameState_Playing.CurrentLevel;
+                Level level = GameState_Playing.CurrentLevel;
                 if (level != null)
                 {
                     if (level is Level_4_launch_3)

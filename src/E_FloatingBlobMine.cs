@@ -104,7 +104,7 @@ public class E_FloatingBlobMine : Enemy {
 			return;
 		}
 
-		MIRIZOAudioEngine.PlaySound( "Generic Shoot Round Bullet", Center, AUDIO_VOLUME: 1.25f );
+		MIRIZOAudioEngine.PlaySound( "Generic Shoot Round Bullet", Center, volumeModifier: 1.25f );
 
 		var vectorDir = Vector2.Zero;
 		for ( int i = 0; i < BULLET_COUNT; i++ ) {

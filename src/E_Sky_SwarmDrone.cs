@@ -118,15 +118,15 @@ namespace Bleed_II
             if (fireAtPercentage > 0f && (Center.X - Game1.Camera.ViewArea.Left) / Game1.Camera.ViewArea.Width < fireAtPercentage)
             {
                 Enemy.FireBullet(
-                                center: Center,
-                                target: Center + (MIRIZOUtility.NormalizedVectorFacingTarget(Center, PlayerTarget.Center) * 512f),
-                                targetIsReal: true,
-                                speed: 6,
-                                style: BulletStyle.Ball96,
+                                shotOrigin: Center,
+                                shotTarget: Center + (MIRIZOUtility.NormalizedVectorFacingTarget(Center, PlayerTarget.Center) * 512f),
+                                variance: true,
+                                shotSpeed: 6,
+                                bulletStyle: BulletStyle.Ball96,
                                 reflectType: droneColour,
-                                startDelay: 0,
-                                debugText: "AUTO",
-                                checkCollisionsWithLevel: true
+                                extraUpdates: 0,
+                                cueName: "AUTO",
+                                makeParticle: true
                             );
 
                 fireAtPercentage = -1f;
@@ -271,15 +271,15 @@ namespace Bleed_II
                 if (ReflectType != ReflectType.Unreflectable)
                 {
                     Enemy.FireBullet(
-                                    center: Center,
-                                    target: Center + (MIRIZOUtility.NormalizedVectorFacingTarget(Center, PlayerTarget.Center) * 512f),
-                                    targetIsReal: true,
-                                    speed: 6,
-                                    style: BulletStyle.Ball96,
+                                    shotOrigin: Center,
+                                    shotTarget: Center + (MIRIZOUtility.NormalizedVectorFacingTarget(Center, PlayerTarget.Center) * 512f),
+                                    variance: true,
+                                    shotSpeed: 6,
+                                    bulletStyle: BulletStyle.Ball96,
                                     reflectType: droneColour,
-                                    startDelay: 0,
-                                    debugText: "AUTO",
-                                    checkCollisionsWithLevel: true
+                                    extraUpdates: 0,
+                                    cueName: "AUTO",
+                                    makeParticle: true
                                 );
 
                     fireAtPercentage = -1f;

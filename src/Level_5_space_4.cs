@@ -529,7 +529,7 @@ namespace Bleed_II
             // base.DrawFG, so the foreground layers appear on top of it.
             if (outroWhiteAlpha > 0)
             {
-                spriteBatch.Draw(Game1.Empty, Game1.Camera.ViewArea, new Color(255, 255, 255, (byte)outroWhiteAlpha));
+                spriteBatch.Draw(Game1.Empty, Game1.Camera.ViewArea, new Color(255, 255, 255, (int)outroWhiteAlpha));
             }
             base.DrawFG(spriteBatch);
         }

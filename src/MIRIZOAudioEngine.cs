@@ -356,7 +356,7 @@ namespace Bleed_II {
 
         private static float autoPanHelper = 0f;
 
-        public static void PlaySound(string soundName, Vector2? soundPosition, float volumeModifier = 1f, float panningOverride = -99f, bool duckSound = false) {
+        public static void PlaySound(string soundName, Vector2? soundPosition = null, float volumeModifier = 1f, float panningOverride = -99f, bool duckSound = false, bool onlyOneInstanceAllowed = false) {
             volumeModifier = MathHelper.Clamp(volumeModifier, 0f, 1f);
             autoPanHelper = 0f;
 
@@ -478,6 +478,11 @@ namespace Bleed_II {
             }
 
 
+
+            // With onlyOneInstanceAllowed, the sound is dropped while a cue of the same name still plays.
+            if (onlyOneInstanceAllowed && sfxBank.Exists(c => c.Name == soundName && c.IsPlaying)) {
+                return;
+            }
 
             // A slot can be reused when its cue has stopped or its life timer has run out. When
             // all 512 slots are busy, the loop finds none and the sound is dropped silently.

@@ -1927,7 +1927,7 @@ namespace Bleed_II
                 // fades it in.
                 spriteBatch.Draw(this.dialogueTexture, this.BulletPosition,
                     new Rectangle(320 + this.bulletAnimFrameX * 66, 468, 66, 66),
-                    new Color(255, 255, 255, this.bulletAlpha), this.bulletRotationRad, 
+                    new Color(255, 255, 255, (int)this.bulletAlpha), this.bulletRotationRad, 
                     new Vector2(33, 33), this.wrynScale, SpriteEffects.None, 0f);
             }
         }

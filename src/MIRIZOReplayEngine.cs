@@ -40,7 +40,8 @@ namespace Bleed_II
                 ClawedGirl_P2,// P2
                 White_P2,
                 Valentine_P2,
-                Plucky_P2
+                Plucky_P2,
+                Unknown = None // no character recorded, or a code getCharacterFromByte does not know
             }
 
             private byte replayMode;
@@ -233,6 +234,11 @@ namespace Bleed_II
             public byte CurrentWeapon;
             public byte CurrentDodge;
             private ReplayFlags replayFlags = ReplayFlags.None;
+
+            /// <summary>
+            /// All the flags at once; netplay clears them to blank a frame's input.
+            /// </summary>
+            public ReplayFlags ReplayFlags_NetplayOnly { get { return replayFlags; } set { replayFlags = value; } }
 
             public bool IsJumpButtonDown()
             {

@@ -132,7 +132,7 @@ namespace Bleed_II
             spriteBatch.DrawString(drawFont, text, textPosition, color);
         }
 
-        public static Vector2 NormalizedVectorFacingTarget(Vector2 currentVector, Vector2 targetVector)
+        public static Vector2 NormalizedVectorFacingTarget(this Vector2 currentVector, Vector2 targetVector)
         {
             return SafeNormalize(targetVector - currentVector);
         }

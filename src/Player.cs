@@ -442,7 +442,7 @@ namespace Bleed_II
         /// from above MIN_HEALTH_BEFORE_DEATH: health is held at that floor, and only a later hit
         /// taken at or below the floor can reach zero.
         /// </summary>
-        public void TakeDamage(int damage, int knockback, Vector2? instigatorPosition)
+        public void TakeDamage(int damage, int knockback, Vector2? instigatorPosition = null)
         {
             if (IsHurt || IsInvincible)
             {

@@ -1083,8 +1083,8 @@ public Microsoft.Xna.Framework.Color GreyOverlayColour
 get
 {
 // The overlay alpha scales the 0 to 10 amount to 0 to 255; for example, an amount of 5 gives 127
-// after the byte cast truncates 127.5.
-return (new Microsoft.Xna.Framework.Color(144, 144, 144, (byte)(255 * (this.greyOverlayAmount / 10f))));
+// after the int cast truncates 127.5.
+return (new Microsoft.Xna.Framework.Color(144, 144, 144, (int)(255 * (this.greyOverlayAmount / 10f))));
 }
 }
 }

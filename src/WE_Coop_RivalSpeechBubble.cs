@@ -176,7 +176,7 @@ namespace Bleed_II
             spriteBatch.Draw(spriteSheet,
                 Center+ shakeVector,
                 new Rectangle(mO + animFrameX * 124, 620, 124, 64),
-                new Color(255, 255, 255, (byte)drawAlpha),
+                new Color(255, 255, 255, (int)drawAlpha),
                 0,
                 new Vector2(3, 61),
                 drawScale,

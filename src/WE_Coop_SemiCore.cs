@@ -1592,10 +1592,10 @@ namespace Bleed_II
         {
             // Four copies at 90° steps make the reticle's corners. Pushing the origin out by
             // reticle_Offset spreads them apart.
-            spriteBatch.Draw(spriteSheet, reticlePosition + flinchVector * 2f, new Rectangle(346 + reticle_animFrameX * 32, 376, 32, 32), new Color(255, 255, 255, (byte)reticle_Alpha), MathHelper.ToRadians(Reticle_RotationDeg), new Vector2(32 + reticle_Offset), 4f, SpriteEffects.None, 0f);
-            spriteBatch.Draw(spriteSheet, reticlePosition + flinchVector * 2f, new Rectangle(346 + reticle_animFrameX * 32, 376, 32, 32), new Color(255, 255, 255, (byte)reticle_Alpha), MathHelper.ToRadians(Reticle_RotationDeg) + MathHelper.ToRadians(90f), new Vector2(32 + reticle_Offset), 4f, SpriteEffects.None, 0f);
-            spriteBatch.Draw(spriteSheet, reticlePosition + flinchVector * 2f, new Rectangle(346 + reticle_animFrameX * 32, 376, 32, 32), new Color(255, 255, 255, (byte)reticle_Alpha), MathHelper.ToRadians(Reticle_RotationDeg) + MathHelper.ToRadians(180f), new Vector2(32 + reticle_Offset), 4f, SpriteEffects.None, 0f);
-            spriteBatch.Draw(spriteSheet, reticlePosition + flinchVector * 2f, new Rectangle(346 + reticle_animFrameX * 32, 376, 32, 32), new Color(255, 255, 255, (byte)reticle_Alpha), MathHelper.ToRadians(Reticle_RotationDeg) + MathHelper.ToRadians(270f), new Vector2(32 + reticle_Offset), 4f, SpriteEffects.None, 0f);
+            spriteBatch.Draw(spriteSheet, reticlePosition + flinchVector * 2f, new Rectangle(346 + reticle_animFrameX * 32, 376, 32, 32), new Color(255, 255, 255, (int)reticle_Alpha), MathHelper.ToRadians(Reticle_RotationDeg), new Vector2(32 + reticle_Offset), 4f, SpriteEffects.None, 0f);
+            spriteBatch.Draw(spriteSheet, reticlePosition + flinchVector * 2f, new Rectangle(346 + reticle_animFrameX * 32, 376, 32, 32), new Color(255, 255, 255, (int)reticle_Alpha), MathHelper.ToRadians(Reticle_RotationDeg) + MathHelper.ToRadians(90f), new Vector2(32 + reticle_Offset), 4f, SpriteEffects.None, 0f);
+            spriteBatch.Draw(spriteSheet, reticlePosition + flinchVector * 2f, new Rectangle(346 + reticle_animFrameX * 32, 376, 32, 32), new Color(255, 255, 255, (int)reticle_Alpha), MathHelper.ToRadians(Reticle_RotationDeg) + MathHelper.ToRadians(180f), new Vector2(32 + reticle_Offset), 4f, SpriteEffects.None, 0f);
+            spriteBatch.Draw(spriteSheet, reticlePosition + flinchVector * 2f, new Rectangle(346 + reticle_animFrameX * 32, 376, 32, 32), new Color(255, 255, 255, (int)reticle_Alpha), MathHelper.ToRadians(Reticle_RotationDeg) + MathHelper.ToRadians(270f), new Vector2(32 + reticle_Offset), 4f, SpriteEffects.None, 0f);
         }
         #endregion
 
@@ -1629,14 +1629,14 @@ namespace Bleed_II
             if (attackPhase == 2)
             {
                 spriteBatch.Draw(MIRIZOResource.TextureEnemy, laserRay.StartPoint, new Rectangle(LaserOffset * 30, 674 + LaserBeamOffset, 28, 150), Color.White, laserRay.Rotation, new Vector2(14f, 0f), new Vector2(6f, laserRay.Length / 150f), SpriteEffects.None, 0f);
-                spriteBatch.Draw(MIRIZOResource.TextureEnemy, laserRay.EndPoint, new Rectangle(166, 674 + (LaserOffset * 92), 76, 76), new Color(255, 255, 255, laserAlpha), fxRotation, new Vector2(38f, 38f), fxScale, SpriteEffects.None, 0f);
+                spriteBatch.Draw(MIRIZOResource.TextureEnemy, laserRay.EndPoint, new Rectangle(166, 674 + (LaserOffset * 92), 76, 76), new Color(255, 255, 255, (int)laserAlpha), fxRotation, new Vector2(38f, 38f), fxScale, SpriteEffects.None, 0f);
             }
             else
             {
-                spriteBatch.Draw(MIRIZOResource.TextureEnemy, laserRay.StartPoint, new Rectangle(91, (759 + (LaserOffset * 92)) + (beamFrameY * 8), 150, 6), new Color(255, 255, 255, laserAlpha), laserRay.Rotation + MathHelper.ToRadians(90), new Vector2(0, 3), new Vector2(laserRay.Length / 150f, 6), SpriteEffects.None, 0f);
+                spriteBatch.Draw(MIRIZOResource.TextureEnemy, laserRay.StartPoint, new Rectangle(91, (759 + (LaserOffset * 92)) + (beamFrameY * 8), 150, 6), new Color(255, 255, 255, (int)laserAlpha), laserRay.Rotation + MathHelper.ToRadians(90), new Vector2(0, 3), new Vector2(laserRay.Length / 150f, 6), SpriteEffects.None, 0f);
             }
 
-            spriteBatch.Draw(MIRIZOResource.TextureEnemy, laserRay.StartPoint, new Rectangle(90, 674 + (LaserOffset * 92), 76, 76), new Color(255, 255, 255, laserAlpha), laserRay.Rotation, new Vector2(38f, 38f), fxScale, SpriteEffects.None, 0f);
+            spriteBatch.Draw(MIRIZOResource.TextureEnemy, laserRay.StartPoint, new Rectangle(90, 674 + (LaserOffset * 92), 76, 76), new Color(255, 255, 255, (int)laserAlpha), laserRay.Rotation, new Vector2(38f, 38f), fxScale, SpriteEffects.None, 0f);
 
             if (MIRIZOCheatEngine.DrawHitboxes)
             {

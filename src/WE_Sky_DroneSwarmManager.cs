@@ -181,7 +181,7 @@ namespace Bleed_II
             }
 
             ReflectType invaderColour = Enemy.DetermineReflectType(BulletReflectProperties.MatchingPlayer);
-            if (MIRIZODifficultyEngine.GetConditionalBool(ConditionalType.MoreColourfulDrones))
+            if (MIRIZODifficultyEngine.GetConditionalBool((int)ConditionalType.MoreColourfulDrones))
             {
                 if (isAttackingDrone)
                 {

@@ -55,9 +55,9 @@ namespace Bleed_II.EndlessMode
             }
             else
             {
-                // Only weaponType is named, so the other optional arguments keep their defaults,
+                // Only invaderWeapon is named, so the other optional arguments keep their defaults,
                 // unlike the call above.
-                Spawn_Invader(new Vector2(43, 34), weaponType: null);
+                Spawn_Invader(new Vector2(43, 34), invaderWeapon: null);
             }
 
             // Spawn some basic enemies

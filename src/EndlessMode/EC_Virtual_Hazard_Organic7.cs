@@ -26,11 +26,11 @@ namespace Bleed_II.EndlessMode
         {
             // Left area - medium zoom, middle height
             cameraZoneList.Add(new CameraZone(this, new Rectangle(0, 30, 14, 24), ChunkID + 1, null, null, 45f, 45f,
-                null, null, secondaryResY: 43f, secondaryResX: 43f));
+                null, null, clampMinY_rightSide_inTiles: 43f, clampMaxY_rightSide_inTiles: 43f));
 
             // Right area - zoomed out, wall follow
             cameraZoneList.Add(new CameraZone(this, new Rectangle(43, 0, 17, 26), ChunkID + 2, null, null,
-                15f, 24f, null, -2, -1, true, secondaryResY: 18f, secondaryResX: 18f));
+                15f, 24f, null, -2, -1, true, clampMinY_rightSide_inTiles: 18f, clampMaxY_rightSide_inTiles: 18f));
 
             // Top middle area - zoomed out but small, middle follow
             cameraZoneList.Add(new CameraZone(this, new Rectangle(11, 17, 11, 18), ChunkID, 21f, null, 15f, 43f,

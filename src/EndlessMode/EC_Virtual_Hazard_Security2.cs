@@ -26,7 +26,7 @@ namespace Bleed_II.EndlessMode
         {
             // Small area next to laser - zoomed in, wall follow
             cameraZoneList.Add(new CameraZone(this, new Rectangle(34, 3, 12, 16), ChunkID + 1, null, null, 12f, 22f, null,
-                -3, -1, true, secondaryResY: 12f, secondaryResX: 12f));
+                -3, -1, true, clampMinY_rightSide_inTiles: 12f, clampMaxY_rightSide_inTiles: 12f));
 
             // Right area - zoomed out, on top of laser
             cameraZoneList.Add(new CameraZone(this, new Rectangle(40, 3, 20, 16), ChunkID + 2, null, null, 12f, 11f,

@@ -26,7 +26,7 @@ namespace Bleed_II.EndlessMode
         {
             // Left area - wide
             cameraZoneList.Add(new CameraZone(this, new Rectangle(45, 3, 12, 14), ChunkID, null, null, 14f, 16f, null,
-                null, secondaryResY: 9f, secondaryResX: 9f));
+                null, clampMinY_rightSide_inTiles: 9f, clampMaxY_rightSide_inTiles: 9f));
 
             // Right area - tight
             cameraZoneList.Add(new CameraZone(this, new Rectangle(54, 7, 6, 10), ChunkID, null, null, 9f, 9f, null, null));

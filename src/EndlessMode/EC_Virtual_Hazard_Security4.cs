@@ -27,7 +27,7 @@ namespace Bleed_II.EndlessMode
             // Top right - wide zoom, wall follow
             cameraZoneList.Add(new CameraZone(this, new Rectangle(50, 4, 14, 16), ChunkID + 2, null, null,
                 14f, 21f, null, -4, -1f, true,
-                secondaryResY: 14f, secondaryResX: 14f));
+                clampMinY_rightSide_inTiles: 14f, clampMaxY_rightSide_inTiles: 14f));
 
             // Middle area - wide zoom, middle follow
             cameraZoneList.Add(new CameraZone(this, new Rectangle(11, 3, 42, 51), ChunkID, null, null, 14, 45, null,

@@ -28,9 +28,9 @@ namespace Bleed_II.EndlessMode
         {
             // Zones are added most specific first; the two 16-wide edge strips sit inside the full
             // 64x24 zone at line 29 and are listed before it.
-            cameraZoneList.Add(new CameraZone(this, new Rectangle(0, 3, 16, 20), ChunkID, yBottomConstraint: 13, yTopConstraint: 13, yMoveDownTargetIncrease: 16, yMoveDownTargetIncreaseTarget: 16));
-            cameraZoneList.Add(new CameraZone(this, new Rectangle(48, 4, 16, 20), ChunkID, yBottomConstraint: 16, yTopConstraint: 16, yMoveDownTargetIncrease: 13, yMoveDownTargetIncreaseTarget: 13));
-            cameraZoneList.Add(new CameraZone(this, new Rectangle(0, 3, 64, 24), ChunkID, yBottomConstraint: 16, yTopConstraint: 16));
+            cameraZoneList.Add(new CameraZone(this, new Rectangle(0, 3, 16, 20), ChunkID, clampMinY_inTiles: 13, clampMaxY_inTiles: 13, clampMinY_rightSide_inTiles: 16, clampMaxY_rightSide_inTiles: 16));
+            cameraZoneList.Add(new CameraZone(this, new Rectangle(48, 4, 16, 20), ChunkID, clampMinY_inTiles: 16, clampMaxY_inTiles: 16, clampMinY_rightSide_inTiles: 13, clampMaxY_rightSide_inTiles: 13));
+            cameraZoneList.Add(new CameraZone(this, new Rectangle(0, 3, 64, 24), ChunkID, clampMinY_inTiles: 16, clampMaxY_inTiles: 16));
         }
 
         public override void PopulateEntities()
@@ -38,13 +38,13 @@ namespace Bleed_II.EndlessMode
             SpawnGenericEnemy_Turret(new Vector2(12, 8), 125);
             SpawnGenericEnemy_Turret(new Vector2(31, 25), 50);
 
-            SpawnGenericEnemy_Ground(new Vector2(7, 19), addCameraLimiter: true);
-            SpawnGenericEnemy_Ground(new Vector2(18, 20), addCameraLimiter: true);
-            SpawnGenericEnemy_Ground(new Vector2(59, 19), addCameraLimiter: true);
+            SpawnGenericEnemy_Ground(new Vector2(7, 19));
+            SpawnGenericEnemy_Ground(new Vector2(18, 20));
+            SpawnGenericEnemy_Ground(new Vector2(59, 19));
 
-            SpawnGenericEnemy_Air(new Vector2(44, 11), additionalChecksForSpawining: true);
-            SpawnGenericEnemy_Air(new Vector2(47, 10), additionalChecksForSpawining: true);
-            SpawnGenericEnemy_Air(new Vector2(3, 12), additionalChecksForSpawining: true);
+            SpawnGenericEnemy_Air(new Vector2(44, 11));
+            SpawnGenericEnemy_Air(new Vector2(47, 10));
+            SpawnGenericEnemy_Air(new Vector2(3, 12));
 
             // Hazards are only added for Lava and Tumble environments, and only when the engine's
             // hazard roll says so; every other environment gets enemies only.
@@ -60,8 +60,8 @@ namespace Bleed_II.EndlessMode
                         switch (environmentType)
                         {
                             case EndlessEnvironmentType.Lava:
-                                Spawn_LavaGeyser(new Vector2(47, 7), variant: 2);
-                                Spawn_LavaGeyser(new Vector2(27, 10), variant: 2);
+                                Spawn_LavaGeyser(new Vector2(47, 7), direction: 2);
+                                Spawn_LavaGeyser(new Vector2(27, 10), direction: 2);
                                 break;
                             case EndlessEnvironmentType.Tumble:
                                 Spawn_TumbleBlobSpawner(new Vector2(27, 9.5f), 2, 6);

@@ -22,19 +22,19 @@ namespace Bleed_II.EndlessMode
         {
             // The narrow 16-wide strip at x 38 lies inside the 54x42 zone at line 93 and comes
             // first, giving the right-hand edge its own ID (ChunkID + 1) and downward look-ahead.
-            cameraZoneList.Add(new CameraZone(this, new Rectangle(38, 0, 16, 24), ChunkID + 1, null, null, 17, 22, null, -2, -1, true, yMoveDownTargetIncrease: 17, yMoveDownTargetIncreaseTarget: 17));
+            cameraZoneList.Add(new CameraZone(this, new Rectangle(38, 0, 16, 24), ChunkID + 1, null, null, 17, 22, null, -2, -1, true, clampMinY_rightSide_inTiles: 17, clampMaxY_rightSide_inTiles: 17));
             cameraZoneList.Add(new CameraZone(this, new Rectangle(00, 00, 54, 42), ChunkID, null, null, 17, 24, null, -2, -1, true));
         }
 
         public override void PopulateEntities()
         {
-            Spawn_Invader(new Vector2(35, 22), hasShield: true);
-            SpawnGenericEnemy_Air(new Vector2(18, 18), additionalChecksForSpawining: true);
-            SpawnGenericEnemy_Air(new Vector2(21, 19), additionalChecksForSpawining: true);
+            Spawn_Invader(new Vector2(35, 22), invaderBackpack: InvaderBackpackType.Shield);
+            SpawnGenericEnemy_Air(new Vector2(18, 18));
+            SpawnGenericEnemy_Air(new Vector2(21, 19));
 
-            SpawnGenericEnemy_Ground(new Vector2(6, 30), addCameraLimiter: true);
-            SpawnGenericEnemy_Ground(new Vector2(22, 27), addCameraLimiter: true);
-            SpawnGenericEnemy_Ground(new Vector2(45, 18), addCameraLimiter: true);
+            SpawnGenericEnemy_Ground(new Vector2(6, 30));
+            SpawnGenericEnemy_Ground(new Vector2(22, 27));
+            SpawnGenericEnemy_Ground(new Vector2(45, 18));
 
             EndlessEnvironmentType environmentType = MIRIZOEndlessModeEngine.CurrentEnvironment.GetEnvironmentType();
             switch (environmentType)
@@ -49,8 +49,8 @@ namespace Bleed_II.EndlessMode
                                 Spawn_ManorGuppySpawner(new Vector2(28, 38), 0, 8, 2);
                                 break;
                             case EndlessEnvironmentType.Lava:
-                                Spawn_LavaGeyser(new Vector2(13, 17), variant: 1);
-                                Spawn_LavaGeyser(new Vector2(34, 26), variant: 3);
+                                Spawn_LavaGeyser(new Vector2(13, 17), direction: 1);
+                                Spawn_LavaGeyser(new Vector2(34, 26), direction: 3);
                                 break;
                         }
                     }

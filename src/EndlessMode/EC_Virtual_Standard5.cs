@@ -23,8 +23,8 @@ namespace Bleed_II.EndlessMode
             // Each zone takes its own ID (ChunkID + 2, + 1, ChunkID). The two side zones come
             // before the central 28x32 zone that overlaps them.
             cameraZoneList.Add(new CameraZone(this, new Rectangle(0, 17, 15, 16), ChunkID + 2, null, null, 24, 24, null, -3, -1, true));
-            cameraZoneList.Add(new CameraZone(this, new Rectangle(37, 3, 13, 16), ChunkID + 1, null, null, 12, 18, null, -3, -1, true, yMoveDownTargetIncrease: 12, yMoveDownTargetIncreaseTarget: 12));
-            cameraZoneList.Add(new CameraZone(this, new Rectangle(12, 2, 28, 32), ChunkID, null, null, 12, 24, null, -3, -1, true, xBorderMoveThreshold: 25, xBorderTargetIncrease: 0.2f));
+            cameraZoneList.Add(new CameraZone(this, new Rectangle(37, 3, 13, 16), ChunkID + 1, null, null, 12, 18, null, -3, -1, true, clampMinY_rightSide_inTiles: 12, clampMaxY_rightSide_inTiles: 12));
+            cameraZoneList.Add(new CameraZone(this, new Rectangle(12, 2, 28, 32), ChunkID, null, null, 12, 24, null, -3, -1, true, lerpX_inTiles: 25, lerpX_percent: 0.2f));
         }
 
         public override void PopulateEntities()
@@ -32,16 +32,15 @@ namespace Bleed_II.EndlessMode
             // The same spot at (35, 17) holds a grenade turret when mirroring matches the run
             // direction, and a ground enemy when it does not.
             if (IsLayoutMirrored == IsRightToLeft)
-                SpawnGenericEnemy_Turret(new Vector2(35, 17), -25, weaponVariant: InvaderWeaponType.Grenade);
+                SpawnGenericEnemy_Turret(new Vector2(35, 17), -25, invaderWeapon: InvaderWeaponType.Grenade);
             else
-                SpawnGenericEnemy_Ground(new Vector2(35, 17), addCameraLimiter: true);
-            SpawnGenericEnemy_Air(new Vector2(20, 16), additionalChecksForSpawining: true);
-            SpawnGenericEnemy_Air(new Vector2(23, 20), additionalChecksForSpawining: true);
-            SpawnGenericEnemy_Air(new Vector2(27, 18), additionalChecksForSpawining: true);
+                SpawnGenericEnemy_Ground(new Vector2(35, 17));
+            SpawnGenericEnemy_Air(new Vector2(20, 16));
+            SpawnGenericEnemy_Air(new Vector2(23, 20));
+            SpawnGenericEnemy_Air(new Vector2(27, 18));
 
-            SpawnGenericEnemy_Ground(new Vector2(9, 31), addCameraLimiter: true);
-            // Positional arguments are used here instead of the named addCameraLimiter used by the
-            // other ground spawns, so this enemy's settings differ from theirs.
+            SpawnGenericEnemy_Ground(new Vector2(9, 31));
+            // Positional arguments set this enemy's flags apart from the other ground spawns.
             SpawnGenericEnemy_Ground(new Vector2(33, 29), false, null, false, true);
 
             EndlessEnvironmentType environmentType = MIRIZOEndlessModeEngine.CurrentEnvironment.GetEnvironmentType();
@@ -56,8 +55,8 @@ namespace Bleed_II.EndlessMode
                         switch (environmentType)
                         {
                             case EndlessEnvironmentType.Lava:
-                                Spawn_LavaGeyser(new Vector2(15, 17), variant: 1);
-                                Spawn_LavaGeyser(new Vector2(17, 11), variant: 1);
+                                Spawn_LavaGeyser(new Vector2(15, 17), direction: 1);
+                                Spawn_LavaGeyser(new Vector2(17, 11), direction: 1);
                                 break;
                             case EndlessEnvironmentType.Tumble:
                                 Spawn_TumbleBlobSpawner(new Vector2(16.5f, 10), 1, 6);

@@ -22,26 +22,24 @@ namespace Bleed_II.EndlessMode
         {
             // The 10-wide strips at each end (x 0 and x 60) take ChunkID + 1 and + 2 and come
             // before the 54x35 main zone, which overlaps both of them.
-            cameraZoneList.Add(new CameraZone(this, new Rectangle(0, 0, 10, 23), ChunkID + 1, yBottomConstraint: 14, yTopConstraint: 14, minXConstraint: 2, yMoveDownTargetIncrease: 18, yMoveDownTargetIncreaseTarget: 20));
-            cameraZoneList.Add(new CameraZone(this, new Rectangle(60, 0, 10, 25), ChunkID + 2, yBottomConstraint: 18, yTopConstraint: 21, minXConstraint: 2, yMoveDownTargetIncrease: 17, yMoveDownTargetIncreaseTarget: 17));
+            cameraZoneList.Add(new CameraZone(this, new Rectangle(0, 0, 10, 23), ChunkID + 1, clampMinY_inTiles: 14, clampMaxY_inTiles: 14, clampMinX_inTiles: 2, clampMinY_rightSide_inTiles: 18, clampMaxY_rightSide_inTiles: 20));
+            cameraZoneList.Add(new CameraZone(this, new Rectangle(60, 0, 10, 25), ChunkID + 2, clampMinY_inTiles: 18, clampMaxY_inTiles: 21, clampMinX_inTiles: 2, clampMinY_rightSide_inTiles: 17, clampMaxY_rightSide_inTiles: 17));
             // The main zone takes ChunkID and is listed last, after the edge strips it overlaps.
             cameraZoneList.Add(new CameraZone(this, new Rectangle(8, 0, 54, 35), ChunkID, null, null, 18, 21, null, 2, 0.475f));
         }
 
         public override void PopulateEntities()
         {
-            SpawnGenericEnemy_Air(new Vector2(5, 16), additionalChecksForSpawining: true);
-            // The second positional argument is true here, while the other air spawns use
-            // additionalChecksForSpawining. This enemy and the one at (48, 27) also add camera
-            // limiters.
-            SpawnGenericEnemy_Air(new Vector2(22, 25), true, addCameraLimiter: true);
-            SpawnGenericEnemy_Air(new Vector2(33, 19), additionalChecksForSpawining: true);
-            SpawnGenericEnemy_Air(new Vector2(37, 17), additionalChecksForSpawining: true);
-            SpawnGenericEnemy_Air(new Vector2(48, 27), addCameraLimiter: true);
+            SpawnGenericEnemy_Air(new Vector2(5, 16));
+            // This air spawn faces right; the others keep the default.
+            SpawnGenericEnemy_Air(new Vector2(22, 25), true);
+            SpawnGenericEnemy_Air(new Vector2(33, 19));
+            SpawnGenericEnemy_Air(new Vector2(37, 17));
+            SpawnGenericEnemy_Air(new Vector2(48, 27));
 
-            SpawnGenericEnemy_Ground(new Vector2(16, 20), addCameraLimiter: true);
-            SpawnGenericEnemy_Ground(new Vector2(39, 28), addCameraLimiter: true);
-            SpawnGenericEnemy_Ground(new Vector2(63, 23), addCameraLimiter: true);
+            SpawnGenericEnemy_Ground(new Vector2(16, 20));
+            SpawnGenericEnemy_Ground(new Vector2(39, 28));
+            SpawnGenericEnemy_Ground(new Vector2(63, 23));
 
             EndlessEnvironmentType environmentType = MIRIZOEndlessModeEngine.CurrentEnvironment.GetEnvironmentType();
             // Manor places two guppy spawners across the top (x 13 and x 53), one over each side
@@ -59,7 +57,7 @@ namespace Bleed_II.EndlessMode
                                 Spawn_ManorGuppySpawner(new Vector2(53, 3), 2, 8, 2);
                                 break;
                             case EndlessEnvironmentType.Lava:
-                                Spawn_LavaGeyser(new Vector2(35, 14), variant: 2);
+                                Spawn_LavaGeyser(new Vector2(35, 14), direction: 2);
                                 break;
                         }
                     }

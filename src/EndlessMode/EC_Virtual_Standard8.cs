@@ -22,10 +22,10 @@ namespace Bleed_II.EndlessMode
         {
             // The 35-wide main zone overlaps both side zones by one tile (x 23 and x 57). Because
             // it is listed first, it takes priority over them.
-            cameraZoneList.Add(new CameraZone(this, new Rectangle(23, 0, 35, 40), ChunkID, yBottomConstraint: 21, yTopConstraint: 21, xBorderMoveThreshold: 35, xBorderTargetIncrease: 0.1f, yMoveDownTargetIncrease: 16, yMoveDownTargetIncreaseTarget: 16));
+            cameraZoneList.Add(new CameraZone(this, new Rectangle(23, 0, 35, 40), ChunkID, clampMinY_inTiles: 21, clampMaxY_inTiles: 21, lerpX_inTiles: 35, lerpX_percent: 0.1f, clampMinY_rightSide_inTiles: 16, clampMaxY_rightSide_inTiles: 16));
             // Both side zones share ChunkID + 1.
-            cameraZoneList.Add(new CameraZone(this, new Rectangle(0, 0, 24, 40), ChunkID + 1, yBottomConstraint: 21, yTopConstraint: 21));
-            cameraZoneList.Add(new CameraZone(this, new Rectangle(57, 0, 11, 23), ChunkID + 1, yBottomConstraint: 16, yTopConstraint: 16));
+            cameraZoneList.Add(new CameraZone(this, new Rectangle(0, 0, 24, 40), ChunkID + 1, clampMinY_inTiles: 21, clampMaxY_inTiles: 21));
+            cameraZoneList.Add(new CameraZone(this, new Rectangle(57, 0, 11, 23), ChunkID + 1, clampMinY_inTiles: 16, clampMaxY_inTiles: 16));
         }
 
         public override void PopulateEntities()
@@ -34,14 +34,14 @@ namespace Bleed_II.EndlessMode
             // 125.
             SpawnGenericEnemy_Turret(new Vector2(12, 14), 115);
 
-            SpawnGenericEnemy_Air(new Vector2(5, 22), additionalChecksForSpawining: true);
-            SpawnGenericEnemy_Air(new Vector2(32, 16), additionalChecksForSpawining: true);
-            SpawnGenericEnemy_Air(new Vector2(36, 13), additionalChecksForSpawining: true);
+            SpawnGenericEnemy_Air(new Vector2(5, 22));
+            SpawnGenericEnemy_Air(new Vector2(32, 16));
+            SpawnGenericEnemy_Air(new Vector2(36, 13));
 
-            SpawnGenericEnemy_Ground(new Vector2(18, 26), addCameraLimiter: true);
-            SpawnGenericEnemy_Ground(new Vector2(38, 23), addCameraLimiter: true);
-            SpawnGenericEnemy_Ground(new Vector2(46, 17), addCameraLimiter: true);
-            SpawnGenericEnemy_Ground(new Vector2(64, 21), addCameraLimiter: true);
+            SpawnGenericEnemy_Ground(new Vector2(18, 26));
+            SpawnGenericEnemy_Ground(new Vector2(38, 23));
+            SpawnGenericEnemy_Ground(new Vector2(46, 17));
+            SpawnGenericEnemy_Ground(new Vector2(64, 21));
 
             EndlessEnvironmentType environmentType = MIRIZOEndlessModeEngine.CurrentEnvironment.GetEnvironmentType();
             switch (environmentType)
@@ -57,7 +57,7 @@ namespace Bleed_II.EndlessMode
                                 Spawn_ManorGuppySpawner(new Vector2(46, 4), 2, 8, 2);
                                 break;
                             case EndlessEnvironmentType.Lava:
-                                Spawn_LavaGeyser(new Vector2(50, 25), variant: 0);
+                                Spawn_LavaGeyser(new Vector2(50, 25), direction: 0);
                                 break;
                         }
                     }

@@ -82,9 +82,7 @@ public class EC_Virtual_Vertical2 : EChunk_Vertical
     /// </summary>
     public override void PopulateEntities()
     {
-        // Named hasParachute: false sets this enemy apart from the others, which pass true in that
-        // position.
-        SpawnGenericEnemy_Ground(new Vector2(3.0f, 20.0f), false, null, true, hasParachute: false);
+        SpawnGenericEnemy_Ground(new Vector2(3.0f, 20.0f), false, null, true);
         SpawnGenericEnemy_Air(new Vector2(3.0f, 12.0f), false, false, true);
         SpawnGenericEnemy_Air(new Vector2(6.0f, 13.0f), false, false, true);
         SpawnGenericEnemy_Turret(new Vector2(30.0f, 16.0f), -115.0f, null, false, true);
@@ -96,7 +94,7 @@ public class EC_Virtual_Vertical2 : EChunk_Vertical
         SpawnGenericEnemy_Air(new Vector2(25.0f, 39.0f), true, false, true);
         SpawnGenericEnemy_Air(new Vector2(25.0f, 42.0f), true, false, true);
         SpawnGenericEnemy_Ground(new Vector2(40.0f, 52.0f), false, null, true, true);
-        SpawnGenericEnemy_Ground(new Vector2(54.0f, 54.0f), false, null, true, hasParachute: false);
+        SpawnGenericEnemy_Ground(new Vector2(54.0f, 54.0f), false, null, true);
     }
 
     #endregion

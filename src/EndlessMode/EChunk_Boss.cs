@@ -375,8 +375,8 @@ namespace Bleed_II.EndlessMode
                 rndVel = rnd * Game1.RandomNumber.Next(4, 12);
                 rndRot = MathHelper.ToRadians(Game1.RandomNumber.Next(0, 360));
                 rndTimer = Game1.RandomNumber.Next(0, 200);
-                MIRIZOParticleEngine.GetInstance().MakeParticle(rndPos, rndVel, 0, new Rectangle(0, 0, 26, 26), null, new Color(54, 255, 224), 255, 0f, rndRot, 0, 4f, 1f, 24, 8, true, timer: rndTimer);
-                MIRIZOParticleEngine.GetInstance().MakeParticle(rndPos, rndVel, 0, new Rectangle(0, 174, 26, 26), null, Color.White, 255, 0f, rndRot, 0, 4f, 1f, 24, 5, true, timer: rndTimer);
+                MIRIZOParticleEngine.GetInstance().MakeParticle(rndPos, rndVel, 0, new Rectangle(0, 0, 26, 26), null, new Color(54, 255, 224), 255, 0f, rndRot, 0, 4f, 1f, 24, 8, true, launchDelay: rndTimer);
+                MIRIZOParticleEngine.GetInstance().MakeParticle(rndPos, rndVel, 0, new Rectangle(0, 174, 26, 26), null, Color.White, 255, 0f, rndRot, 0, 4f, 1f, 24, 5, true, launchDelay: rndTimer);
             }
         }
         private void killEnemiesOutsideBossChunk()

@@ -948,9 +948,9 @@ namespace Bleed_II.EndlessMode {
         private int TUMBLE_MIN_ROTATION_SPEED_DEG {
             get {
                 int i = 5;
-                if (MIRIZODifficultyEngine.CurrentDifficulty >= Difficulty.Medium_2) {
+                if (MIRIZODifficultyEngine.CurrentDifficulty >= DifficultyLevel.Medium_2) {
                     i = 7;
-                } else if (MIRIZODifficultyEngine.CurrentDifficulty >= Difficulty.Medium_1) {
+                } else if (MIRIZODifficultyEngine.CurrentDifficulty >= DifficultyLevel.Medium_1) {
                     i = 6;
                 }
                 return i; // 0.05
@@ -959,9 +959,9 @@ namespace Bleed_II.EndlessMode {
         private int TUMBLE_MAX_ROTATION_SPEED_DEG {
             get {
                 int i = 14;
-                if (MIRIZODifficultyEngine.CurrentDifficulty >= Difficulty.Medium_2) {
+                if (MIRIZODifficultyEngine.CurrentDifficulty >= DifficultyLevel.Medium_2) {
                     i = 16;
-                } else if (MIRIZODifficultyEngine.CurrentDifficulty >= Difficulty.Medium_1) {
+                } else if (MIRIZODifficultyEngine.CurrentDifficulty >= DifficultyLevel.Medium_1) {
                     i = 15;
                 }
                 return i; // 0.14
@@ -1451,9 +1451,9 @@ namespace Bleed_II.EndlessMode {
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
             spriteBatch.Draw(tileset_blue, new Rectangle(0, 0, TILESET_WIDTH, TILESET_HEIGHT), new Color(0, 0, 0, 255));
             spriteBatch.Draw(GetTileSetA(), new Rectangle(0, 0, TILESET_WIDTH, TILESET_HEIGHT)
-                , new Color(255, 255, 255, (byte)MathHelper.Lerp(0, 255, 1f - TileSet_Lerp)));
+                , new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, 1f - TileSet_Lerp)));
             spriteBatch.Draw(GetTileSetB(), new Rectangle(0, 0, TILESET_WIDTH, TILESET_HEIGHT)
-                , new Color(255, 255, 255, (byte)MathHelper.Lerp(0, 255, TileSet_Lerp)));
+                , new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, TileSet_Lerp)));
             // Stop drawing
 
             spriteBatch.End();
@@ -1488,29 +1488,29 @@ namespace Bleed_II.EndlessMode {
             } else {
                 // Custom hardcoded codeBlock to draw each quad
                 spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0, 290, 72), new Rectangle(0, 0, 290, 72), Color.White);
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 74, 290, 52), new Rectangle(0, 0 + 20, 290, 52), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresFG1_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 74, 290, 54), new Rectangle(0, 0 + 74, 290, 54), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, BrightSquaresFG1_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 128, 290, 52), new Rectangle(0, 0 + 20, 290, 52), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresFG2_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 128, 290, 54), new Rectangle(0, 0 + 74, 290, 54), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, BrightSquaresFG2_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 74, 290, 52), new Rectangle(0, 0 + 20, 290, 52), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresFG1_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 74, 290, 54), new Rectangle(0, 0 + 74, 290, 54), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, BrightSquaresFG1_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 128, 290, 52), new Rectangle(0, 0 + 20, 290, 52), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresFG2_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 128, 290, 54), new Rectangle(0, 0 + 74, 290, 54), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, BrightSquaresFG2_Alpha)));
                 spriteBatch.Draw(renderTarget_combined, new Rectangle(110, 182, 180, 34), new Rectangle(110, 182, 180, 34), Color.White);
                 spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 218, 290, 70), new Rectangle(0, 0 + 218, 290, 70), Color.White);
 
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 290, 290, 34), new Rectangle(0, 0 + 254, 290, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresBG1_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 290, 290, 34), new Rectangle(0, 0 + 326, 290, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, BrightSquaresBG1_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 326, 290, 34), new Rectangle(0, 0 + 254, 290, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresBG2_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 326, 290, 34), new Rectangle(0, 0 + 326, 290, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, BrightSquaresBG2_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 290, 290, 34), new Rectangle(0, 0 + 254, 290, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresBG1_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 290, 290, 34), new Rectangle(0, 0 + 326, 290, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, BrightSquaresBG1_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 326, 290, 34), new Rectangle(0, 0 + 254, 290, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresBG2_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(0, 0 + 326, 290, 34), new Rectangle(0, 0 + 326, 290, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, BrightSquaresBG2_Alpha)));
 
                 spriteBatch.Draw(renderTarget_combined, new Rectangle(2 + 0 * 18, 182, 16, 34), new Rectangle(2 + 0 * 18, 182, 16, 34), Color.White);
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(20 + 0 * 18, 182, 16, 34), new Rectangle(2 + 0 * 18, 182, 16, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresFG1_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(20 + 0 * 18, 182, 16, 34), new Rectangle(20 + 0 * 18 + 18, 182, 16, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, BrightSquaresFG1_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(20 + 0 * 18 + 18, 182, 16, 34), new Rectangle(2, 182, 16, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresFG2_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(20 + 0 * 18 + 18, 182, 16, 34), new Rectangle(20 + 0 * 18 + 18, 182, 16, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, BrightSquaresFG2_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(20 + 0 * 18, 182, 16, 34), new Rectangle(2 + 0 * 18, 182, 16, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresFG1_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(20 + 0 * 18, 182, 16, 34), new Rectangle(20 + 0 * 18 + 18, 182, 16, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, BrightSquaresFG1_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(20 + 0 * 18 + 18, 182, 16, 34), new Rectangle(2, 182, 16, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresFG2_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(20 + 0 * 18 + 18, 182, 16, 34), new Rectangle(20 + 0 * 18 + 18, 182, 16, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, BrightSquaresFG2_Alpha)));
 
                 spriteBatch.Draw(renderTarget_combined, new Rectangle(56, 182, 16, 34), new Rectangle(56, 182, 16, 34), Color.White);
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(74, 182, 16, 34), new Rectangle(56, 182, 16, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresBG1_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(74, 182, 16, 34), new Rectangle(92, 182, 16, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, BrightSquaresBG1_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(92, 182, 16, 34), new Rectangle(56, 182, 16, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresBG2_Alpha)));
-                spriteBatch.Draw(renderTarget_combined, new Rectangle(92, 182, 16, 34), new Rectangle(92, 182, 16, 34), new Color(255, 255, 255, (byte)MathHelper.Lerp(0f, 255f, BrightSquaresBG2_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(74, 182, 16, 34), new Rectangle(56, 182, 16, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresBG1_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(74, 182, 16, 34), new Rectangle(92, 182, 16, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, BrightSquaresBG1_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(92, 182, 16, 34), new Rectangle(56, 182, 16, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, 1f - BrightSquaresBG2_Alpha)));
+                spriteBatch.Draw(renderTarget_combined, new Rectangle(92, 182, 16, 34), new Rectangle(92, 182, 16, 34), new Color(255, 255, 255, (int)MathHelper.Lerp(0f, 255f, BrightSquaresBG2_Alpha)));
 
                 // Grid Lines Octagon
                 for (int j = 0; j <= 10; j++) {
@@ -1521,7 +1521,7 @@ namespace Bleed_II.EndlessMode {
                             }
                         }
                         spriteBatch.Draw(renderTarget_combined, new Rectangle(2 + (i * 18), 20 + (j * 18), 16, 16), new Rectangle(184 + (int)gridLinesFG_OffsetX, 184 + (int)gridLinesFG_OffsetY, 16, 16)
-                            , new Color(255, 255, 255, (byte)gridLinesFG_Alpha));
+                            , new Color(255, 255, 255, (int)gridLinesFG_Alpha));
                     }
                 }
 
@@ -1539,7 +1539,7 @@ namespace Bleed_II.EndlessMode {
                             }
                         }
                         spriteBatch.Draw(renderTarget_combined, new Rectangle(2 + (i * 18), 182 + (j * 18), 16, 16), new Rectangle(176 + (int)gridLinesFG_OffsetX, 200 - (int)gridLinesFG_OffsetY, 16, 16)
-                            , new Color(255, 255, 255, (byte)gridLinesBG_Alpha));
+                            , new Color(255, 255, 255, (int)gridLinesBG_Alpha));
                     }
                 }
             }

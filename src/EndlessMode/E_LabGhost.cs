@@ -165,7 +165,7 @@ namespace Bleed_II.EndlessMode
                     int unglowingEyeOffsetX = animFrameX % 2;
                     int unglowingEyeOffsetY = animFrameX / 2;
 
-                    spriteBatch.Draw(MIRIZOResource.TextureEnemy, Center, new Rectangle(eyeTextureX + (unglowingEyeOffsetX * 34), eyeTextureY + (unglowingEyeOffsetY * 20), 34, 20), new Color(255, 255, 255, (byte)appear_eyesAlpha), 0f, new Vector2(17f, 7f), 4f * scale, spriteEffects, 0f);
+                    spriteBatch.Draw(MIRIZOResource.TextureEnemy, Center, new Rectangle(eyeTextureX + (unglowingEyeOffsetX * 34), eyeTextureY + (unglowingEyeOffsetY * 20), 34, 20), new Color(255, 255, 255, (int)appear_eyesAlpha), 0f, new Vector2(17f, 7f), 4f * scale, spriteEffects, 0f);
                     break;
                 case BlobPhase.Active:
                     // The fast variant sits 136 px along, four 34 px frames past the normal strip.
@@ -474,7 +474,7 @@ namespace Bleed_II.EndlessMode
                 laserBullet.ForceStopImmediate();
             }
             else if (this.laserBullet.State != EnemyBullet_Laser.LaserState.Firing)
-                this.laserBullet.Fire(laserOrigin, laserDirection, LaserColour);
+                this.laserBullet.Fire(laserOrigin, laserDirection, LaserColour, 0, 0, 0);
 
             // Moves 15% of the remaining distance per update, capped at MOVE_SPEED, so it eases
             // in. With a speed of 4: at 40 px it moves 4, at 20 px it moves 3.

@@ -303,7 +303,7 @@ namespace Bleed_II.EndlessMode
                 }
 
                 MIRIZOParticleEngine.GetInstance().MakeParticle(center + randomDirection * 24, randomDirection * Game1.RandomNumber.Next(7, 14), 1.75f, new Rectangle(662 + Game1.RandomNumber.Next(0, 3) * 40, srcY, 20, 19),
-                    scale: Game1.RandomNumber.Next(50, 80) * 0.1f, rotation: Game1.RandomNumber.Next(6, 12));
+                    null, Color.White, 255, 0f, scale: Game1.RandomNumber.Next(50, 80) * 0.1f, rotation: Game1.RandomNumber.Next(6, 12), rotationSpeed_inDeg: 0f, scaleFactor: 1f);
             }
         }
 

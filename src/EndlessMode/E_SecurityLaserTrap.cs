@@ -113,7 +113,7 @@ namespace Bleed_II.EndlessMode {
 
             // Runs only near the camera; the beam colour is passed to the ray, and any hit raises
             // the alarm every frame while it lasts.
-            if (ray.FindCollision(laserEmitterPosition, forwardVector, checkTiles: true, checkBullets: true, checkEnemies: true, -1, enemyColour) != null) {
+            if (ray.FindCollision(laserEmitterPosition, forwardVector, checkPlayer: true, checkLaserBlockers: true, checkTiles: true, -1, enemyColour) != null) {
                 if (GameState_Playing.CurrentLevel is EEnv_Virtual) {
                     (GameState_Playing.CurrentLevel as EEnv_Virtual).Alert_SecurityAlarmTriggered();
                 }

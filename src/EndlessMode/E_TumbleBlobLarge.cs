@@ -167,7 +167,7 @@ namespace Bleed_II.EndlessMode
         {
             spriteBatch.Draw(MIRIZOResource.TextureEnemy, 
                 this.Center + CustomFlinchVector + Vector2.Transform(new Vector2(0, -BulletOffset) * bulletScaleVector, Matrix.CreateRotationZ(MathHelper.ToRadians(rotDeg))), 
-                new Rectangle(246, 956 + BulletColourOffset + (bulletAnimFrameX * 16), 16, 16), new Color(255,255,255, (byte)bulletAlpha), MathHelper.ToRadians(rotDeg), new Vector2(8, 8), 4, SpriteEffects.None, 0);
+                new Rectangle(246, 956 + BulletColourOffset + (bulletAnimFrameX * 16), 16, 16), new Color(255,255,255, (int)bulletAlpha), MathHelper.ToRadians(rotDeg), new Vector2(8, 8), 4, SpriteEffects.None, 0);
         }
 
         //kick bullets

@@ -23,11 +23,10 @@ namespace Bleed_II.EndlessMode
         protected List<CameraZone> cameraZoneList = new List<CameraZone>();
 
         /// <summary>
-        /// Builds the map path from the content root using a backslash separator and a .tmx
-        /// extension.
+        /// Builds the map path from the content root using a / separator and a .tmx extension.
         /// </summary>
         protected void LoadLevel(string fileName)
-            => MIRIZOUtility.XML_LoadToIntArrays(Game1.Instance.Content.RootDirectory + @"\" + fileName + ".tmx", ref grid_BG, ref grid_Collision, ref grid_FG);
+            => MIRIZOUtility.XML_LoadToIntArrays(Game1.Instance.Content.RootDirectory + "/" + fileName + ".tmx", ref grid_BG, ref grid_Collision, ref grid_FG);
 
         public int ChunkID { get => chunkID; set => chunkID = value; }
         public int[,] Grid_BG => grid_BG;
@@ -326,7 +325,7 @@ namespace Bleed_II.EndlessMode
             return InvaderWeaponType.Rifle;
         }
 
-        protected void SpawnGenericEnemy_Ground(Vector2 center, bool isFacingRight, InvaderWeaponType? invaderWeapon = null, bool flipWhenTraversingBackwards = true, bool flipWhenLayoutIsHorFlipped = false)
+        protected void SpawnGenericEnemy_Ground(Vector2 center, bool isFacingRight = false, InvaderWeaponType? invaderWeapon = null, bool flipWhenTraversingBackwards = true, bool flipWhenLayoutIsHorFlipped = false)
         {
             if (MIRIZOEndlessModeEngine.GetNoGenericEnemy())
             {
@@ -477,7 +476,7 @@ namespace Bleed_II.EndlessMode
                 }
             }
         }
-        protected void SpawnGenericEnemy_Air(Vector2 center, bool isFacingRight, bool flipWhenTraversingBackwards = true, bool flipWhenLayoutIsHorFlipped = false)
+        protected void SpawnGenericEnemy_Air(Vector2 center, bool isFacingRight = false, bool flipWhenTraversingBackwards = true, bool flipWhenLayoutIsHorFlipped = false)
         {
             if (MIRIZOEndlessModeEngine.GetNoGenericEnemy())
             {
@@ -649,7 +648,7 @@ namespace Bleed_II.EndlessMode
             E_LavaBurrower burrower = MIRIZOEntityEngine.MakeGenericEntity<E_LavaBurrower>(ProcessPosition(center * Game1.TileSize), Vector2.Zero);
             burrower.SetParameters(isFacingRight);
         }
-        protected void Spawn_LavaGeyser(Vector2 center, int direction)
+        protected void Spawn_LavaGeyser(Vector2 center, int direction = 0)
         {
             if (ProcessFacingDirection(false, false, true))
             {
@@ -687,7 +686,7 @@ namespace Bleed_II.EndlessMode
             drone.SetParameters(GetRandomReflectType(), true, isFacingRight);
         }
 
-        protected void Spawn_SecurityLaserTrap(Vector2 center, int rotDegMin, int rotDegMax, bool startAtMax, bool flipWhenTraversingBackwards = false, bool flipWhenLayoutIsHorFlipped = true)
+        protected void Spawn_SecurityLaserTrap(Vector2 center, int rotDegMin, int rotDegMax, bool startAtMax = true, bool flipWhenTraversingBackwards = false, bool flipWhenLayoutIsHorFlipped = true)
         {
             // Negating both bounds reverses their order, so they are swapped back below. For
             // example, 30..60 becomes -30..-60 and then -60..-30.

@@ -639,7 +639,7 @@ namespace Bleed_II.EndlessMode
 
             // The first black cover sits over the background and portraits but under confetti and
             // text. A second cover after the stats hides the text too, until it fades.
-            spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (byte)this.blackAlpha));
+            spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (int)this.blackAlpha));
 
             foreach (MiniGameState_LevelClear.CineConfetti confetti in this.confettiList)
             {
@@ -709,7 +709,7 @@ namespace Bleed_II.EndlessMode
                 MIRIZOMenuItem.DrawTextWithBorder(spriteBatch, new Vector2(90, 128) * 4, textToUse, textBgColour, textFgColour);
             }
 
-            spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (byte)this.blackAlpha));
+            spriteBatch.Draw(Game1.Empty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (int)this.blackAlpha));
 
             for (int r = 0; r < 7; r++)
             {
@@ -726,7 +726,7 @@ namespace Bleed_II.EndlessMode
             // 1 are clamped to an alpha of 255.
             if (MIRIZOSaveGameEngine.CurrentData.ScreenFlashingEnabled)
             {
-                spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, GameState_EndlessClear.gameClearPosition, new Rectangle(162, 410, 162, 64), new Color(255, 255, 255, (byte)MathHelper.Clamp(255 * GameState_EndlessClear.gameClearShineAlpha, (float)0, (float)255)), 0.0f, new Vector2(81, 32), GameState_EndlessClear.gameClearScale, SpriteEffects.None, 0f);
+                spriteBatch.Draw(MIRIZOGameStateEngine.MenuTitlesTexture, GameState_EndlessClear.gameClearPosition, new Rectangle(162, 410, 162, 64), new Color(255, 255, 255, (int)MathHelper.Clamp(255 * GameState_EndlessClear.gameClearShineAlpha, (float)0, (float)255)), 0.0f, new Vector2(81, 32), GameState_EndlessClear.gameClearScale, SpriteEffects.None, 0f);
             }
 
             spriteBatch.End();

@@ -284,7 +284,7 @@ namespace Bleed_II.EndlessMode
             }
 
             spriteBatch.Draw(MIRIZOResource.TextureEnemy,
-                Center, new Rectangle(xPos, yPos + 34, 66, 34), new Color(255, 255, 255, GlowAlpha), rotationRad, new Vector2(33, 17), 4, SpriteEffects.None, 0);
+                Center, new Rectangle(xPos, yPos + 34, 66, 34), new Color(255, 255, 255, (int)GlowAlpha), rotationRad, new Vector2(33, 17), 4, SpriteEffects.None, 0);
 
             base.Draw(spriteBatch);
         }

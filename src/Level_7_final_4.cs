@@ -1,0 +1,24 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Bleed_II
+{
+    public class Level_7_final_4 : Level
+    {
+        public Level_7_final_4()
+            : base()
+        {
+        }
+
+        public override void Initialize()
+        {
+            base.Initialize();
+        }
+
+        public override void Update(float elapsedTimeMilliseconds)
+        {
+            base.Update(elapsedTimeMilliseconds);
+        }
+    }
+}
