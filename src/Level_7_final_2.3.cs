@@ -181,13 +181,11 @@ namespace Bleed_II
                     this.startVector = new Vector2(175.25f, 109) * Game1.TileSize;
                     cine_playerOne.Weightless = true;
                     cine_playerTwo.Weightless = true;
-                    Game1.Player.MarkAs_InCutscene(true);
-                    if (Game1.IsCoop) { Game1.PlayerTwo.MarkAs_InCutscene(true); }
                     break;
                 case 1:
                     levelInfo = LevelIdentifier.L72;
                     closeIntroBuilding();
-                    this.startVector = new Vector2(BOSS_ROOM_I_MAX_X - 4 * Game1.TileSize, BOSS_ROOM_I_MAX_Y - Game1.TileSize);
+                    this.startVector = new Vector2(BOSS_ROOM_I_MAX_X - 4 * Game1.TileSize, BOSS_ROOM_I_MAX_Y - 2 * Game1.TileSize);
                     B_MantisCoreII mantisCore = MIRIZOEntityEngine.MakeGenericEntity<B_MantisCoreII>(new Vector2(-9999), Vector2.Zero);
                     mantisCore.SetBossRoomDimensions(BOSS_ROOM_I_MIN_X, BOSS_ROOM_I_MAX_X, BOSS_ROOM_I_MIN_Y, BOSS_ROOM_I_MAX_Y);
                     MIRIZOBossEngine.GetInstance().RegisterBoss(mantisCore);
@@ -195,12 +193,12 @@ namespace Bleed_II
                 case 2:
                     levelInfo = LevelIdentifier.L73;
                     closeIntroBuilding();
-                    this.startVector = new Vector2(MathHelper.Lerp(BOSS_ROOM_I_MIN_X, BOSS_ROOM_I_MAX_X, 0.3f), BOSS_ROOM_I_MAX_Y - Game1.TileSize);
+                    this.startVector = new Vector2(MathHelper.Lerp(BOSS_ROOM_I_MIN_X, BOSS_ROOM_I_MAX_X, 0.3f), BOSS_ROOM_I_MAX_Y - 2 * Game1.TileSize);
                     break;
                 case 3:
                     levelInfo = LevelIdentifier.L73;
                     closeIntroBuilding();
-                    this.startVector = new Vector2(CHASE_CAMERA_X - 12 * Game1.TileSize, BOSS_ROOM_I_MAX_Y - Game1.TileSize);
+                    this.startVector = new Vector2(CHASE_CAMERA_X - 12 * Game1.TileSize, BOSS_ROOM_I_MAX_Y - 2 * Game1.TileSize);
                     // The chase picks up with the pre-boss already on the right of the view.
                     whaleCorePreBossIntro.Activate();
                     whaleCorePreBossIntro.Teleport(new Vector2(CHASE_MIN_X + 42 * Game1.TileSize, BOSS_ROOM_I_MAX_Y - 15 * Game1.TileSize));
@@ -209,7 +207,7 @@ namespace Bleed_II
                 case 4:
                     levelInfo = LevelIdentifier.L74;
                     closeIntroBuilding();
-                    this.startVector = new Vector2(MathHelper.Lerp(BOSS_ROOM_II_MIN_X, BOSS_ROOM_II_MAX_X, 0.7f), BOSS_ROOM_II_MAX_Y - Game1.TileSize);
+                    this.startVector = new Vector2(MathHelper.Lerp(BOSS_ROOM_II_MIN_X, BOSS_ROOM_II_MAX_X, 0.7f), BOSS_ROOM_II_MAX_Y - 2 * Game1.TileSize);
                     Vector2 whaleCorePosition = new Vector2(BOSS_ROOM_II_MIN_X + 128, BOSS_ROOM_II_MAX_Y - 12 * Game1.TileSize);
                     B_WhaleCore whaleCore = MIRIZOEntityEngine.MakeGenericEntity<B_WhaleCore>(whaleCorePosition, Vector2.Zero);
                     whaleCore.SetBossRoomDimensions(BOSS_ROOM_II_MIN_X, BOSS_ROOM_II_MAX_X, BOSS_ROOM_II_MIN_Y, BOSS_ROOM_II_MAX_Y);
@@ -219,7 +217,7 @@ namespace Bleed_II
                 default:
                     levelInfo = LevelIdentifier.L74;
                     closeIntroBuilding();
-                    this.startVector = new Vector2(MathHelper.Lerp(BOSS_ROOM_II_MIN_X, BOSS_ROOM_II_MAX_X, 0.7f), BOSS_ROOM_II_MAX_Y - Game1.TileSize);
+                    this.startVector = new Vector2(MathHelper.Lerp(BOSS_ROOM_II_MIN_X, BOSS_ROOM_II_MAX_X, 0.7f), BOSS_ROOM_II_MAX_Y - 2 * Game1.TileSize);
                     break;
             }
 
@@ -286,7 +284,7 @@ namespace Bleed_II
                 MathHelper.Clamp(Game1.CameraTarget.Y, CHASE_MIN_Y + CHASE_HALF_VIEW_HEIGHT, CHASE_MAX_Y - CHASE_HALF_VIEW_HEIGHT)),
                 7302, 1.0f, 0.05f);
 
-            limitPlayers(CHASE_MIN_X, CHASE_MIN_X + 40 * Game1.TileSize, CHASE_MIN_Y);
+            limitPlayers(CHASE_MIN_X, CHASE_MIN_X + 36 * Game1.TileSize, CHASE_MIN_Y);
         }
 
         #endregion
