@@ -24,7 +24,7 @@ namespace Bleed_II
         /// </summary>
         public void Alert_SomethingCoolHappened()
         {
-            MIRIZOAudioEngine.PlaySound("Crowd Cheer", null);
+            MIRIZOAudioEngine.PlaySound("Crowd Cheer STEREO", null);
         }
     }
 }

@@ -34,8 +34,10 @@ namespace Tests
         [Fact]
         public void Start_ShowsTheIntroOverTheMainMenu_AndEnterSkipsIt()
         {
-            game.Settle();
-            Assert.IsType<GameState_MainMenu>(MIRIZOGameStateEngine.CurrentState);
+            Assert.Equal(typeof(GameState_MainMenu), game.FirstState);
+            Assert.Equal(typeof(MiniGameState_Intro), game.FirstMiniState);
+
+            ToMainMenu(game);
             GameState_MainMenu.GetInstance().SetMiniState(MiniGameState_Intro.GetInstance());
             game.Frames(30);
 

@@ -19,6 +19,8 @@ namespace Tests
     {
         public readonly Game1 Game;
         public readonly string DataFolder;
+        /// <summary> What the first frame showed: the screen, and the overlay over it. </summary>
+        public readonly System.Type FirstState, FirstMiniState;
 
         private readonly List<Keys> heldKeys;
         private readonly object platform;
@@ -35,6 +37,8 @@ namespace Tests
             platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
             pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
             Game.RunOneFrame();
+            FirstState = MIRIZOGameStateEngine.CurrentState.GetType();
+            FirstMiniState = MIRIZOGameStateEngine.CurrentState.CurrentMiniState?.GetType();
             heldKeys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
 
