@@ -9,7 +9,7 @@ namespace Bleed_II
     /// <summary>
     /// Chapter 3, stage 1: below the clouds. The players ride the rival's whale core through the
     /// rain while bird swarms and jetpack invaders come at it (L31), then the Red Sprite rides in
-    /// on her bird board (L32). Her outro has the whale core shoot her down, and the stage goes on
+    /// on a bird board (L32). The outro has the whale core shoot the rider down, and the stage goes on
     /// to Level_3_airship_2.
     /// </summary>
     public class Level_3_airship_1 : Level_Airship
@@ -45,7 +45,7 @@ namespace Bleed_II
         Vector2 WHALE_CORE_POSITION { get { return new Vector2(32, 23.5f) * Game1.TileSize; } }
 
         /// <summary>
-        /// The Red Sprite and her swarm have the whole view above the deck.
+        /// The Red Sprite and the swarm have the whole view above the deck.
         /// </summary>
         int BOSS_ROOM_MIN_X { get { return 12 * Game1.TileSize; } }
         int BOSS_ROOM_MAX_X { get { return 52 * Game1.TileSize; } }
@@ -109,7 +109,7 @@ namespace Bleed_II
             this.whaleCore = MIRIZOEntityEngine.MakeGenericEntity<PTF_3_WhaleCore>(WHALE_CORE_POSITION, Vector2.Zero);
 
             // The swarm stays still until the script sets its density; the Red Sprite drives it
-            // herself in her fight.
+            // in the fight itself.
             this.birdSwarmManager = MIRIZOEntityEngine.MakeGenericEntity<WE_BirdSwarmManager>(Vector2.Zero, Vector2.Zero);
             birdSwarmManager.SetBossRoomDimensions(BOSS_ROOM_MIN_X, BOSS_ROOM_MAX_X, BOSS_ROOM_MIN_Y, BOSS_ROOM_MAX_Y);
             birdSwarmManager.SwarmDensity = 0f;
@@ -144,7 +144,7 @@ namespace Bleed_II
 
         /// <summary>
         /// A swarm bird shot down by a player (E_Sky_Bird_Swarm calls this). With 16 to go it
-        /// pays Major down to 11 left, Medium down to 6 left and Minor for the rest.
+        /// pays Major down to 10 left, Medium down to 5 left and Minor for the rest.
         /// </summary>
         public void Alert_KilledRespawningEnemy()
         {
@@ -248,7 +248,7 @@ namespace Bleed_II
                         }
                         else if (checkpointPhase == 3)
                         {
-                            // The outro has the whale core shoot her down.
+                            // The outro has the whale core shoot the rider down.
                             MIRIZOStyleEngine.Persist();
                             if (MIRIZOEntityEngine.FindAllActive<B_RedSprite_Outro>().Count <= 0)
                             {

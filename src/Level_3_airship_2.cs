@@ -9,8 +9,8 @@ namespace Bleed_II
     /// <summary>
     /// Chapter 3, stage 2: inside the storm clouds, beside the enemy warship. Jetpack invaders
     /// and ambush drones hidden in the clouds come at the whale core (L33), then the ninja lands
-    /// on its deck (L34) and comes back for a second round (L35). Her outro has the whale core
-    /// fire its nuke at her, and the stage goes on to Level_3_airship_3.
+    /// on its deck (L34) and comes back for a second round (L35). The outro has the whale core
+    /// fire its nuke at the ninja, and the stage goes on to Level_3_airship_3.
     /// </summary>
     public class Level_3_airship_2 : Level_Airship
     {
@@ -44,7 +44,7 @@ namespace Bleed_II
 
         /// <summary>
         /// The ninja lands on the deck and stays over it: the room spans the deck, with the floor
-        /// at its top edge. Her second phase narrows it to the deck less 64 on each side.
+        /// at its top edge. The second phase narrows it to the deck less 64 on each side.
         /// </summary>
         int BOSS_ROOM_MIN_X { get { return 21 * Game1.TileSize; } }
         int BOSS_ROOM_MAX_X { get { return 43 * Game1.TileSize; } }
@@ -134,7 +134,7 @@ namespace Bleed_II
 
         /// <summary>
         /// Lightning strikes the clouds: the lightning layer lights up fully and fades out. The
-        /// ninja calls this as her charged attacks appear.
+        /// ninja calls this as the charged attacks appear.
         /// </summary>
         public void LightningStrike()
         {
@@ -215,7 +215,7 @@ namespace Bleed_II
                         }
                         else
                         {
-                            // B_Ninja_PI makes the second phase's intro as she goes.
+                            // B_Ninja_PI makes the second phase's intro as it dies.
                             if (MIRIZOEntityEngine.FindAllActive<B_Ninja_PI>().Count <= 0)
                             {
                                 ReachedCheckpoint();
@@ -273,7 +273,7 @@ namespace Bleed_II
                         }
                         else if (checkpointPhase == 3)
                         {
-                            // The outro has the whale core fire at her.
+                            // The outro has the whale core fire at the ninja.
                             MIRIZOStyleEngine.Persist();
                             if (MIRIZOEntityEngine.FindAllActive<B_Ninja_PII_Outro>().Count <= 0)
                             {

@@ -46,9 +46,9 @@ namespace Bleed_II
         Vector2 WHALE_CORE_POSITION { get { return new Vector2(32, 23.5f) * Game1.TileSize; } }
 
         /// <summary>
-        /// Rex Rocket's room starts a third of the way along the deck, so the players start left
-        /// of it, where his small missiles come at them; the fight begins once they are a quarter
-        /// of the way into it. Its floor is the deck.
+        /// Rex Rocket's room starts four tiles into the deck, so the players start left of it,
+        /// where his small missiles come at them; the fight begins once they are a quarter of the
+        /// way into it. Its floor is the deck.
         /// </summary>
         int BOSS_ROOM_MIN_X { get { return 24 * Game1.TileSize; } }
         int BOSS_ROOM_MAX_X { get { return 52 * Game1.TileSize; } }

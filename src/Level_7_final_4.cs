@@ -40,6 +40,10 @@ namespace Bleed_II
         int BOSS_TRIGGER_X { get { return (int)MathHelper.Lerp(BOSS_ROOM_MIN_X, BOSS_ROOM_MAX_X, 0.6f); } }
         int BOSS_ENTRY_DELAY { get { return 800; } }
         /// <summary>
+        /// The outro's explosions build over 2000 ms; the exit opens a second after that.
+        /// </summary>
+        int OUTRO_TIME { get { return 3000; } }
+        /// <summary>
         /// Once player one is past this column the stage is done.
         /// </summary>
         int EXIT_X { get { return 112; } }
@@ -193,10 +197,12 @@ namespace Bleed_II
             }
             else if (checkpointPhase == 3)
             {
+                // The wreck goes on burning where it stopped (its outro never ends by itself);
+                // once it has had time to go up, the way on opens.
                 MIRIZOStyleEngine.Persist();
-                if (MIRIZOEntityEngine.FindAllActive<B_CrawlingCore_Outro>().Count <= 0)
+                checkpointTimer += elapsedTimeMilliseconds;
+                if (checkpointTimer >= OUTRO_TIME)
                 {
-                    // The way on opens.
                     setBossRoomClosed(false);
                     checkpointPhase++;
                     checkpointTimer = 0;

@@ -9,7 +9,11 @@ namespace Bleed_II
         public Level_Challenge_1_city()
             : base()
         {
-            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/1_city/1_city_sunriseBG", Vector2.Zero, 1f, 4f, BGTileSettings.Both, Vector2.Zero));
+            this.musicTrack = "bgm_level1";
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/1_city/1_city_sunriseBG", Vector2.Zero, 1f, 4f, BGTileSettings.None, Vector2.Zero));
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/1_city/1_city_cloudsBG", new Vector2(0, -4 * Game1.TileSize), 0.9f, 4f, BGTileSettings.Horizontal, new Vector2(-2, 0)));
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/1_city/1_city_buildingsFarBG", new Vector2(0, 2 * Game1.TileSize), 0.8f, 4f, BGTileSettings.Horizontal, Vector2.Zero));
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/1_city/1_city_buildingsMidBG", new Vector2(0, 4 * Game1.TileSize), 0.6f, 4f, BGTileSettings.Horizontal, Vector2.Zero));
         }
 
         public override void Initialize()

@@ -1,5 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Bleed_II.EndlessMode;
 
 namespace Bleed_II
 {
@@ -9,7 +10,8 @@ namespace Bleed_II
         public Level_Challenge_3_lava()
             : base()
         {
-            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/0_tutorial/0_tutorial_gradient", Vector2.Zero, 1f, 4f, BGTileSettings.Both, Vector2.Zero));
+            this.musicTrack = MIRIZOEndlessModeEngine.GetMusicTrack(EndlessEnvironmentType.Lava);
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/0_tutorial/0_tutorial_gradient", Vector2.Zero, 1f, 5f, BGTileSettings.None, Vector2.Zero));
         }
 
         public override void Initialize()

@@ -9,7 +9,9 @@ namespace Bleed_II
         public Level_Challenge_4_launch()
             : base()
         {
-            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/4_launch/4_launch_spaceBG", Vector2.Zero, 1f, 4f, BGTileSettings.Both, Vector2.Zero));
+            this.musicTrack = "bgm_level4";
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/4_launch/4_launch_spaceBG", Vector2.Zero, 1f, 4f, BGTileSettings.None, Vector2.Zero));
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/4_launch/4_launch_debrisSmallBG", Vector2.Zero, 0.9f, 4f, BGTileSettings.Both, new Vector2(-16, 8)));
         }
 
         public override void Initialize()

@@ -9,7 +9,8 @@ namespace Bleed_II
         public Level_Challenge_5_space()
             : base()
         {
-            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/5_space/5_space_bg", Vector2.Zero, 1f, 4f, BGTileSettings.Both, Vector2.Zero));
+            this.musicTrack = "bgm_level5";
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/5_space/5_space_bg", Vector2.Zero, 1f, 4f, BGTileSettings.None, Vector2.Zero));
         }
 
         public override void Initialize()

@@ -9,7 +9,9 @@ namespace Bleed_II
         public Level_Challenge_6_stadium()
             : base()
         {
-            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/6_arena/6_arena_bg_stage", Vector2.Zero, 1f, 4f, BGTileSettings.Both, Vector2.Zero));
+            this.musicTrack = "bgm_level6";
+            // The stage stands behind the ring, fixed on the middle of the arena.
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/6_arena/6_arena_bg_stage", new Vector2(ARENA_WIDTH, ARENA_HEIGHT) * Game1.TileSize / 2, 0f, 4f, BGTileSettings.None, Vector2.Zero));
         }
 
         public override void Initialize()

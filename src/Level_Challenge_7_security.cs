@@ -1,5 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Bleed_II.EndlessMode;
 
 namespace Bleed_II
 {
@@ -9,7 +10,9 @@ namespace Bleed_II
         public Level_Challenge_7_security()
             : base()
         {
-            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/0_tutorial/0_tutorial_codeBlocksMG", Vector2.Zero, 1f, 4f, BGTileSettings.Both, Vector2.Zero));
+            this.musicTrack = MIRIZOEndlessModeEngine.GetMusicTrack(EndlessEnvironmentType.Security);
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/0_tutorial/0_tutorial_gradient", Vector2.Zero, 1f, 5f, BGTileSettings.None, Vector2.Zero));
+            this.Backgrounds.Add(new BackgroundEntity("Sprites/Backgrounds/0_tutorial/0_tutorial_codeBlocksMG", Vector2.Zero, 0.4f, 4f, BGTileSettings.Both, new Vector2(0, -1.5f)));
         }
 
         public override void Initialize()

@@ -13,7 +13,17 @@ namespace Tests
         private readonly GameFixture game;
         public ContentTests(GameFixture game) { this.game = game; }
 
-        private static string sourceFolder = Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../src"));
+        /// <summary> The game's source folder, found above the test's output folder. </summary>
+        private static string sourceFolder
+        {
+            get
+            {
+                DirectoryInfo folder = new DirectoryInfo(System.AppContext.BaseDirectory);
+                while (!File.Exists(Path.Combine(folder.FullName, "src", "Game.csproj")))
+                    folder = folder.Parent;
+                return Path.Combine(folder.FullName, "src");
+            }
+        }
 
         [Fact]
         public void Strings_EveryKeyTheCodeAsksForHasAValue()
