@@ -137,7 +137,12 @@ namespace Bleed_II
                 }
             }
 
-            currentState.Update(gameTime);
+            // While the screen fades out to a new state, the old one stands still, so a script that
+            // ends it (a level's end, the end cap of an endless environment) runs once.
+            if (!inTransition || nextState == null)
+            {
+                currentState.Update(gameTime);
+            }
         }
 
         public static void Draw(SpriteBatch spriteBatch)
