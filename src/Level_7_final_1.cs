@@ -60,7 +60,7 @@ namespace Bleed_II
             fillCollision(2, APARTMENT_FLOOR_Y, 50, GRID_HEIGHT - 1, 1);
             fillCollision(51, 26, 70, GRID_HEIGHT - 1, 1);
             fillCollision(71, 30, 90, GRID_HEIGHT - 1, 1);
-            fillCollision(91, 24, 112, GRID_HEIGHT - 1, 1);
+            fillCollision(91, 26, 112, GRID_HEIGHT - 1, 1);
             fillCollision(113, 28, GRID_WIDTH - 1, GRID_HEIGHT - 1, 1);
             #endregion
 

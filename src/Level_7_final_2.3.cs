@@ -82,7 +82,6 @@ namespace Bleed_II
             this.rivalSpriteSheet = Game1.Instance.Content.Load<Texture2D>("Sprites/Bosses/7_rival");
             this.levelInfo = LevelIdentifier.L72;
             this.soundType = LevelSoundType.Generic;
-            this.isWindyEnvironment = true;
 
             this.grid_Collision = new int[GRID_HEIGHT, GRID_WIDTH];
 
@@ -114,14 +113,17 @@ namespace Bleed_II
             // Tower floor, from under the climb to past the outer wall
             fillCollision(80, BOSS_ROOM_I_MAX_Y / Game1.TileSize, GRID_WIDTH - 1, GRID_HEIGHT - 1, 1);
 
-            // The climb: ledges every four rows, swapping sides, up to the skywalk
+            // The climb: pass-through ledges (11) every four rows, swapping sides, up to the
+            // skywalk
             bool leftSide = true;
             for (int y = BOSS_ROOM_I_MAX_Y / Game1.TileSize - 4; y > BOSS_ROOM_II_MAX_Y / Game1.TileSize; y -= 4)
             {
-                if (leftSide) { fillCollision(98, y, 104, y, 1); }
-                else { fillCollision(107, y, 113, y, 1); }
+                if (leftSide) { fillCollision(98, y, 104, y, 11); }
+                else { fillCollision(107, y, 113, y, 11); }
                 leftSide = !leftSide;
             }
+            // and a last one under the skywalk's edge
+            fillCollision(98, BOSS_ROOM_II_MAX_Y / Game1.TileSize + 4, 104, BOSS_ROOM_II_MAX_Y / Game1.TileSize + 4, 11);
 
             // Skywalk floor
             fillCollision(40, BOSS_ROOM_II_MAX_Y / Game1.TileSize, 97, BOSS_ROOM_II_MAX_Y / Game1.TileSize + 1, 1);

@@ -46,7 +46,6 @@ namespace Bleed_II
             // The players come in falling from above the room.
             this.startVector = new Vector2(26 * Game1.TileSize, BOSS_ROOM_MIN_Y - 4 * Game1.TileSize);
             this.soundType = LevelSoundType.Generic;
-            this.isWindyEnvironment = true;
 
             #region Collision
             this.grid_Collision = new int[GRID_HEIGHT, GRID_WIDTH];

@@ -16,7 +16,8 @@ namespace Tests
         /// <summary> The run begins with the generation screen, then the environment is played. </summary>
         private void waitForTheEnvironment()
         {
-            Assert.True(game.FramesUntil(() => MIRIZOGameStateEngine.CurrentState is GameState_Playing && GameState_Playing.CurrentLevel is EndlessEnvironment && !MIRIZOGameStateEngine.InTransition, 3000));
+            Assert.True(game.FramesUntil(() => MIRIZOGameStateEngine.CurrentState is GameState_Playing && GameState_Playing.CurrentLevel is EndlessEnvironment && !MIRIZOGameStateEngine.InTransition, 3000),
+                MIRIZOGameStateEngine.CurrentState + " " + GameState_Playing.CurrentLevel + " " + MIRIZOGameStateEngine.InTransition);
         }
 
         private string[] beginSeededRun(int seed)

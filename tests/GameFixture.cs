@@ -25,6 +25,7 @@ namespace Tests
         private readonly List<Keys> heldKeys;
         private readonly object platform;
         private readonly MethodInfo pumpEvents;
+        private readonly MethodInfo runQueuedWork;
 
         public GameFixture()
         {
@@ -36,19 +37,24 @@ namespace Tests
             Game = new Game1(new[] { "window" });
             platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
             pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
+            runQueuedWork = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
             Game.RunOneFrame();
             FirstState = MIRIZOGameStateEngine.CurrentState.GetType();
             FirstMiniState = MIRIZOGameStateEngine.CurrentState.CurrentMiniState?.GetType();
             heldKeys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
 
-        /// <summary> Runs n frames, as Game.Run's loop would: window events first, then a tick. </summary>
+        /// <summary>
+        /// Runs n frames, as Game.Run's loop would: window events, a tick, then the graphics work
+        /// that other threads (endless generation) queued for this one.
+        /// </summary>
         public void Frames(int n)
         {
             for (int i = 0; i < n; i++)
             {
                 pumpEvents.Invoke(platform, null);
                 Game.RunOneFrame();
+                runQueuedWork.Invoke(null, null);
             }
         }
 
