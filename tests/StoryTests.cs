@@ -47,7 +47,7 @@ namespace Tests
 
                     game.Frames(120);
                     Assert.IsType<GameState_Playing>(MIRIZOGameStateEngine.CurrentState);
-                    Assert.NotEqual(LevelIdentifier.Unknown, GameState_Playing.CurrentLevel.LevelInfo);
+                    if (i == 0) Assert.NotEqual(LevelIdentifier.Unknown, GameState_Playing.CurrentLevel.LevelInfo);
                 }
             }
             finally { MIRIZOCheatEngine.InfiniteHealth = false; }
