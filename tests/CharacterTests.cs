@@ -45,5 +45,24 @@ namespace Tests
             }
             finally { GameState_Playing.PlayerOne = new Player_Wryn(); }
         }
+
+        [Fact]
+        public void Coop_BothPlayersPlayALevel_AndTheCameraLeansTowardPlayerTwo()
+        {
+            game.Settle();
+            GameState_Playing.PlayerTwo = new Player_Twyn();
+            try
+            {
+                PlayingTests.BeginTestMission(game);
+                Assert.True(Game1.IsCoop);
+                Assert.IsType<Player_Twyn>(Game1.PlayerTwo);
+
+                Game1.PlayerTwo.Teleport(Game1.Player.Center + new Vector2(20 * Game1.TileSize, 0));
+                game.Frames(30);
+                Assert.True(Game1.CameraTarget.X > Game1.Player.Center.X);
+                Assert.True(Game1.Camera.Center.X > Game1.Player.Center.X);
+            }
+            finally { GameState_Playing.PlayerTwo = null; }
+        }
     }
 }
