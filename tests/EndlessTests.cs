@@ -65,5 +65,21 @@ namespace Tests
             Game1.Player.TakeDamage(9999, 0);
             Assert.True(game.FramesUntil(() => MIRIZOGameStateEngine.CurrentState is GameState_EndlessGameOver, 3000));
         }
+
+        [Fact]
+        public void EndCap_ReachingItLeadsToTheNextEnvironment_CountedOnce()
+        {
+            beginSeededRun(4242);
+            int environmentNumber = MIRIZOEndlessModeEngine.CurrentEnvironmentNumber;
+            Level firstEnvironment = GameState_Playing.CurrentLevel;
+            EChunk_Cap endCap = ((EndlessEnvironment)firstEnvironment).ChunkList.OfType<EChunk_Cap>().First(cap => cap.IsEnvironmentEnd);
+
+            // Straight into the end cap's hallway, as if the player had run the whole environment.
+            float hallwayX = endCap.IsRightToLeft ? endCap.ChunkTopLeft_WorldSpace.X + 2 * Game1.TileSize : endCap.ChunkBottomRight_WorldSpace.X - 2 * Game1.TileSize;
+            Game1.Player.Teleport(new Microsoft.Xna.Framework.Vector2(hallwayX, (endCap.ChunkTopLeft_WorldSpace.Y + endCap.ChunkBottomRight_WorldSpace.Y) / 2));
+            Assert.True(game.FramesUntil(() => GameState_Playing.CurrentLevel != firstEnvironment, 3000));
+            waitForTheEnvironment();
+            Assert.Equal(environmentNumber + 1, MIRIZOEndlessModeEngine.CurrentEnvironmentNumber);
+        }
     }
 }
