@@ -64,5 +64,31 @@ namespace Tests
             Assert.Equal(MIRIZOSteamHelper.SteamLobbyState.None, MIRIZOSteamHelper.ActiveSteamLobbyState);
             Assert.Equal(0, MIRIZOSteamHelper.MIRIZONetworking_GetSteamLobbyMemberCount());
         }
+
+        [Fact]
+        public void Leaderboards_AnArcadeRunThatEndsUploadsItsScoreToItsBoard()
+        {
+            FrontEndTests.ToMainMenu(game);
+            MIRIZOGameStateEngine.ChangeGameState(GameState_Arcade.GetInstance());
+            game.Settle();
+            GameState_Arcade.GetInstance().ItemSelected = 2; // Begin
+            game.Press(Microsoft.Xna.Framework.Input.Keys.Enter);
+            Assert.True(game.FramesUntil(() => MIRIZOGameStateEngine.CurrentState is GameState_Playing && !MIRIZOGameStateEngine.InTransition, 600));
+            game.Frames(30);
+
+            Game1.Player.TakeDamage(9999, 0);
+            game.Frames(90);
+            Game1.Player.TakeDamage(9999, 0);
+            Assert.True(game.FramesUntil(() => MIRIZOGameStateEngine.CurrentState is GameState_ArcadeGameOver, 3000));
+            Assert.True(game.FramesUntil(() => MIRIZOSteamHelper.CurrentUploadState != MIRIZOSteamHelper.UploadState.Done, 600));
+            Assert.True(game.FramesUntil(() => MIRIZOSteamHelper.CurrentUploadState == MIRIZOSteamHelper.UploadState.Done, 600));
+            game.Frames(5);
+
+            GameState_Leaderboards.LBGameMode mode = GameState_Playing.GameMode == GameMode.ArcadeNewGame ? GameState_Leaderboards.LBGameMode.NewGame : GameState_Leaderboards.LBGameMode.Freestyle;
+            string board = GameState_Leaderboards.GetInstance().GetLeaderboardName(GameState_Leaderboards.LBPlayers.Solo, mode, MIRIZODifficultyEngine.CurrentDifficulty, GameState_Leaderboards.LBCriteria.Score);
+            MIRIZOSteamHelper.MIRIZOLeaderboards_DownloadScores(board, ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser, -4, 5);
+            Assert.True(game.FramesUntil(() => !MIRIZOSteamHelper.IsDownloadingScores, 300));
+            Assert.Contains(MIRIZOSteamHelper.LeaderboardEntryList, entry => entry.IsUsersScore);
+        }
     }
 }
