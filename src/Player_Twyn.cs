@@ -30,9 +30,9 @@ namespace Bleed_II
         /// </summary>
         public override void Reset(bool resetAll)
         {
-            friendlyName = MIRIZOResource.GetString("Characters_Twyn_FriendlyName");
-
             base.Reset(resetAll);
+
+            friendlyName = MIRIZOResource.GetString("Characters_Twyn_FriendlyName");
         }
         #endregion // Reset()
 
