@@ -136,10 +136,14 @@ namespace Bleed_II
                             checkpointTimer += elapsedTimeMilliseconds;
                             if (checkpointTimer >= 500f)
                             {
-                                // It drops in from above the view, right of the players.
+                                // It drops in from above the view, right of the players (the
+                                // co-op fight has its own invader).
                                 MIRIZOAudioEngine.PlayMusic("bgm_boss");
-                                B_ShieldInvader_COOP_Intro intro = MIRIZOEntityEngine.MakeGenericEntity<B_ShieldInvader_COOP_Intro>(new Vector2(MathHelper.Lerp(BOSS_ROOM_MIN_X, BOSS_ROOM_MAX_X, 0.7f), BOSS_ROOM_MIN_Y - 6 * Game1.TileSize), Vector2.Zero);
-                                intro.SetBossRoomDimensions(BOSS_ROOM_MIN_X, BOSS_ROOM_MAX_X, BOSS_ROOM_MIN_Y, BOSS_ROOM_MAX_Y);
+                                Vector2 introPosition = new Vector2(MathHelper.Lerp(BOSS_ROOM_MIN_X, BOSS_ROOM_MAX_X, 0.7f), BOSS_ROOM_MIN_Y - 6 * Game1.TileSize);
+                                if (Game1.IsCoop)
+                                    MIRIZOEntityEngine.MakeGenericEntity<B_ShieldInvader_COOP_Intro>(introPosition, Vector2.Zero).SetBossRoomDimensions(BOSS_ROOM_MIN_X, BOSS_ROOM_MAX_X, BOSS_ROOM_MIN_Y, BOSS_ROOM_MAX_Y);
+                                else
+                                    MIRIZOEntityEngine.MakeGenericEntity<B_ShieldInvader_Intro>(introPosition, Vector2.Zero).SetBossRoomDimensions(BOSS_ROOM_MIN_X, BOSS_ROOM_MAX_X, BOSS_ROOM_MIN_Y, BOSS_ROOM_MAX_Y);
                                 checkpointPhase++;
                                 checkpointTimer = 0;
                             }
@@ -147,7 +151,7 @@ namespace Bleed_II
                         else if (checkpointPhase == 2)
                         {
                             MIRIZOStyleEngine.Persist();
-                            if (MIRIZOEntityEngine.FindAllActive<B_ShieldInvader_COOP_Intro>().Count <= 0)
+                            if (MIRIZOEntityEngine.FindAllActive<B_ShieldInvader_Intro>().Count <= 0 && MIRIZOEntityEngine.FindAllActive<B_ShieldInvader_COOP_Intro>().Count <= 0)
                             {
                                 MIRIZOBossEngine.GetInstance().ReadyKOEffect();
                                 checkpointPhase++;
@@ -156,7 +160,7 @@ namespace Bleed_II
                         }
                         else if (checkpointPhase == 3)
                         {
-                            if (MIRIZOEntityEngine.FindAllActive<B_ShieldInvader_COOP>().Count <= 0)
+                            if (MIRIZOEntityEngine.FindAllActive<B_ShieldInvader>().Count <= 0 && MIRIZOEntityEngine.FindAllActive<B_ShieldInvader_COOP>().Count <= 0)
                             {
                                 MIRIZOAudioEngine.PlayMusic(null);
                                 checkpointPhase++;
