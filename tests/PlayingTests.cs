@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> Playing a level: moving, jumping, pausing, dying and retrying, mutators. </summary>
+    /// <summary> Playing a level: moving, jumping, pausing, restarting, dying and retrying, mutators. </summary>
     [Collection("Game")]
     public class PlayingTests
     {
@@ -56,6 +56,24 @@ namespace Tests
             game.Press(Keys.Escape);
             game.Frames(10);
             Assert.Null(GameState_Playing.GetInstance().CurrentMiniState);
+        }
+
+        [Fact]
+        public void PauseRestart_InAStoryStage_RestartsTheChapterFromItsFirstStage()
+        {
+            game.Settle();
+            GameState_Playing.GameMode = GameMode.Story;
+            GameState_Playing.GetInstance().BeginMission<Level_2_highway_2>();
+            game.Settle();
+            game.Frames(30);
+            game.Press(Keys.Escape);
+            game.Press(Keys.Down);
+            game.Press(Keys.Down);
+            game.Press(Keys.Enter);
+            game.Press(Keys.Right);
+            game.Press(Keys.Enter);
+            Assert.True(game.FramesUntil(() => GameState_Playing.CurrentLevel is Level_2_highway_1 && !MIRIZOGameStateEngine.InTransition, 3000));
+            Assert.Equal(0, GameState_Playing.CurrentLevel.Checkpoint);
         }
 
         [Fact]
