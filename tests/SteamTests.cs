@@ -134,7 +134,7 @@ namespace Tests
                 game.Hold(Keys.D);
                 game.Frames(40);
                 game.Release(Keys.D);
-                game.Frames(30);
+                game.Frames(90);
                 Vector2 end = Game1.Player.Center;
                 Game1.Player.TakeDamage(9999, 0);
                 game.Frames(90);
@@ -162,7 +162,8 @@ namespace Tests
                 Assert.True(MIRIZOReplayEngine.IsWatchingReplay);
                 Assert.True(game.FramesUntil(() => MIRIZOReplayEngine.SavedReplay == null, 3000), "every frame was played");
                 Assert.IsType<GameState_Playing>(MIRIZOGameStateEngine.CurrentState);
-                Assert.Equal(end, Game1.Player.Center);
+                // Where the run stood (ReplayTests checks the exact frame-for-frame match).
+                Assert.True(Vector2.Distance(end, Game1.Player.Center) < 2, end + " " + Game1.Player.Center);
             }
             finally
             {
