@@ -28,9 +28,11 @@ namespace Bleed_II.EndlessMode
         //-------------------------------------
         public override void PopulateEntities()
         {
+            // The buttons are on the side of the door that the player comes in from.
+            bool entersFromLeft = IsLayoutMirrored == IsRightToLeft;
             List<WE_SecurityButton> buttons = new List<WE_SecurityButton>();
-            buttons.Add(Spawn_SecurityButton(new Vector2(12, 1), 2));
-            buttons.Add(Spawn_SecurityButton(new Vector2(24, 1), 2));
+            buttons.Add(Spawn_SecurityButton(new Vector2(entersFromLeft ? 12 : 52, 1), 2));
+            buttons.Add(Spawn_SecurityButton(new Vector2(entersFromLeft ? 24 : 44, 1), 2));
             Spawn_SecurityButtonDoor(new Vector2(34, 12.5f), 24, false, buttons);
             Spawn_SecurityLaserTrap(new Vector2(46, 1), 160, 200, false);
             Spawn_SecurityDrone(new Vector2(18, 14), false);
