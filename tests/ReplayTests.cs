@@ -13,19 +13,25 @@ namespace Tests
         private readonly GameFixture game;
         public ReplayTests(GameFixture game) { this.game = game; }
 
+        /// <summary> An arcade run begun from its menu with replays on: it is being recorded. </summary>
+        internal static void BeginRecordedArcadeRun(GameFixture game)
+        {
+            FrontEndTests.ToMainMenu(game);
+            MIRIZOSaveGameEngine.CurrentData.RecordReplays = true;
+            MIRIZOGameStateEngine.ChangeGameState(GameState_Arcade.GetInstance());
+            game.Settle();
+            GameState_Arcade.GetInstance().ItemSelected = 2; // Begin
+            game.Press(Keys.Enter);
+            Assert.True(MIRIZOReplayEngine.IsRecordingReplay);
+            Assert.True(game.FramesUntil(() => MIRIZOGameStateEngine.CurrentState is GameState_Playing && !MIRIZOGameStateEngine.InTransition, 600));
+        }
+
         [Fact]
         public void Replay_ARecordedArcadeRunIsSaved_AndPlaysBackToTheSamePlace()
         {
             try
             {
-                FrontEndTests.ToMainMenu(game);
-                MIRIZOSaveGameEngine.CurrentData.RecordReplays = true;
-                MIRIZOGameStateEngine.ChangeGameState(GameState_Arcade.GetInstance());
-                game.Settle();
-                GameState_Arcade.GetInstance().ItemSelected = 2; // Begin
-                game.Press(Keys.Enter);
-                Assert.True(MIRIZOReplayEngine.IsRecordingReplay);
-                Assert.True(game.FramesUntil(() => MIRIZOGameStateEngine.CurrentState is GameState_Playing && !MIRIZOGameStateEngine.InTransition, 600));
+                BeginRecordedArcadeRun(game);
                 game.Frames(30);
                 Vector2 start = Game1.Player.Center;
 

@@ -112,13 +112,7 @@ namespace Tests
         {
             try
             {
-                FrontEndTests.ToMainMenu(game);
-                MIRIZOSaveGameEngine.CurrentData.RecordReplays = true;
-                MIRIZOGameStateEngine.ChangeGameState(GameState_Arcade.GetInstance());
-                game.Settle();
-                GameState_Arcade.GetInstance().ItemSelected = 2; // Begin
-                game.Press(Keys.Enter);
-                Assert.True(game.FramesUntil(() => MIRIZOGameStateEngine.CurrentState is GameState_Playing && !MIRIZOGameStateEngine.InTransition, 600));
+                ReplayTests.BeginRecordedArcadeRun(game);
 
                 // Sixty other players above, and three on the time board.
                 GameState_Leaderboards.LBGameMode mode = GameState_Playing.GameMode == GameMode.ArcadeNewGame ? GameState_Leaderboards.LBGameMode.NewGame : GameState_Leaderboards.LBGameMode.Freestyle;
