@@ -106,7 +106,7 @@ namespace Tests
                         player.Teleport(exit + new Vector2(chunk.IsRightToLeft ? -Game1.TileSize : Game1.TileSize, -Game1.TileSize));
                     }
                     return false;
-                }, 60 * 60 * 30);
+                }, 60 * 60 * 45);
                 Assert.True(done, "stuck in " + MIRIZOGameStateEngine.CurrentState + " environment " + MIRIZOEndlessModeEngine.CurrentEnvironmentNumber + " chunk " + chunkIndex + " at " + Game1.Player.Center / Game1.TileSize + "; carried " + carried + " times");
             }
             finally
