@@ -83,17 +83,17 @@ namespace Bleed_II
             // Invaders not yet passed: from the checkpoint on, only those of the second half.
             if (Checkpoint == 0)
             {
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(40 * Game1.TileSize, floor - 96), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(52 * Game1.TileSize, floor - 96), Vector2.Zero);
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(40 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(52 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
                 this.startVector = new Vector2(4, FLOOR_Y - 2) * Game1.TileSize;
             }
             else
             {
                 this.startVector = new Vector2(CHECKPOINT_X + 1, FLOOR_Y - 2) * Game1.TileSize;
             }
-            MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(70 * Game1.TileSize, floor - 96), Vector2.Zero);
-            MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(78 * Game1.TileSize, floor - 96), Vector2.Zero);
-            MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(86 * Game1.TileSize, floor - 96), Vector2.Zero);
+            MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(70 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
+            MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(78 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
+            MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(86 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
 
             base.Initialize();
         }

@@ -131,12 +131,12 @@ namespace Bleed_II
             // The street's invaders are made only while the street is still ahead.
             if (Checkpoint <= 1)
             {
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(30 * Game1.TileSize, floor - 96), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(40 * Game1.TileSize, floor - 96), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(54 * Game1.TileSize, floor - 96), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Jetpack>(new Vector2(62 * Game1.TileSize, floor - 6 * Game1.TileSize), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(74 * Game1.TileSize, floor - 96), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Jetpack>(new Vector2(78 * Game1.TileSize, floor - 7 * Game1.TileSize), Vector2.Zero);
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(30 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(40 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(54 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Jetpack>(new Vector2(62 * Game1.TileSize, floor - 6 * Game1.TileSize), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(74 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Jetpack>(new Vector2(78 * Game1.TileSize, floor - 7 * Game1.TileSize), Vector2.Zero).RefreshHealth();
             }
 
             tutorial2Timer = 0;

@@ -111,10 +111,10 @@ namespace Bleed_II
 
             if (Checkpoint == 0)
             {
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(22 * Game1.TileSize, floor - 96), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Shield>(new Vector2(40 * Game1.TileSize, floor - 96), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Jetpack>(new Vector2(46 * Game1.TileSize, floor - 7 * Game1.TileSize), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(52 * Game1.TileSize, floor - 96), Vector2.Zero);
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(22 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Shield>(new Vector2(40 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Jetpack>(new Vector2(46 * Game1.TileSize, floor - 7 * Game1.TileSize), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(52 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
                 this.startVector = new Vector2(4, FLOOR_Y - 2) * Game1.TileSize;
                 levelInfo = LevelIdentifier.L15;
             }

@@ -112,9 +112,9 @@ namespace Bleed_II
 
             if (Checkpoint == 0)
             {
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(14 * Game1.TileSize, ROOF_Y * Game1.TileSize - 96), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Jetpack>(new Vector2(22 * Game1.TileSize, (ROOF_Y - 6) * Game1.TileSize), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(26 * Game1.TileSize, ROOF_Y * Game1.TileSize - 96), Vector2.Zero);
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(14 * Game1.TileSize, ROOF_Y * Game1.TileSize - 96), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Jetpack>(new Vector2(22 * Game1.TileSize, (ROOF_Y - 6) * Game1.TileSize), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(26 * Game1.TileSize, ROOF_Y * Game1.TileSize - 96), Vector2.Zero).RefreshHealth();
                 this.startVector = new Vector2(4, ROOF_Y - 2) * Game1.TileSize;
             }
             else if (Checkpoint == 1)

@@ -86,9 +86,9 @@ namespace Bleed_II
             if (Checkpoint == 0)
             {
                 float floor = FLOOR_Y * Game1.TileSize;
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(18 * Game1.TileSize, floor - 96), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Shield>(new Vector2(28 * Game1.TileSize, floor - 96), Vector2.Zero);
-                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(34 * Game1.TileSize, floor - 96), Vector2.Zero);
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(18 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Shield>(new Vector2(28 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
+                MIRIZOEntityEngine.MakeGenericEntity<E_Invader_Grunt>(new Vector2(34 * Game1.TileSize, floor - 96), Vector2.Zero).RefreshHealth();
                 this.startVector = new Vector2(4, FLOOR_Y - 2) * Game1.TileSize;
             }
             else

@@ -111,6 +111,7 @@ namespace Bleed_II
                 E_LaunchTurretInvader turret = MIRIZOEntityEngine.MakeGenericEntity<E_LaunchTurretInvader>(new Vector2(turretColumns[i], FLOOR_Y - 2) * Game1.TileSize, Vector2.Zero);
                 turret.InvaderColour = (i % 2 == 0) ? ReflectType.Yellow : ReflectType.Purple;
                 turret.SetAimRotation(-75);
+                turret.RefreshHealth();
             }
             int[] invaderColumns = new int[] { 30, 58, 88, 112, 140, 160 };
             for (int i = 0; i < invaderColumns.Length; i++)

@@ -115,7 +115,7 @@ namespace Bleed_II
         /// backpack (an air tank is the jetpack of a BlackOps head) decides first, then the head.
         /// A grenade weapon always means a BlackOps head, as the WeaponType setter has it. Idle
         /// bounds below zero mean the invader wanders. Every caller passes -999 for the last two
-        /// values, which no invader reads.
+        /// values, which no invader reads. The invader gets an ordinary invader's health.
         /// </summary>
         public static E_InvaderBase Make_Invader(Vector2 center, Vector2 velocity, ReflectType invaderColour,
             InvaderHeadType headType, InvaderBackpackType backpackType, InvaderWeaponType weaponType,
@@ -139,6 +139,7 @@ namespace Bleed_II
             invader.HeadType = headType;
             invader.WeaponType = weaponType;
             invader.SetIdleBounds(idleMinX, idleMaxX);
+            invader.RefreshHealth();
             return invader;
         }
 
@@ -148,6 +149,7 @@ namespace Bleed_II
             turret.InvaderColour = invaderColour;
             turret.WeaponType = weaponType;
             turret.SetAimRotation(aimRotationDeg);
+            turret.RefreshHealth();
         }
         #endregion
 

@@ -81,6 +81,13 @@ namespace Tests
             Frames(2);
         }
 
+        /// <summary> The mouse as a player uses it, through the virtual display's pointer (xdotool). </summary>
+        public void Mouse(string command) => System.Diagnostics.Process.Start("xdotool", command).WaitForExit();
+
+        /// <summary> Puts the game's cursor (which follows the mouse's motion) on a point of the level. </summary>
+        public void PointAt(Vector2 world) =>
+            typeof(Game1).GetField("cursorPosition", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Vector2(640, 360) + (world - Game1.Camera.Center) * Game1.Camera.Zoom);
+
         /// <summary> Waits out any screen transition, so the next press is not ignored. </summary>
         public void Settle()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Bleed_II;
 using Xunit;
 
@@ -51,6 +52,32 @@ namespace Tests
                 }
             }
             finally { MIRIZOCheatEngine.InfiniteHealth = false; }
+        }
+
+        [Fact]
+        public void PlacedGrunt_DiesToThePlayersShots_AndTheScoreRises()
+        {
+            game.Settle();
+            GameState_Playing.GameMode = GameMode.Story;
+            GameState_Playing.GetInstance().BeginMission<Level_1_city_2>();
+            game.Settle();
+            E_Invader_Grunt grunt = MIRIZOEntityEngine.FindAllActive<E_Invader_Grunt>().OrderBy(g => g.Center.X).First();
+            Game1.Player.Teleport(grunt.Center - new Microsoft.Xna.Framework.Vector2(6 * Game1.TileSize, 0));
+            game.Frames(30);
+            int points = MIRIZOStatsEngine.PointsEarned_BeforeBonus;
+
+            game.Mouse("mousemove 640 360 mousedown 1");
+            try
+            {
+                Assert.True(game.FramesUntil(() => { game.PointAt(grunt.Center); return !grunt.Alive; }, 300), "the grunt took " + (grunt.MaxHealth - grunt.Health) + " and lives");
+            }
+            finally
+            {
+                game.Mouse("mouseup 1");
+                // The cursor is left in the corner, where it hovers no menu item of the tests after this one.
+                Game1.ResetCursorPosition();
+            }
+            Assert.True(MIRIZOStatsEngine.PointsEarned_BeforeBonus > points, "the score rose");
         }
     }
 }
