@@ -143,20 +143,20 @@ namespace Bleed_II
 			1,
 			0,
 			false,
-			0, -1, true, false);
+			(int)ParticleIgnoreCollisionStyle.NoIgnore, -1, true, false);
 
 			// The two wing particles use opposite spin values so they tumble apart.
 			MIRIZOParticleEngine.GetInstance().MakeParticle(wingCenter, MIRIZOUtility.GetRandomVector2(-45, 45) * (float)Game1.RandomNumber.Next(4, 12),
 				0f,
 				new Rectangle(370, 412, 14, 20), null,
 				Color.White,
-				(byte)255, 12f, MathHelper.ToRadians(1f), -2, 4.5f, 1f, 1, 0, false, 0, -1, true, false);
+				(byte)255, 12f, MathHelper.ToRadians(1f), -2, 4.5f, 1f, 1, 0, false, (int)ParticleIgnoreCollisionStyle.NoIgnore, -1, true, false);
 
 			MIRIZOParticleEngine.GetInstance().MakeParticle(wingCenter, MIRIZOUtility.GetRandomVector2(-45, 45) * (float)Game1.RandomNumber.Next(4, 12),
 				0f,
 				new Rectangle(370, 412, 14, 20), null,
 				Color.White,
-				(byte)255, 12f, MathHelper.ToRadians(-4f), 3f, 4.5f, 1f, 1, 0, false, 0, -1, true, false);
+				(byte)255, 12f, MathHelper.ToRadians(-4f), 3f, 4.5f, 1f, 1, 0, false, (int)ParticleIgnoreCollisionStyle.NoIgnore, -1, true, false);
 
 
 
@@ -178,7 +178,7 @@ namespace Bleed_II
 				Game1.RandomNumber.Next(16, 20),
 				4,
 				true,
-				0, -1, true, false);
+				(int)ParticleIgnoreCollisionStyle.NoIgnore, -1, true, false);
 			}
 		}
 		#region "Take Damage"

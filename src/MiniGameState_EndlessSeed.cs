@@ -118,6 +118,8 @@ namespace Bleed_II
 
         protected override void pressedCancel()
         {
+            // The menu input takes Backspace as Cancel too, but here it only clears (in Update).
+            if (Game1.Kbs.IsKeyDown(Keys.Back) && !Game1.Pkbs.IsKeyDown(Keys.Back)) return;
             MIRIZOAudioEngine.PlaySoundWithoutEffects("Menu Back");
             CloseMe();
         }

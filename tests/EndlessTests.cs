@@ -41,6 +41,10 @@ namespace Tests
             game.Settle();
             game.Press(Keys.Tab);
             Assert.IsType<MiniGameState_EndlessSeed>(GameState_Endless.GetInstance().CurrentMiniState);
+            // Backspace clears a typed digit and leaves the entry open.
+            game.Press(Keys.D7);
+            game.Press(Keys.Back);
+            Assert.IsType<MiniGameState_EndlessSeed>(GameState_Endless.GetInstance().CurrentMiniState);
             foreach (Keys digit in new[] { Keys.D1, Keys.D2, Keys.D3, Keys.D4, Keys.D5, Keys.D6 })
                 game.Press(digit);
             game.Press(Keys.Enter);
