@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Bleed_II;
 using Bleed_II.EndlessMode;
 using Microsoft.Xna.Framework;
@@ -19,6 +20,8 @@ namespace Tests
     {
         private readonly GameFixture game;
         public ChapterPlayTests_Endless(GameFixture game) { this.game = game; }
+
+        private static readonly FieldInfo bossPhaseField = typeof(EChunk_Boss).GetField("chunkPhase", BindingFlags.NonPublic | BindingFlags.Instance);
 
         [Fact]
         public void ChapterEndless_IsPlayedThroughToTheClear()
@@ -99,14 +102,15 @@ namespace Tests
                     if (frame % 30 == 0 || frame % 30 == 14) game.Hold(Keys.Space);
                     if (frame % 30 == 10 || frame % 30 == 24) game.Release(Keys.Space);
 
-                    // Where no way on is found for a while, the player is carried to the chunk's exit.
-                    if (sameChunkFor > 0 && sameChunkFor % 600 == 0 && !(chunk is EChunk_Boss))
+                    // Where no way on is found for a while, the player is carried to the chunk's exit; in a
+                    // boss chunk only once its fight is over and its exit open (phase 7, the go sign shown).
+                    if (sameChunkFor > 0 && sameChunkFor % 600 == 0 && (!(chunk is EChunk_Boss) || (int)bossPhaseField.GetValue(chunk) >= 7))
                     {
                         carried++;
                         player.Teleport(exit + new Vector2(chunk.IsRightToLeft ? -Game1.TileSize : Game1.TileSize, -Game1.TileSize));
                     }
                     return false;
-                }, 60 * 60 * 45);
+                }, 60 * 60 * 30);
                 Assert.True(done, "stuck in " + MIRIZOGameStateEngine.CurrentState + " environment " + MIRIZOEndlessModeEngine.CurrentEnvironmentNumber + " chunk " + chunkIndex + " at " + Game1.Player.Center / Game1.TileSize + "; carried " + carried + " times");
             }
             finally

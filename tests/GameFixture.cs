@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using Bleed_II;
@@ -26,6 +27,10 @@ namespace Tests
         private readonly object platform;
         private readonly MethodInfo pumpEvents;
         private readonly MethodInfo runQueuedWork;
+        private int frameCount;
+        private static readonly FieldInfo accumulatedTime = typeof(Microsoft.Xna.Framework.Game).GetField("_accumulatedElapsedTime", BindingFlags.NonPublic | BindingFlags.Instance);
+        private static readonly FieldInfo previousTicks = typeof(Microsoft.Xna.Framework.Game).GetField("_previousTicks", BindingFlags.NonPublic | BindingFlags.Instance);
+        private static readonly FieldInfo gameTimer = typeof(Microsoft.Xna.Framework.Game).GetField("_gameTimer", BindingFlags.NonPublic | BindingFlags.Instance);
 
         public GameFixture()
         {
@@ -46,13 +51,20 @@ namespace Tests
 
         /// <summary>
         /// Runs n frames, as Game.Run's loop would: window events, a tick, then the graphics work
-        /// that other threads (endless generation) queued for this one.
+        /// that other threads (endless generation) queued for this one. Each tick is one fixed step
+        /// of the game's time whatever real time it takes: its clock is set one step on, so it
+        /// neither waits for the step to pass nor runs extra steps to catch up on a busy machine.
+        /// Every fourth frame is drawn: drawing, in software, costs the most, and the game itself
+        /// draws less often than it updates when it falls behind.
         /// </summary>
         public void Frames(int n)
         {
             for (int i = 0; i < n; i++)
             {
                 pumpEvents.Invoke(platform, null);
+                accumulatedTime.SetValue(Game, Game.TargetElapsedTime);
+                previousTicks.SetValue(Game, ((Stopwatch)gameTimer.GetValue(Game)).Elapsed.Ticks);
+                if (++frameCount % 4 != 0) Game.SuppressDraw();
                 Game.RunOneFrame();
                 runQueuedWork.Invoke(null, null);
             }
@@ -82,7 +94,7 @@ namespace Tests
         }
 
         /// <summary> The mouse as a player uses it, through the virtual display's pointer (xdotool). </summary>
-        public void Mouse(string command) => System.Diagnostics.Process.Start("xdotool", command).WaitForExit();
+        public void Mouse(string command) => Process.Start("xdotool", command).WaitForExit();
 
         /// <summary> Puts the game's cursor (which follows the mouse's motion) on a point of the level. </summary>
         public void PointAt(Vector2 world) =>
