@@ -7,7 +7,7 @@ namespace Tests
 {
     /// <summary>
     /// The story chapters: each opens from the level select's call with its level-intro transition,
-    /// and each of its stages starts and runs.
+    /// and each of its stages starts and runs; an invader placed in a stage dies to the player's shots.
     /// </summary>
     [Collection("Game")]
     public class StoryTests
@@ -54,6 +54,7 @@ namespace Tests
             finally { MIRIZOCheatEngine.InfiniteHealth = false; }
         }
 
+        /// <summary> The mouse held, the cursor on the first grunt of chapter 1's second stage: it dies, and the score rises. </summary>
         [Fact]
         public void PlacedGrunt_DiesToThePlayersShots_AndTheScoreRises()
         {
