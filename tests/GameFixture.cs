@@ -30,7 +30,9 @@ namespace Tests
         private int frameCount;
         private static readonly FieldInfo accumulatedTime = typeof(Microsoft.Xna.Framework.Game).GetField("_accumulatedElapsedTime", BindingFlags.NonPublic | BindingFlags.Instance);
         private static readonly FieldInfo previousTicks = typeof(Microsoft.Xna.Framework.Game).GetField("_previousTicks", BindingFlags.NonPublic | BindingFlags.Instance);
-        private static readonly FieldInfo gameTimer = typeof(Microsoft.Xna.Framework.Game).GetField("_gameTimer", BindingFlags.NonPublic | BindingFlags.Instance);
+        private static readonly FieldInfo cursorPosition = typeof(Game1).GetField("cursorPosition", BindingFlags.NonPublic | BindingFlags.Static);
+        /// <summary> The game's clock, which its first frame starts. </summary>
+        private readonly Stopwatch gameTimer;
 
         public GameFixture()
         {
@@ -44,6 +46,7 @@ namespace Tests
             pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
             runQueuedWork = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
             Game.RunOneFrame();
+            gameTimer = (Stopwatch)typeof(Microsoft.Xna.Framework.Game).GetField("_gameTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
             FirstState = MIRIZOGameStateEngine.CurrentState.GetType();
             FirstMiniState = MIRIZOGameStateEngine.CurrentState.CurrentMiniState?.GetType();
             heldKeys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -63,7 +66,7 @@ namespace Tests
             {
                 pumpEvents.Invoke(platform, null);
                 accumulatedTime.SetValue(Game, Game.TargetElapsedTime);
-                previousTicks.SetValue(Game, ((Stopwatch)gameTimer.GetValue(Game)).Elapsed.Ticks);
+                previousTicks.SetValue(Game, gameTimer.Elapsed.Ticks);
                 if (++frameCount % 4 != 0) Game.SuppressDraw();
                 Game.RunOneFrame();
                 runQueuedWork.Invoke(null, null);
@@ -98,7 +101,7 @@ namespace Tests
 
         /// <summary> Puts the game's cursor (which follows the mouse's motion) on a point of the level. </summary>
         public void PointAt(Vector2 world) =>
-            typeof(Game1).GetField("cursorPosition", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Vector2(640, 360) + (world - Game1.Camera.Center) * Game1.Camera.Zoom);
+            cursorPosition.SetValue(null, new Vector2(640, 360) + (world - Game1.Camera.Center) * Game1.Camera.Zoom);
 
         /// <summary> Waits out any screen transition, so the next press is not ignored. </summary>
         public void Settle()
