@@ -124,7 +124,7 @@ namespace Bleed_II
             get { return warshipAlpha; }
             set
             {
-                warshipAlpha = (int)MathHelper.Clamp(value, 0, 1);
+                warshipAlpha = MathHelper.Clamp(value, 0, 1);
             }
         }
 
