@@ -508,6 +508,7 @@ namespace Bleed_II
             this.damage = MIRIZODifficultyEngine.GetValue(_damage);
             this.blobList.Clear();
             this.blobHitboxList.Clear();
+            this.fakeMissileList.Clear();
             for (int i = 0; i < B_BattalionII.BLOB_COUNT; i++)
             {
                 this.blobList.Add(new BlobInfo());
