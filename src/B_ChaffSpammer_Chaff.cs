@@ -142,7 +142,7 @@ namespace Bleed_II
             if (isTough == true)
             {
                 spriteBatch.Draw(spriteSheet, Center + FlinchVector,
-                    new Rectangle?(new Rectangle(1 * (7 * 4), 0, 7 * 4, 7 * 4)),
+                    new Rectangle?(new Rectangle(1 * (8 * 4), 0, 7 * 4, 7 * 4)),
                     Color.White, rotationRad, new Vector2(3.5f * 4, 3.5f * 4), 4, SpriteEffects.None, 0.0f);
             }
             else
