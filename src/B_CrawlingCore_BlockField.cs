@@ -102,14 +102,15 @@ namespace Bleed_II {
             }
             base.Update(elapsedTimeMilliseconds);
             if (ScrollSpeed != 0) {
+                float maxX = ColumnMaxX - Math.Abs(ScrollSpeed);
                 foreach (B_CrawlingCore_BlockColumn column in columnList) {
                     // Scrolling is always leftward, whatever the sign of ScrollSpeed.
                     column.Move(new Vector2(-Math.Abs(ScrollSpeed), 0));
                     if (column.Center.X < ColumnMinX) {
-                        // The speed is subtracted because columns later in this loop have not
-                        // moved yet this frame. Without it the wrapped column would sit one step
-                        // out of line.
-                        column.Teleport(new Vector2(ColumnMaxX + WE_CrawlingCore_Block.BLOCK_DIMENSIONS_FINAL - Math.Abs(ScrollSpeed), Center.Y));
+                        // maxX holds where the rightmost column sits once every column has moved
+                        // this frame, so the wrapped column lines up one pitch behind it.
+                        maxX += WE_CrawlingCore_Block.BLOCK_DIMENSIONS_FINAL;
+                        column.Teleport(new Vector2(maxX, Center.Y));
                         respawnBlockColumn(column);
                     }
                 }
