@@ -178,7 +178,7 @@ namespace Bleed_II
 
                 // Lands either on real ground or once the bottom passes the room floor, so a
                 // missing tile cannot let it fall through.
-                if (OnGround || MaxY > BossRoom_MaxY - Height / 2)
+                if (OnGround || MaxY > BossRoom_MaxY)
                 {
                     animFrameX = 7;
                     animFrameY = 1;
