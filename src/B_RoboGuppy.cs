@@ -1016,7 +1016,7 @@ namespace Bleed_II
                                 malfunctionAngle++)
                             {
                                 particleDirection = Vector2.Transform(new Vector2(0, -1.0f),
-                                    Matrix.CreateRotationZ(MathHelper.ToDegrees(malfunctionAngle * 360 / MIRIZODifficultyEngine.GetValue(_malfunctionSpawns))));
+                                    Matrix.CreateRotationZ(MathHelper.ToRadians(malfunctionAngle * 360 / MIRIZODifficultyEngine.GetValue(_malfunctionSpawns))));
                                 this.spawnLilGuppy(this.Center + particleDirection * 160.0f, particleDirection * 16.0f);
                             }
                             #endregion
