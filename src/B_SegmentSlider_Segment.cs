@@ -513,7 +513,7 @@ namespace Bleed_II
                             // Arrival test uses which side the parent is on rather than velocity,
                             // matching the direction chosen above.
                             if ((parent.Center.X < BossRoom_CenterX && Center.X < target_X) ||
-                                (parent.Center.X > BossRoom_CenterX && Center.X > target_X))
+                                (parent.Center.X >= BossRoom_CenterX && Center.X > target_X))
                             {
                                 Game1.Camera.Shake(30, 0.975f);
 
