@@ -1337,11 +1337,11 @@ namespace Bleed_II
                                 #region Create Turrets
                                 B_SpiderCoreII_WallTurret turretL = MIRIZOEntityEngine.MakeGenericEntity<B_SpiderCoreII_WallTurret>(turretPositionL, Vector2.Zero);
                                 turretL.SetBossRoomDimensions(BossRoom_MinX, BossRoom_MaxX, BossRoom_MinY, BossRoom_MaxY);
-                                turretL.SetParameters(turretColourL, leftSidePointsCCW, bodyRotationRad + turretRotationDeg);
+                                turretL.SetParameters(turretColourL, leftSidePointsCCW, bodyRotationRad + MathHelper.ToRadians(turretRotationDeg));
 
                                 B_SpiderCoreII_WallTurret turretR = MIRIZOEntityEngine.MakeGenericEntity<B_SpiderCoreII_WallTurret>(turretPositionR, Vector2.Zero);
                                 turretR.SetBossRoomDimensions(BossRoom_MinX, BossRoom_MaxX, BossRoom_MinY, BossRoom_MaxY);
-                                turretR.SetParameters(turretColourR, (!leftSidePointsCCW), bodyRotationRad - turretRotationDeg);
+                                turretR.SetParameters(turretColourR, (!leftSidePointsCCW), bodyRotationRad - MathHelper.ToRadians(turretRotationDeg));
                                 #endregion
                                 Game1.Camera.Shake(50f, 0.95f);
                                 TurretLoadedPercent = 0;
@@ -1509,7 +1509,7 @@ namespace Bleed_II
                                     }
                                     else {
                                         rockRandPos.Y = -rockRandPos.Y;
-                                        rockRandPos.Y = rockRandPos.Y - Game1.Camera.ViewArea.Top;
+                                        rockRandPos.Y = rockRandPos.Y + Game1.Camera.ViewArea.Top;
                                         yVel = -yVel;
                                     }
                                     B_SpiderCoreII_NukeRock rock = MIRIZOEntityEngine.MakeGenericEntity<B_SpiderCoreII_NukeRock>(rockRandPos, new Vector2(0, yVel));
