@@ -173,7 +173,6 @@ namespace Bleed_II
             if (outroPhase == 0)
             {
                 var MAX_TIME = 3000;
-                outroTimer += elapsedTimeMilliseconds;
 
                 // The shake ramps linearly with the timer. Halfway through, at 1500 of 3000 ms, it
                 // is 24, and at the end it is 48.
