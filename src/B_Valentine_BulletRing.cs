@@ -100,7 +100,7 @@ namespace Bleed_II
             //Maintains alignment with the original rotation, so bullets don't shift.
             float alignment_d = bulletDegreeInterval / 2;
             // Example: 5 segments, 4 per segment, half size gives 72, 36 and 9 degrees; offsets
-            // become -22.5, -13.5, 13.5 and 22.5 from the segment centre.
+            // become -13.5, -4.5, 4.5 and 13.5 from the segment centre.
             if (straightLine) alignment_d = 0;
 
             //For each segment...
@@ -118,7 +118,7 @@ namespace Bleed_II
                     if (k < 0) LR = -1;
 
                     //Total rotation of this bullet
-                    float totalRotationThis_d = i * (360f / numberOfSegments) + bulletDegreeInterval * k + alignment_d * LR + RotationDeg;
+                    float totalRotationThis_d = i * (360f / numberOfSegments) + bulletDegreeInterval * k - alignment_d * LR + RotationDeg;
 
                     //Set its position and velocity
                     bulletList[i * bulletsPerSegment + j].Teleport(Center + Vector2.Transform(new Vector2(0, -bulletRingRadius), Matrix.CreateRotationZ(MathHelper.ToRadians(totalRotationThis_d))));
