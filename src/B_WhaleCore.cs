@@ -642,6 +642,7 @@ namespace Bleed_II
             hb_jetBM.Deactivate();
             hb_jetF.Deactivate();
             hb_jetFM.Deactivate();
+            hb_chassis.Deactivate();
             hb_undercarriage.Deactivate();
 
             base.Deactivate();
@@ -653,6 +654,7 @@ namespace Bleed_II
             hb_jetBM.Activate();
             hb_jetF.Activate();
             hb_jetFM.Activate();
+            hb_chassis.Activate();
             hb_undercarriage.Activate();
 
             base.Activate();
