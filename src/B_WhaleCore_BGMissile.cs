@@ -272,9 +272,9 @@ namespace Bleed_II
                 spriteBatch.Draw(spriteSheet, this.Center, new Rectangle(474,
                   64 + reticleFrameY * 32, 32, 32), new Color(255, 255, 255, (int)reticleAlpha), MathHelper.ToRadians(270), new Vector2(32 + reticleOffset), 4.0f, SpriteEffects.None, 0.0f);
             }
-            else if (attackPhase > 2)
+            else if (attackPhase >= 2)
             {
-                // Nothing is drawn during phase 2, so the marker is invisible during its random
+                // Drawn from phase 2 on, so the marker shows at small scale during its random
                 // wait.
                 spriteBatch.Draw(spriteSheet, this.Center, new Rectangle(170 + (missileFrameX * 30),
                 352, 30, 30), DrawColor, 0, new Vector2(15, 15), Scale, SpriteEffects.None, 0.0f);
