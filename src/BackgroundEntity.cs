@@ -143,7 +143,7 @@ namespace Bleed_II
                         autoScrollOffset.Y -= TextureHeight * Scale;
                     }
 
-                    if (autoScrollOffset.Y < TextureHeight * Scale)
+                    if (autoScrollOffset.Y < 0)
                     {
                         autoScrollOffset.Y += TextureHeight * Scale;
                     }
