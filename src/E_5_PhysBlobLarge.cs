@@ -129,8 +129,6 @@ namespace Bleed_II
             this.animFrameX = 0; 
             this.animTimer = 0;
             this.blobState = BlobState.Idle;
-            this.velocity = MIRIZOUtility.SafeNormalize(this.BlobGravity) * MAX_SPEED * new Vector2(0.4f, 0.1f);
-            this.velocity = Vector2.Zero;
         }
 
         private int MIN_DIMENSIONS { get { return 130; } }
