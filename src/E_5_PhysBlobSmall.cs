@@ -136,9 +136,6 @@ namespace Bleed_II
             animTimer = 0f;
 
             blobState = BlobState.Idle;
-            // This zeroes the launch velocity set above just before, so the blob always leaves
-            // with no speed.
-            velocity = Vector2.Zero;
         }
 
         float CULL_DISTANCE { get { return 3200f; } }
@@ -278,7 +275,7 @@ namespace Bleed_II
 
             if (collidesWithEntities)
             {
-                collideWithEntities();
+                collideWithEntities_SPECIAL();
             }
 
             // A blob crushed by 8 or more blob overlaps in one frame is removed instead of being
