@@ -515,8 +515,13 @@ namespace Bleed_II
         {
             get
             {
-                // If the shield is down, hb_shieldM sits at the parked off-screen position, and
-                // that is where the shield spawns.
+                // If the shield is down, hb_shieldM sits at the parked off-screen position, so the
+                // spawn point is worked out from the body as if the shield were raised.
+                if (shieldCooldownTimer <= 0)
+                    return bodyPosition + new Vector2(-3, 0) * 4 * transformVector
+                        + Vector2.Transform(new Vector2(-2, -16) * 4 * transformVector,
+                            Matrix.CreateRotationZ(shieldArmRotationRad));
+
                 return this.hb_shieldM.Center;
             }
         }
