@@ -118,11 +118,6 @@ namespace Bleed_II.EndlessMode
             animTimer = 0;
 
             blobState = BlobState.Idle;
-
-            // Whatever velocity was set above is replaced on the next line, so a blob always
-            // leaves doneEmerging with zero velocity.
-            this.velocity = MIRIZOUtility.SafeNormalize(BlobGravity) * MAX_SPEED * new Vector2(0.4f, 0.1f);
-            this.velocity = Vector2.Zero;
         }
 
         //draw code
