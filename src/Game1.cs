@@ -534,9 +534,9 @@ namespace Bleed_II
 
                 graphics.PreferredBackBufferWidth = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width / 2;
                 graphics.PreferredBackBufferHeight = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height / 2;
-                // The third argument is true in both branches, so the helper is told full screen
-                // even when switching to windowed, unlike the windowed path in LoadContent.
-                ResolutionHelper.SetResolution(GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width / 2, GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height / 2, true);
+                // The third argument is false here, so the helper is told windowed, matching the
+                // windowed path in LoadContent.
+                ResolutionHelper.SetResolution(GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width / 2, GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height / 2, false);
             }
 
             graphics.ApplyChanges();
