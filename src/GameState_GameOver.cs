@@ -459,6 +459,10 @@ namespace Bleed_II
                              new Color(255, 255, 255, (int)whiteAlpha),
                              0, new Vector2(1, 1), staticScale * new Vector2(160, 90), SpriteEffects.None, 0.0f);
 
+            //draw the game over screen
+            spriteBatch.Draw(gameOverTexture, new Rectangle(0, 0, 1280, 720),
+                             new Color(255, 255, 255, (int)gameOverAlpha));
+
             //draw the scan lines
             spriteBatch.Draw(Game1.Empty, new Vector2(640, ScanLineA), null,
                              new Color(0, 0, 0, (int)scanLineAlpha),
