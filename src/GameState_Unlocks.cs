@@ -237,7 +237,8 @@ namespace Bleed_II
 				{
 					if (unlockListChar.Count <= 0 &&
 						unlockListWeap.Count <= 0 &&
-						unlockListAbility.Count <= 0)
+						unlockListAbility.Count <= 0 &&
+						!unlockMutators)
 					{
 						//Nothing to show
 						cineState = UnlockState.Done;
