@@ -149,7 +149,7 @@ namespace Bleed_II
         {
             if (dialogue != null) { this.lines.Add(new DialogueLine(this.processDialogue(dialogue), faceNumber)); }
 
-            if (!this.IsActive)
+            if (!this.IsActive && this.lines.Count > 0)
             {
                 this.dialogueTimer = MESSAGE_SCROLL_SPEED;
                 // Portraits sit in a grid 12 columns wide. For example, FaceNum 35 gives column 11
@@ -208,7 +208,7 @@ namespace Bleed_II
         /// </summary>
         public void CompleteLine()
         {
-            if (!this.IsActive) { return; }
+            if (!this.IsActive || this.lines.Count <= 0) { return; }
 
             if (this.IsCurrentLineFinished)
             {
