@@ -147,9 +147,9 @@ namespace Bleed_II
 
                 tilePos += slopeIter;
 
-                // A max length below float.MaxValue also ends the march after one step, since
-                // minLength already holds that cap.
-                if (minLength < float.MaxValue)
+                // A max length below float.MaxValue also ends the march once the sample point
+                // passes that cap, since minLength already holds it.
+                if (minLength < float.MaxValue && (tilePos - position).Length() > minLength)
                 {
                     break;
                 }
