@@ -120,7 +120,7 @@ namespace Bleed_II
 
         /// <summary>
         /// Returns defaults when the file is missing, or when it cannot be opened or deserialized,
-        /// so a corrupt save silently becomes a fresh one.
+        /// in which case the unreadable file is first copied aside so it is not lost.
         /// </summary>
         private static SaveGameData loadSaveGame_fromHDD()
         {
@@ -141,6 +141,10 @@ namespace Bleed_II
             }
             catch
             {
+                // Keep a copy of the unreadable file, since the next Save replaces the original.
+                // A file that cannot be read may not copy either; it is then left where it is.
+                try { File.Copy(SAVE_FILE_PATH_AND_NAME, SAVE_FILE_PATH_AND_NAME + ".bak", true); }
+                catch { }
                 return GenerateNewSaveData();
             }
         }

@@ -62,6 +62,19 @@ namespace Tests
         }
 
         [Fact]
+        public void Load_AnUnreadableSaveFileIsKeptAside_BeforeTheNextSaveReplacesIt()
+        {
+            game.Settle();
+            MIRIZOSaveGameEngine.Save();
+            string saveFile = MIRIZOSaveGameEngine.SAVE_FILE_PATH_AND_NAME;
+            File.WriteAllText(saveFile, "<SaveGameData><MinutesPlayed>12</Minutes");
+            MIRIZOSaveGameEngine.Load();
+            MIRIZOSaveGameEngine.Save();
+            Assert.Equal("<SaveGameData><MinutesPlayed>12</Minutes", File.ReadAllText(saveFile + ".bak"));
+            File.Delete(saveFile + ".bak");
+        }
+
+        [Fact]
         public void Options_AChangeIsWrittenToTheSaveFile()
         {
             ToMainMenu(game);
