@@ -165,9 +165,9 @@ namespace Bleed_II
             int left = GameState_Playing.Camera.ViewArea.Left / TILE_DIMENSIONS_DESTINATION;
             // Pixel edges of the view become tile indices by integer division. They are clamped
             // below so the loops never index outside the array.
-            int right = GameState_Playing.Camera.ViewArea.Right / TILE_DIMENSIONS_DESTINATION;
+            int right = (GameState_Playing.Camera.ViewArea.Right + TILE_DIMENSIONS_DESTINATION - 1) / TILE_DIMENSIONS_DESTINATION;
             int top = GameState_Playing.Camera.ViewArea.Top / TILE_DIMENSIONS_DESTINATION;
-            int bottom = GameState_Playing.Camera.ViewArea.Bottom / TILE_DIMENSIONS_DESTINATION;
+            int bottom = (GameState_Playing.Camera.ViewArea.Bottom + TILE_DIMENSIONS_DESTINATION - 1) / TILE_DIMENSIONS_DESTINATION;
 
             #region Keep check ranges within map boundaries
             // Don't look for tiles out-of-map
