@@ -414,7 +414,7 @@ namespace Bleed_II
                     // The unlock screen gets the save data as it was before this clear's records
                     // are written.
                     GameState_Unlocks.SetPreviousData(MIRIZOSaveGameEngine.CurrentData);
-                    if (LEVEL_JUST_CLEARED >= 0 && LEVEL_JUST_CLEARED <= 6)
+                    if (!MIRIZOCheatEngine.CheatsEnabled && LEVEL_JUST_CLEARED >= 0 && LEVEL_JUST_CLEARED <= 6)
                     {
                         // The stored rank is 0-based, which is why one is subtracted from the
                         // 1-based overall rank before comparing and saving.
