@@ -170,10 +170,10 @@ namespace Bleed_II
             else
             {
                 reflectAlpha = MathHelper.Lerp(reflectAlpha, (float)byte.MaxValue, 0.2f * MIRIZOTimeEngine.TimeSpeed);
-                // Pink uses texture row 0, and every other reflectable colour shares row 1. The
+                // Purple uses texture row 0, and every other reflectable colour shares row 1. The
                 // offset is left unchanged while the entity is unreflectable, so the fading
                 // overlay keeps its last colour.
-                if (ReflectType == ReflectType.Pink) { reflectTextureOffset = 0; } else { reflectTextureOffset = 1; }
+                if (ReflectType == ReflectType.Purple) { reflectTextureOffset = 0; } else { reflectTextureOffset = 1; }
             }
         }
 
@@ -202,7 +202,7 @@ namespace Bleed_II
             // to subclasses.
             if (MIRIZOCheatEngine.DrawHitboxes == false) { return; }
 
-            if (reflectType == ReflectType.Pink)
+            if (reflectType == ReflectType.Purple)
             {
                 debugDrawColor = new Color(255, 126, 233, 128);
             }
