@@ -88,23 +88,23 @@ public void MergeWith(SaveGameData otherData)
 {
 this.MinutesPlayed = System.Math.Max(this.MinutesPlayed, otherData.MinutesPlayed);
 // MergeWith takes the larger value slot by slot. Because unset records are -1, a real value always
-// wins over an empty slot. For times, though, Max keeps the slower of two real times, not the
-// faster.
+// wins over an empty slot. For times, the faster of two real times is kept instead; a time of 50
+// or less is no real time (the level clear screen replaces it too, and a cheat code stores 1).
 for (int i = 0; i < 28; i++)
 {
 // Only the solo story arrays are merged here; the co-op story time, score and rank arrays keep
 // this instance's values.
 this.__storyRecords_Rank[i] = System.Math.Max(this.__storyRecords_Rank[i], otherData.__storyRecords_Rank[i]);
 this.__storyRecords_Score[i] = System.Math.Max(this.__storyRecords_Score[i], otherData.__storyRecords_Score[i]);
-this.__storyRecords_Time[i] = System.Math.Max(this.__storyRecords_Time[i], otherData.__storyRecords_Time[i]);
+this.__storyRecords_Time[i] = MergeRecordTime(this.__storyRecords_Time[i], otherData.__storyRecords_Time[i]);
 }
 // Only the solo arcade arrays are merged; the co-op arcade records are left as they are.
 for (int difficulty = 0; difficulty < 4; difficulty++)
 {
 this.ArcadeRecords_NewGame_Score[difficulty] = System.Math.Max(this.ArcadeRecords_NewGame_Score[difficulty], otherData.ArcadeRecords_NewGame_Score[difficulty]);
-this.ArcadeRecords_NewGame_Time[difficulty] = System.Math.Max(this.ArcadeRecords_NewGame_Time[difficulty], otherData.ArcadeRecords_NewGame_Time[difficulty]);
+this.ArcadeRecords_NewGame_Time[difficulty] = MergeRecordTime(this.ArcadeRecords_NewGame_Time[difficulty], otherData.ArcadeRecords_NewGame_Time[difficulty]);
 this.ArcadeRecords_Freestyle_Score[difficulty] = System.Math.Max(this.ArcadeRecords_Freestyle_Score[difficulty], otherData.ArcadeRecords_Freestyle_Score[difficulty]);
-this.ArcadeRecords_Freestyle_Time[difficulty] = System.Math.Max(this.ArcadeRecords_Freestyle_Time[difficulty], otherData.ArcadeRecords_Freestyle_Time[difficulty]);
+this.ArcadeRecords_Freestyle_Time[difficulty] = MergeRecordTime(this.ArcadeRecords_Freestyle_Time[difficulty], otherData.ArcadeRecords_Freestyle_Time[difficulty]);
 }
 this.EndlessRecords_BestStreak = System.Math.Max(this.EndlessRecords_BestStreak, otherData.EndlessRecords_BestStreak);
 this.EndlessRecords_CurrentStreak = System.Math.Max(this.EndlessRecords_CurrentStreak, otherData.EndlessRecords_CurrentStreak);
@@ -129,6 +129,12 @@ if (otherData.CanSkipCredits)
 {
 this.CanSkipCredits = true;
 }
+}
+private static int MergeRecordTime(int a, int b)
+{
+if (a <= 50 || b <= 50)
+return (System.Math.Max(a, b));
+return (System.Math.Min(a, b));
 }
 public bool IsRivalOnCouch
 {

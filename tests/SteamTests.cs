@@ -54,6 +54,17 @@ namespace Tests
             MIRIZOSaveGameEngine.Load();
             Assert.True(MIRIZOSaveGameEngine.CurrentData.CanSkipCredits);
             MIRIZOSaveGameEngine.CurrentData.CanSkipCredits = false;
+
+            // A stage cleared faster in the local file than in the cloud copy keeps the faster time.
+            int storedTime = MIRIZOSaveGameEngine.CurrentData.GetStoryRecord_Time(DifficultyLevel.Hard, 2, false);
+            MIRIZOSaveGameEngine.CurrentData.SetStoryRecord_Time(120000, DifficultyLevel.Hard, 2, false);
+            MIRIZOSaveGameEngine.Save();
+            MIRIZOSaveGameEngine.CurrentData.SetStoryRecord_Time(90000, DifficultyLevel.Hard, 2, false);
+            using (FileStream file = File.Create(MIRIZOSaveGameEngine.SAVE_FILE_PATH_AND_NAME))
+                new System.Xml.Serialization.XmlSerializer(typeof(SaveGameData)).Serialize(file, MIRIZOSaveGameEngine.CurrentData);
+            MIRIZOSaveGameEngine.Load();
+            Assert.Equal(90000, MIRIZOSaveGameEngine.CurrentData.GetStoryRecord_Time(DifficultyLevel.Hard, 2, false));
+            MIRIZOSaveGameEngine.CurrentData.SetStoryRecord_Time(storedTime, DifficultyLevel.Hard, 2, false);
             MIRIZOSaveGameEngine.Save();
         }
 
