@@ -545,7 +545,7 @@ namespace Bleed_II
 
                         // When the next attack is the laser, the cannon keeps tracking the partner
                         // even in Idle. For any other attack it eases to rest at 110°.
-                        if (attackType == RivalAttackType.Laser)
+                        if (attackType == RivalAttackType.Laser && parent != null)
                         {
                             LaserCannon_RotationDeg = MathHelper.ToDegrees(MIRIZOUtility.Vector2ToRadians(MIRIZOUtility.NormalizedVectorFacingTarget(laser_Position, parent.Center)));
                         }
