@@ -123,8 +123,6 @@ namespace Bleed_II.EndlessMode {
             this.animFrameX = 0;
             this.animTimer = 0;
             this.blobState = BlobState.Idle;
-            velocity = MIRIZOUtility.SafeNormalize(BlobGravity) * MAX_SPEED * new Vector2(0.4f, 0.1f);
-            velocity = Vector2.Zero;
         }
 
         #region Update/Respawn stats
