@@ -424,7 +424,7 @@ namespace Bleed_II
             this.moveAndRespondToTiles(elapsedTimeMilliseconds);
 
             if (collidesWithEntities == true)
-                collideWithEntities();
+                collideWithEntities_SPECIAL();
 
             this.customUpdateFlinch(elapsedTimeMilliseconds);
 

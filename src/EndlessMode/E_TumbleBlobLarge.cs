@@ -327,7 +327,7 @@ namespace Bleed_II.EndlessMode
 
             //movement
             this.moveAndRespondToTiles(elapsedTimeMilliseconds);
-            if (this.collidesWithEntities) { this.collideWithEntities(); }
+            if (this.collidesWithEntities) { this.collideWithEntities_SPECIAL(); }
 
             //flinch
             this.customUpdateFlinch(elapsedTimeMilliseconds);

@@ -232,7 +232,7 @@ namespace Bleed_II.EndlessMode {
 
             moveAndRespondToTiles(elapsedTimeMilliseconds);
             if (this.collidesWithEntities) {
-                collideWithEntities();
+                collideWithEntities_SPECIAL();
             }
 
             if (this.collisionCounter >= this.MAX_SIMULTANEOUS_COLLISIONS) {
