@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace Bleed_II
 {
-    // PIECE 3: constructor, Initialize, layout constants, helpers and drawing.
+    // Constructor, Initialize, layout constants, helpers and drawing.
 
     /// <summary>
     /// Chapter 5, stage 1: the players land in the warship's upper vents and make their way down

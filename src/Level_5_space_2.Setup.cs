@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace Bleed_II
 {
-    // PIECE 3: constructor, Initialize, layout constants, door and camera helpers, drawing.
+    // Constructor, Initialize, layout constants, door and camera helpers, drawing.
 
     /// <summary>
     /// Chapter 5, stage 2: the tram docks inside the warship, and the players float through its

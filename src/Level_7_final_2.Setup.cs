@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace Bleed_II
 {
-    // PIECE 3: constructor, Initialize, layout constants, room/chase helpers and drawing.
+    // Constructor, Initialize, layout constants, room/chase helpers and drawing.
 
     /// <summary>
     /// Chapter 7, stage 2: the players crash through the glass into a tower and meet the mantis
