@@ -394,10 +394,10 @@ namespace Bleed_II
                         // Converts the rotation into a facing vector, blends it toward +X, and
                         // turns it back into an angle; blending vectors avoids a jump where the
                         // angle wraps around.
-                        Vector2 vector1 = Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(BodyRotationRad));
-                        Vector2 vector2 = new Vector2(1, 0);
-                        vector1 = Vector2.Lerp(vector1, vector2, 0.125f * MIRIZOTimeEngine.TimeSpeed);
-                        bodyRotationRad = MIRIZOUtility.Vector2ToRadians(vector1);
+                        Vector2 facing = Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(BodyRotationRad));
+                        Vector2 targetFacing = new Vector2(1, 0);
+                        facing = Vector2.Lerp(facing, targetFacing, 0.125f * MIRIZOTimeEngine.TimeSpeed);
+                        bodyRotationRad = MIRIZOUtility.Vector2ToRadians(facing);
                     }
 
                     // Booster Scale lower
@@ -574,13 +574,13 @@ namespace Bleed_II
                     else if (attackPhase == 1) // Track player
                     {
                         // Rotate body slowly towards a positional target
-                        Vector2 vector1 = Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(BodyRotationRad));
-                        Vector2 vector2 = MIRIZOUtility.NormalizedVectorFacingTarget(headPosition, PlayerTarget.Center);
+                        Vector2 facing = Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(BodyRotationRad));
+                        Vector2 targetFacing = MIRIZOUtility.NormalizedVectorFacingTarget(headPosition, PlayerTarget.Center);
                         // The lerp weight is the turn rate per frame. At 0.02 the facing covers
                         // about 2% of the remaining gap each frame, so the lasers lag behind a
                         // moving player.
-                        vector1 = Vector2.Lerp(vector1, vector2, MIRIZODifficultyEngine.GetValue(_aimedTrackingLerp) * MIRIZOTimeEngine.TimeSpeed);
-                        bodyRotationRad = MIRIZOUtility.Vector2ToRadians(vector1);
+                        facing = Vector2.Lerp(facing, targetFacing, MIRIZODifficultyEngine.GetValue(_aimedTrackingLerp) * MIRIZOTimeEngine.TimeSpeed);
+                        bodyRotationRad = MIRIZOUtility.Vector2ToRadians(facing);
 
                         attackTimer += elapsedTimeMilliseconds;
                         if (attackTimer >= MIRIZODifficultyEngine.GetValue(_aimedTrackingTime))
@@ -609,10 +609,10 @@ namespace Bleed_II
                         AutoScrollSpeed += MathHelper.Clamp(MathHelper.Lerp(AutoScrollSpeed, MIRIZODifficultyEngine.GetValue(_idleAutoScrollSpeed), 0.1f) - AutoScrollSpeed, -AUTO_SCROLL_ACCEL, AUTO_SCROLL_ACCEL) * MIRIZOTimeEngine.TimeSpeed;
 
                         // Rotate body towards a neutral position (90 degrees)
-                        Vector2 vector1 = Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(BodyRotationRad));
-                        Vector2 vector2 = new Vector2(1, 0);
-                        vector1 = Vector2.Lerp(vector1, vector2, 0.1f * MIRIZOTimeEngine.TimeSpeed);
-                        bodyRotationRad = MIRIZOUtility.Vector2ToRadians(vector1);
+                        Vector2 facing = Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(BodyRotationRad));
+                        Vector2 targetFacing = new Vector2(1, 0);
+                        facing = Vector2.Lerp(facing, targetFacing, 0.1f * MIRIZOTimeEngine.TimeSpeed);
+                        bodyRotationRad = MIRIZOUtility.Vector2ToRadians(facing);
 
                         attackTimer += elapsedTimeMilliseconds;
                         // Both conditions must hold: the cooldown time has passed and the body is

@@ -127,13 +127,13 @@ namespace Bleed_II
         /// </summary>
         void turnToPointAtTarget()
         {
-            Vector2 vector2 = Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(rotationRad));
+            Vector2 facing = Vector2.Transform(new Vector2(0, -1), Matrix.CreateRotationZ(rotationRad));
 
             Vector2 idealVector = MIRIZOUtility.NormalizedVectorFacingTarget(Center, PlayerTarget.Center);
 
-            vector2 = Vector2.Lerp(vector2, idealVector, 0.2f * MIRIZOTimeEngine.TimeSpeed);
+            facing = Vector2.Lerp(facing, idealVector, 0.2f * MIRIZOTimeEngine.TimeSpeed);
 
-            rotationRad = MIRIZOUtility.Vector2ToRadians(vector2);
+            rotationRad = MIRIZOUtility.Vector2ToRadians(facing);
 
             Rotation_Deg = MathHelper.ToDegrees(rotationRad);
         }

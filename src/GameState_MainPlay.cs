@@ -797,70 +797,70 @@ namespace Bleed_II
         #region Text Drap
         private void drawStringWithBorder(SpriteBatch spriteBatch, SpriteFont font, Vector2 position, string text, bool isHighlighted)
         {
-            Color color1 = this.COLOUR_BG_UNSELECTED;
+            Color colourBG = this.COLOUR_BG_UNSELECTED;
 
             if (isHighlighted)
             {
-                color1 = this.COLOUR_BG_SELECTED;
+                colourBG = this.COLOUR_BG_SELECTED;
             }
-            Color color2 = this.COLOUR_FG_UNSELECTED;
+            Color colourFG = this.COLOUR_FG_UNSELECTED;
 
             if (isHighlighted)
             {
-                color2 = this.COLOUR_FG_SELECTED;
+                colourFG = this.COLOUR_FG_SELECTED;
             }
 
             // The four offsets of 4 pixels draw the outline first. The fill is drawn last so it
             // sits on top.
-            spriteBatch.DrawString(font, text, position + new Vector2(1f, 0f) * 4f, color1);
-            spriteBatch.DrawString(font, text, position + new Vector2(-1f, 0f) * 4f, color1);
-            spriteBatch.DrawString(font, text, position + new Vector2(0f, 1f) * 4f, color1);
-            spriteBatch.DrawString(font, text, position + new Vector2(0f, -1f) * 4f, color1);
-            spriteBatch.DrawString(MIRIZOResource.FontMenuItems, text, position, color2);
+            spriteBatch.DrawString(font, text, position + new Vector2(1f, 0f) * 4f, colourBG);
+            spriteBatch.DrawString(font, text, position + new Vector2(-1f, 0f) * 4f, colourBG);
+            spriteBatch.DrawString(font, text, position + new Vector2(0f, 1f) * 4f, colourBG);
+            spriteBatch.DrawString(font, text, position + new Vector2(0f, -1f) * 4f, colourBG);
+            spriteBatch.DrawString(MIRIZOResource.FontMenuItems, text, position, colourFG);
         }
 
         private void drawStringAlignedRightWithBorder(SpriteBatch spriteBatch, Vector2 position, string text, bool isHighlighted)
         {
-            Color color1 = this.COLOUR_BG_UNSELECTED;
+            Color colourBG = this.COLOUR_BG_UNSELECTED;
 
             if (isHighlighted)
             {
-                color1 = this.COLOUR_BG_SELECTED;
+                colourBG = this.COLOUR_BG_SELECTED;
             }
-            Color color2 = this.COLOUR_FG_UNSELECTED;
+            Color colourFG = this.COLOUR_FG_UNSELECTED;
 
             if (isHighlighted)
             {
-                color2 = this.COLOUR_FG_SELECTED;
+                colourFG = this.COLOUR_FG_SELECTED;
             }
 
-            MIRIZOUtility.DrawStringAlignedRight(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(1f, 0f) * 4f, color1);
-            MIRIZOUtility.DrawStringAlignedRight(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(-1f, 0f) * 4f, color1);
-            MIRIZOUtility.DrawStringAlignedRight(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(0f, 1f) * 4f, color1);
-            MIRIZOUtility.DrawStringAlignedRight(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(0f, -1f) * 4f, color1);
-            MIRIZOUtility.DrawStringAlignedRight(spriteBatch, MIRIZOResource.FontMenuItems, text, position, color2);
+            MIRIZOUtility.DrawStringAlignedRight(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(1f, 0f) * 4f, colourBG);
+            MIRIZOUtility.DrawStringAlignedRight(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(-1f, 0f) * 4f, colourBG);
+            MIRIZOUtility.DrawStringAlignedRight(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(0f, 1f) * 4f, colourBG);
+            MIRIZOUtility.DrawStringAlignedRight(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(0f, -1f) * 4f, colourBG);
+            MIRIZOUtility.DrawStringAlignedRight(spriteBatch, MIRIZOResource.FontMenuItems, text, position, colourFG);
         }
 
         public void drawStringCenteredWithBorder(SpriteBatch spriteBatch, Vector2 position, string text, bool isHighlighted)
         {
-            Color color1 = this.COLOUR_BG_UNSELECTED;
+            Color colourBG = this.COLOUR_BG_UNSELECTED;
 
             if (isHighlighted)
             {
-                color1 = this.COLOUR_BG_SELECTED;
+                colourBG = this.COLOUR_BG_SELECTED;
             }
-            Color color2 = this.COLOUR_FG_UNSELECTED;
+            Color colourFG = this.COLOUR_FG_UNSELECTED;
 
             if (isHighlighted)
             {
-                color2 = this.COLOUR_FG_SELECTED;
+                colourFG = this.COLOUR_FG_SELECTED;
             }
 
-            MIRIZOUtility.DrawStringCentered(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(1f, 0f) * 4f, color1);
-            MIRIZOUtility.DrawStringCentered(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(-1f, 0f) * 4f, color1);
-            MIRIZOUtility.DrawStringCentered(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(0f, 1f) * 4f, color1);
-            MIRIZOUtility.DrawStringCentered(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(0f, -1f) * 4f, color1);
-            MIRIZOUtility.DrawStringCentered(spriteBatch, MIRIZOResource.FontMenuItems, text, position, color2);
+            MIRIZOUtility.DrawStringCentered(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(1f, 0f) * 4f, colourBG);
+            MIRIZOUtility.DrawStringCentered(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(-1f, 0f) * 4f, colourBG);
+            MIRIZOUtility.DrawStringCentered(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(0f, 1f) * 4f, colourBG);
+            MIRIZOUtility.DrawStringCentered(spriteBatch, MIRIZOResource.FontMenuItems, text, position + new Vector2(0f, -1f) * 4f, colourBG);
+            MIRIZOUtility.DrawStringCentered(spriteBatch, MIRIZOResource.FontMenuItems, text, position, colourFG);
         }
         #endregion
     }
