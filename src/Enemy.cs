@@ -696,23 +696,23 @@ namespace Bleed_II
             MIRIZOParticleEngine.GetInstance().MakeParticle(
                 particlePosition, // position
                 particleDirection * -4.0f, // speed
-                0, // acceleration
-                bulletParticleRect, // sourceRect
-                null, // center
+                0, // weight
+                bulletParticleRect, // texCoords
+                null, // origin
                 Color.White, // colour
                 255, // alpha
-                0, // starting rotation
-                MIRIZOUtility.Vector2ToRadians(particleDirection), // rot speed
-                0, // rot acceleration
+                0, // fade speed
+                MIRIZOUtility.Vector2ToRadians(particleDirection), // rotation
+                0, // rotation speed
                 bulletParticleSpeed, // scale
-                1, // appear scale
-                24, // timer
-                4, // startFrame
-                true, // setImageByFrameIndex
-                0, // additive shading
-                -1, // z draw order (draws on top of enemy)
-                false, // makes static
-                false); // lit by fire
+                1, // scale factor
+                24, // fps
+                4, // last animation frame
+                true, // dies when the animation ends
+                0, // launch delay
+                -1, // lifetime (none)
+                false, // in background
+                false); // ignores custom gravity
         }
 
         public static void MakeMissileExplosion(Vector2 center, bool isHarmful)
