@@ -45,8 +45,8 @@ namespace Bleed_II
         {
             List<Entity> _list = new List<Entity>();
 
-            // Callers pass a direction with Y pointing up; it is flipped here so that direction
-            // holds screen-space Y (down is positive) before normalising.
+            // Callers pass a screen-space direction (down is positive Y); it is flipped here so that
+            // direction holds Y pointing up before normalising, as the edge tests and Rotation read it.
             z_direction.Y *= -1;
 
             resetAll();
