@@ -46,7 +46,7 @@ namespace Bleed_II
                 }
             }
 
-            //super
+            //super, twice: the boss fires it at a half speed (_bigBulletsShotHalfSpeed)
             base.Update(elapsedTimeMilliseconds);
             base.Update(elapsedTimeMilliseconds);
         }

@@ -200,7 +200,8 @@ namespace Bleed_II
             this.alive = false;
         }
         /// <summary>
-        /// Visibility per frame. A hidden pickup still reports true here.
+        /// Visibility per frame. A hidden pickup (one placed out of the way, which never expires)
+        /// still reports true here, without the flicker.
         /// </summary>
         private bool drawHealthPickup
         {

@@ -108,8 +108,8 @@ namespace Bleed_II.VersusMode
                 return;
             }
 
-            // Damage is dealt before the Alive check, so a bullet that was already dead from an
-            // earlier collision this step still hurts its target.
+            // Damage is dealt before the Alive check; a bullet that died earlier this step never gets
+            // here, as the collision loop of Entity stops once it is dead.
             if (other is Enemy)
             {
                 ((Enemy)other).TakeDamage(Damage, weaponCode, velocity, Owner);
